@@ -1,0 +1,88 @@
+using System.Collections;
+using UnityEngine;
+
+public class PlayerPhotoFullDlg : EventBehaviour
+{
+	public bool isShare;
+	public bool isLoadPhotoFinish;
+	public bool isStartLoad;
+	public bool isLandscape;
+	public GameObject photo;
+	public GameObject CloseBtn;
+
+	void Start ()
+	{
+	}
+
+	// Update is called once per frame
+	void Update ()
+	{
+		if(!PopupMask.selected)
+			return;
+		ClosePopup();
+	}
+
+	void ClosePopup()
+	{
+	}
+	
+	/// <summary>
+	/// Loads the saved screenshot into the photo texture, sized to fit the screen width; nothing
+	/// changes and the close button stays hidden if the read fails.
+	/// </summary>
+	IEnumerator loadPhoto()
+	{
+		string pathName = "file:///" + Application.persistentDataPath + "/Screenshot.png";
+
+		using (WWW www = new WWW(pathName))
+        {
+            yield return www;
+            if (www.error == null) {
+				int photoW = 0;
+				int photoH = 0;
+				if(www.texture.width > www.texture.height)
+				{
+					isLandscape = true;
+					if(Screen.width >= www.texture.width)
+					{
+						photoW = www.texture.width;
+						photoH = www.texture.height;
+					}
+					else 
+					{
+						photoW = Screen.width;
+						photoH = (int)(Screen.width*((float)www.texture.height/(float)www.texture.width));
+					}
+				}
+				else
+				{
+					// Portrait images are compared by height against screen width because the
+					// photo is turned 90 degrees below, so its height ends up lying across the
+					// screen.
+					if(Screen.width >= www.texture.height)
+					{
+						photoW = www.texture.width;
+						photoH = www.texture.height;
+					}
+					else 
+					{
+						// Example: a 720x1280 shot on a 640-wide screen becomes 640 by 1137, which
+						// after rotation spans the full screen width.
+						photoH = Screen.width;
+						photoW = (int)(Screen.width*((float)www.texture.height/(float)www.texture.width));
+					}
+				}
+				photo.transform.localScale = new Vector3(photoW,photoH,1);
+				photo.GetComponent<UITexture>().mainTexture = www.texture;
+				isLoadPhotoFinish=true;
+				if(transform.parent.parent.Find("PanelWaiting") != null)
+					transform.parent.parent.Find("PanelWaiting").gameObject.SetActive(false);
+				// Only portrait photos are rotated; landscape ones already fit the screen width as
+				// scaled.
+				if(!isLandscape)
+					photo.transform.localEulerAngles = new Vector3(0,0,90);	
+				CloseBtn.SetActive(true);
+            }
+        }
+	}		
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+
+public class TaskText : MonoBehaviour {
+	
+	public void Start ()
+	{
+		// 初始化WebPlayer资源打包路径
+		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
+
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset(this, "Task", OnTextLoadFinish, new object[] {});
+	}
+	
+	private string str = string.Empty;
+	
+	void OnTextLoadFinish (TextAsset asset, params object[] args)
+	{
+		TextAsset t =  asset;
+		
+		str = t.text;
+		
+		importCSVStreamReader(str);
+		
+		t = null;
+
+		Singleton<AssetManager<TextAsset>>.instance.Unload("Task", OnTextLoadFinish);
+	}
+	
+	void OnGUI()
+	{
+	}
+	
+	void OnDestroy()
+	{
+		Singleton<AssetManager<TextAsset>>.instance.Unload("Task", OnTextLoadFinish);
+	}
+	
+	public void importCSVStreamReader(string str)
+	{
+		if (str != string.Empty) 
+		{
+		    // Lines split on '\n' keep any '\r' in their last field.
+		    string[] messageByLine = str.Split('\n');
+		
+			// Row 0 is skipped as the header, and the last piece is skipped because text ending in
+			// a newline leaves an empty piece.
+			for (int i = 0; i < messageByLine.Length - 1; i++) 
+			{
+				if (i > 0) 
+				{
+					// int.Parse throws on a non-numeric first column, which stops the import at
+					// that row.
+					readLine(messageByLine[i].Split(','), int.Parse(messageByLine[i].Split(',')[0]));
+				}
+			}
+		}
+	}
+	
+	void readLine(string[] discreteInfo, int index)
+	{
+        // Rows whose first cell contains "//" are comments; if an id repeats, the first row wins.
+        if (discreteInfo[0].IndexOf("//") < 0 && !TaskMgr.getInstance._discreteInfo.ContainsKey(index))
+		{
+			TaskMgr.getInstance._discreteInfo.Add(index, discreteInfo);
+		}
+	}
+}
