@@ -184,7 +184,11 @@ public class ClientSocket : Singleton<ClientSocket>
 		SocketAsyncEventArgs e = new SocketAsyncEventArgs ();
 		e.RemoteEndPoint = new IPEndPoint (IPAddress.Parse (address), port);
 		e.Completed += new EventHandler<SocketAsyncEventArgs> (ConnectCompleted);
-		return this._socket.ConnectAsync (e);
+		if (!this._socket.ConnectAsync (e)) { // 已同步完成时不会触发Completed
+			ConnectCompleted (this._socket, e);
+			return false;
+		}
+		return true;
 	}
 
 	public bool ConnectAsyncUntilSuccess ()
@@ -205,7 +209,11 @@ public class ClientSocket : Singleton<ClientSocket>
 		SocketAsyncEventArgs e = new SocketAsyncEventArgs ();
 		e.RemoteEndPoint = new IPEndPoint (IPAddress.Parse (address), port);
 		e.Completed += new EventHandler<SocketAsyncEventArgs> (ConnectCompletedUntilSuccess);
-		return this._socket.ConnectAsync (e);
+		if (!this._socket.ConnectAsync (e)) { // 已同步完成时不会触发Completed
+			ConnectCompletedUntilSuccess (this._socket, e);
+			return false;
+		}
+		return true;
 	}
 	
 	private void ConnectCompleted (object sender, SocketAsyncEventArgs e)
@@ -336,7 +344,9 @@ public class ClientSocket : Singleton<ClientSocket>
 		
 		byte[] buffer = new byte[bufferLength - this.bytesTransferred];
 		this.recieveAsyncEventArgs.SetBuffer (buffer, 0, buffer.Length);
-		this._socket.ReceiveAsync (this.recieveAsyncEventArgs);
+		if (!this._socket.ReceiveAsync (this.recieveAsyncEventArgs)) { // 已同步完成时不会触发Completed
+			RecieveCompleted (this._socket, this.recieveAsyncEventArgs);
+		}
 	}
 
 	public void SendMessage (Message message)
@@ -369,7 +379,9 @@ public class ClientSocket : Singleton<ClientSocket>
 			
 			this.preparing = false; // 已经提前发送过消息则颠覆之前的状态
 			this.sendAsyncEventArgs.SetBuffer (message.message, 0, message.message.Length);
-			this._socket.SendAsync (this.sendAsyncEventArgs);
+			if (!this._socket.SendAsync (this.sendAsyncEventArgs)) { // 已同步完成时不会触发Completed
+				SendCompleted (this._socket, this.sendAsyncEventArgs);
+			}
 		}
 	}
 	

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ALNOTOCodec;
 
 /// <summary>
 /// Lazy singleton that holds the task tables, each keyed by the id in the first CSV column.

@@ -1,0 +1,56 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Runs the game's loads across levels: the popup mask and the shared tables that a level needs.
+/// waitingLoad counts the loads still running.
+/// </summary>
+public class AssetUpdate : SingletonBehaviour<AssetUpdate>
+{
+	public int waitingLoad;
+
+	void Awake ()
+	{
+		LoadDependencies ();
+	}
+
+	/// <summary>
+	/// Puts the popup mask in the game once; it stays across levels.
+	/// </summary>
+	public void LoadMask ()
+	{
+		if (PopupMask.instance == null) {
+			Singleton<AssetManager<GameObject>>.instance.folder = "Data";
+			Singleton<AssetManager<GameObject>>.instance.LoadAsset (this, "Prefabs/PopupMask", OnMaskLoadFinish);
+		}
+	}
+
+	private void OnMaskLoadFinish (GameObject asset, params object[] args)
+	{
+		DontDestroyOnLoad (Instantiate (asset));
+	}
+
+	/// <summary>
+	/// Loads the shared tables a level reads: the loading tips ("id,text" rows).
+	/// </summary>
+	public void LoadDependencies ()
+	{
+		if (TaskMgr.getInstance._discreteTips.Count == 0) {
+			Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
+			Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Tips", OnTipsLoadFinish);
+		}
+	}
+
+	private void OnTipsLoadFinish (TextAsset asset, params object[] args)
+	{
+		StringReader reader = new StringReader (asset.text);
+		for (string line = reader.ReadLine (); line != null; line = reader.ReadLine ()) {
+			string[] row = line.Split (new char[] { ',' }, 2);
+			int id;
+			if (row.Length == 2 && int.TryParse (row [0], out id)) {
+				TaskMgr.getInstance._discreteTips [id] = row [1];
+			}
+		}
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Tips", OnTipsLoadFinish);
+	}
+}

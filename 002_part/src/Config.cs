@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Where the game finds its levels and asset bundles.
+/// </summary>
+public class Config
+{
+	public string statePreload = "StatePreLoad";
+	public string stateFolder = "State/";
+	public string suffixUnity = ".unity3d";
+	public string assetRoot = Application.persistentDataPath + "/";
+	public string assetRootStreaming = "file://" + Application.streamingAssetsPath + "/";
+}

@@ -1,0 +1,87 @@
+// Stand-in for Unity's Resources and its asset types: text assets are read from
+// Assets/Resources/<path>.txt; other assets come from the Host's asset hook, else a blank
+// placeholder of the asked type named after the path (missing art).
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static Object Load (string path)
+		{
+			return Load (path, typeof(Object));
+		}
+
+		public static Object Load (string path, Type type)
+		{
+			string file = Path.Combine (Host.resourcesPath, path + ".txt");
+			if ((type == typeof(TextAsset) || type == typeof(Object)) && File.Exists (file)) {
+				TextAsset text = new TextAsset (File.ReadAllBytes (file));
+				text.name = Path.GetFileName (path);
+				return text;
+			}
+			Object asset = Host.AssetLoader == null ? null : Host.BuildAsset (() => Host.AssetLoader (path, type));
+			if (asset != null || type == typeof(Object) || type == typeof(TextAsset)) {
+				return asset;
+			}
+			string name = Path.GetFileName (path);
+			if (type == typeof(GameObject)) {
+				return Host.BuildAsset (() => new GameObject (name));
+			}
+			asset = (Object)Activator.CreateInstance (type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		public static void UnloadUnusedAssets ()
+		{
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		private byte[] _bytes;
+
+		public TextAsset ()
+		{
+			_bytes = new byte[0];
+		}
+
+		internal TextAsset (byte[] bytes)
+		{
+			_bytes = bytes;
+		}
+
+		public string text {
+			get { return Encoding.UTF8.GetString (_bytes); }
+		}
+
+		public byte[] bytes {
+			get { return _bytes; }
+		}
+	}
+
+	public class AssetBundle : Object
+	{
+		public void Unload (bool unloadAllLoadedObjects)
+		{
+		}
+	}
+
+	public class AudioClip : Object
+	{
+		public float length;
+	}
+
+	public class Texture : Object
+	{
+		public int width;
+		public int height;
+	}
+
+	public class Texture2D : Texture
+	{
+	}
+}
