@@ -6,6 +6,6 @@ namespace Global
 	public enum LanguageKey
 	{
 		DISCONNECT_TIP,
-		LANGUUAGE_KEY_309
+		LANGUUAGE_KEY_309,
 	}
 }

@@ -3,9 +3,10 @@ using UnityEngine;
 /// <summary>
 /// The game's start: what the editor's scene files did for the scripts. For each level name it
 /// builds the level's objects, gives the scripts the objects they reference and binds the network
-/// replies to their handlers; it also hands out the views (prefabs) the game loads.
+/// replies to their handlers; it also hands out the views (prefabs) the game loads. The levels of
+/// each part of the game are built in a file of their own (Scenes.Login.cs, ...).
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
 	/// <summary>
 	/// Builds the objects of a level. The first level of a run also gets the NetControl object,

@@ -8,5 +8,5 @@ public enum State
 	StatePreLoad,
 	StateShop,
 	StateGame,
-	StateCommunityHall
+	StateCommunityHall,
 }
