@@ -3,13 +3,16 @@ using UnityEngine;
 
 /// <summary>
 /// Loads the game's assets of type T from folder through Resources and calls back with each one;
-/// an asset stays loaded until every load of it has been unloaded.
+/// an asset stays loaded until every load of it has been unloaded. For the dance clips it also
+/// holds the girls' and boys' single and dance animations (six kinds, seven levels).
 /// </summary>
 public class AssetManager<T> : Singleton<AssetManager<T>> where T : Object
 {
 	public delegate void LoadFinish (T asset, params object[] args);
 
 	public string folder = string.Empty;
+	public AnimationClip[,] girlSingleAndDanceAnimations = new AnimationClip[6, 7];
+	public AnimationClip[,] boySingleAndDanceAnimations = new AnimationClip[6, 7];
 	private Dictionary<string, T> assets = new Dictionary<string, T> ();
 	private Dictionary<string, int> counts = new Dictionary<string, int> ();
 
@@ -28,6 +31,22 @@ public class AssetManager<T> : Singleton<AssetManager<T>> where T : Object
 		}
 		counts [key] = (counts.ContainsKey (key) ? counts [key] : 0) + 1;
 		callback (asset, args);
+	}
+
+	/// <summary>
+	/// The name an item's dance clips are added under, before their number.
+	/// </summary>
+	public string GetDecoName (int itemCode)
+	{
+		return itemCode + "_";
+	}
+
+	/// <summary>
+	/// Lets a dance clip move only the trunk and waist, over the clip of the legs.
+	/// </summary>
+	public void SetTrunkAndWaist (AnimationState state)
+	{
+		state.layer = 1;
 	}
 
 	public void Unload (string name, LoadFinish callback)

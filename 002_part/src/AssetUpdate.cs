@@ -2,12 +2,16 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Runs the game's loads across levels: the popup mask and the shared tables that a level needs.
-/// waitingLoad counts the loads still running.
+/// Runs the game's loads across levels: the popup mask, the shared tables that a level needs and
+/// the music. waitingLoad counts the loads still running; versionCode is the resources' version.
+/// The clips are the local dance motions that StateLogin.loadLocalMotion hands to the dancers.
 /// </summary>
 public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 {
 	public int waitingLoad;
+	public int versionCode = 25;
+	public AnimationClip up, uv, uaa, uab, uac, uad, uae, uaf, uag, uah, uai, uaj, uak, ual, uam, uan, uao, uap, uaq, uar, uas, uat, uau, uav, uaw, uax, uay;
+	public AnimationClip up03mtauto, up15mtauto, study01upmt, charm01upmt, upmtboyauto, up03mtboyauto, up15mtboyauto;
 
 	void Awake ()
 	{
@@ -52,5 +56,21 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 			}
 		}
 		Singleton<AssetManager<TextAsset>>.instance.Unload ("Tips", OnTipsLoadFinish);
+	}
+
+	/// <summary>
+	/// Plays the song of the music table on the source.
+	/// </summary>
+	public void LoadMusicByID (AudioSource source, int id)
+	{
+		Singleton<AssetManager<AudioClip>>.instance.folder = "Music";
+		Singleton<AssetManager<AudioClip>>.instance.LoadAsset (this, Singleton<MusicInfoManager>.instance.GetSongNameByID (id), OnMusicLoadFinish, source);
+	}
+
+	private void OnMusicLoadFinish (AudioClip asset, params object[] args)
+	{
+		AudioSource source = (AudioSource)args [0];
+		source.clip = asset;
+		source.Play ();
 	}
 }

@@ -180,6 +180,7 @@ public class ClientSocket : Singleton<ClientSocket>
 		this.canSend = true;
 		this._recieveType = RecieveType.Length;
 		this.Close ();
+		this._recieveAsyncEventArgs = null; // 旧socket未完成的接收仍占用旧的SocketAsyncEventArgs
 		this._socket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		SocketAsyncEventArgs e = new SocketAsyncEventArgs ();
 		e.RemoteEndPoint = new IPEndPoint (IPAddress.Parse (address), port);
@@ -205,6 +206,7 @@ public class ClientSocket : Singleton<ClientSocket>
 		this.canSend = true;
 		this._recieveType = RecieveType.Length;
 		this.Close ();
+		this._recieveAsyncEventArgs = null; // 旧socket未完成的接收仍占用旧的SocketAsyncEventArgs
 		this._socket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		SocketAsyncEventArgs e = new SocketAsyncEventArgs ();
 		e.RemoteEndPoint = new IPEndPoint (IPAddress.Parse (address), port);
@@ -274,6 +276,9 @@ public class ClientSocket : Singleton<ClientSocket>
 	
 	private void RecieveCompleted (object sender, SocketAsyncEventArgs e)
 	{	
+		if (sender != this._socket) { // 重连后旧socket的接收回调不再处理，否则会关闭新socket
+			return;
+		}
 		try {
 			if (e.SocketError != SocketError.Success || e.BytesTransferred == 0) {
 				if (e.BytesTransferred == 0) {

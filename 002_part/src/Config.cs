@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Where the game finds its levels and asset bundles.
+/// Where the game finds its levels and asset bundles, and which platform it is built for
+/// ("Local": no SDK sign-in).
 /// </summary>
 public class Config
 {
@@ -10,4 +11,5 @@ public class Config
 	public string suffixUnity = ".unity3d";
 	public string assetRoot = Application.persistentDataPath + "/";
 	public string assetRootStreaming = "file://" + Application.streamingAssetsPath + "/";
+	public string platformName = "Local";
 }

@@ -10,6 +10,11 @@ public class ModelLocator
 	public string LoadName = "StateLogin";
 	public int _nPreload;
 	public string DebugString = string.Empty;
+	public bool ConnectNet = true;
+	public bool isFirstInit;
+	public string openappid = string.Empty;
+	public string strIpPort = string.Empty;
+	public string refreshToken = string.Empty;
 
 	public static ModelLocator getInstance {
 		get {
@@ -18,5 +23,16 @@ public class ModelLocator
 			}
 			return instance;
 		}
+	}
+
+	/// <summary>
+	/// Forgets the session of the last login.
+	/// </summary>
+	public void Reset ()
+	{
+		isFirstInit = false;
+		openappid = string.Empty;
+		strIpPort = string.Empty;
+		refreshToken = string.Empty;
 	}
 }

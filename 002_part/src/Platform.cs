@@ -5,9 +5,18 @@ public class Platform
 {
 	public enum State
 	{
-		Inited
+		Inited,
+		Logined
 	}
 
 	public AndroidPlatform platform;
 	public State state = State.Inited;
+
+	/// <summary>
+	/// A platform without an SDK sign-in: the game's own accounts log in.
+	/// </summary>
+	public bool IsNoLoginPlatform ()
+	{
+		return platform.platformName == "Local";
+	}
 }

@@ -21,6 +21,9 @@ public static partial class Scenes
 		case "StatePreLoad":
 			BuildPreLoad ();
 			break;
+		case "StateLogin":
+			BuildLogin ();
+			break;
 		}
 	}
 

@@ -9,4 +9,8 @@ public enum State
 	StateShop,
 	StateGame,
 	StateCommunityHall,
+	NewDancer,
+	StateNewPlayer,
+	StatePlayer,
+	StateGarden,
 }

@@ -1,18 +1,45 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The local player's data and the game's shared tables (languages).
+/// The local player's data, the files the game keeps in the persistent folder (account, settings,
+/// the last server) and the game's shared tables (languages, server list, bad words).
 /// </summary>
 public class UserMgr
 {
+	/// <summary>
+	/// One server of the server list.
+	/// </summary>
+	public class PatchInfo
+	{
+		public string name;
+		public string address;
+		public int[] port;
+		public int serverID;
+	}
+
 	private static UserMgr instance;
 
 	public byte MsgCount;
 	public bool isbolt;
 	public bool isDisconnect;
 	public Dictionary<LanguageKey, string> languageReader = new Dictionary<LanguageKey, string> ();
+	public string userId = string.Empty;
+	public string UserID = string.Empty;
+	public string username = string.Empty;
+	public string Password = string.Empty;
+	public int MVersion = 2;
+	public int SVersion = 5;
+	public string serverNotice = "服务器暂时无法连接，请稍后再试";
+	public bool isMusicPlaying = true;
+	public GameObject[] nakedstate = new GameObject[5];
+	public int[] avatar = new int[20];
+	public int RecommendServer;
+	public int RecommendServer2;
+	private List<PatchInfo> patchInfos = new List<PatchInfo> ();
+	private List<string> sensitiveWords = new List<string> ();
 
 	public static UserMgr getInstance {
 		get {
@@ -41,5 +68,163 @@ public class UserMgr
 				languageReader [key] = pair [1].Replace ("\\n", "\n");
 			}
 		}
+	}
+
+	/// <summary>
+	/// Releases the language table's text; the texts read stay.
+	/// </summary>
+	public void UnloadLanguages ()
+	{
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Language", OnLanguageLoadFinish);
+	}
+
+	/// <summary>
+	/// Loads the bad-word list (Data/Sensitive, one word per line) that filterProcess masks.
+	/// </summary>
+	public void SensitiveFilterInit (MonoBehaviour behaviour)
+	{
+		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (behaviour, "Sensitive", OnSensitiveLoadFinish);
+	}
+
+	private void OnSensitiveLoadFinish (TextAsset asset, params object[] args)
+	{
+		sensitiveWords.Clear ();
+		foreach (string line in asset.text.Split ('\n')) {
+			if (line.Trim () != string.Empty) {
+				sensitiveWords.Add (line.Trim ());
+			}
+		}
+	}
+
+	public void UnloadSensitive ()
+	{
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Sensitive", OnSensitiveLoadFinish);
+	}
+
+	/// <summary>
+	/// The text with every bad word replaced by as many '*'.
+	/// </summary>
+	public string filterProcess (string text)
+	{
+		foreach (string word in sensitiveWords) {
+			text = text.Replace (word, new string ('*', word.Length));
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// Reads the saved account (UserInfo.txt: the account on the first line, the password on the second).
+	/// </summary>
+	public void ReadUserInfo ()
+	{
+		string[] lines = File.ReadAllLines (Application.persistentDataPath + "/UserInfo.txt");
+		UserID = lines.Length > 0 ? lines [0] : string.Empty;
+		Password = lines.Length > 1 ? lines [1] : string.Empty;
+	}
+
+	public void WriteUserInfo ()
+	{
+		File.WriteAllLines (Application.persistentDataPath + "/UserInfo.txt", new string[] { UserID, Password });
+	}
+
+	/// <summary>
+	/// Takes up the saved account.
+	/// </summary>
+	public void Main ()
+	{
+		ReadUserInfo ();
+	}
+
+	/// <summary>
+	/// The game settings (GameSetting.txt): whether the music plays.
+	/// </summary>
+	public void ReadGameSetting ()
+	{
+		isMusicPlaying = File.ReadAllText (Application.persistentDataPath + "/GameSetting.txt").Trim () != "music=0";
+	}
+
+	public void WriteGameSetting ()
+	{
+		File.WriteAllText (Application.persistentDataPath + "/GameSetting.txt", isMusicPlaying ? "music=1" : "music=0");
+	}
+
+	/// <summary>
+	/// Reads the server list (patchlist: servers separated by '/', each name-address-ports-serverID
+	/// with the ports separated by ','); a copy in the persistent folder overrides the game's own.
+	/// The first server is the recommended one, the second the one to move to when it is full.
+	/// </summary>
+	public void ReadPatch ()
+	{
+		string path = Application.persistentDataPath + "/patchlist";
+		string content = File.Exists (path) ? File.ReadAllText (path) : ((TextAsset)Resources.Load ("Data/patchlist", typeof(TextAsset))).text;
+		patchInfos.Clear ();
+		foreach (string entry in content.Trim ().Split ('/')) {
+			string[] fields = entry.Split ('-');
+			PatchInfo info = new PatchInfo ();
+			info.name = fields [0];
+			info.address = fields [1];
+			info.port = Array.ConvertAll (fields [2].Split (','), int.Parse);
+			info.serverID = int.Parse (fields [3]);
+			patchInfos.Add (info);
+		}
+		RecommendServer = 0;
+		RecommendServer2 = patchInfos.Count > 1 ? 1 : 0;
+	}
+
+	public PatchInfo ReadPatchInfo (int key)
+	{
+		return patchInfos [key];
+	}
+
+	/// <summary>
+	/// Remembers the server logged into (MyPatch.txt: its serverID).
+	/// </summary>
+	public void WriteMyPatch ()
+	{
+		File.WriteAllText (Application.persistentDataPath + "/MyPatch.txt", Msg.serverID.ToString ());
+	}
+
+	/// <summary>
+	/// Makes the remembered server the recommended one; forgets it when it left the server list.
+	/// </summary>
+	public void ParseMyPatch ()
+	{
+		string path = Application.persistentDataPath + "/MyPatch.txt";
+		int index = patchInfos.FindIndex (info => info.serverID.ToString () == File.ReadAllText (path).Trim ());
+		if (index < 0) {
+			File.Delete (path);
+		} else {
+			RecommendServer = index;
+		}
+	}
+
+	/// <summary>
+	/// Points the connection at the remembered server.
+	/// </summary>
+	public void ReadMyPatch ()
+	{
+		string path = Application.persistentDataPath + "/MyPatch.txt";
+		PatchInfo info = patchInfos.Find (item => item.serverID.ToString () == File.ReadAllText (path).Trim ());
+		Msg.name = info.name;
+		Msg.address = info.address;
+		Msg.port = info.port [0];
+		Msg.serverID = info.serverID;
+	}
+
+	/// <summary>
+	/// Records the game version that the downloaded package brings.
+	/// </summary>
+	public void WriteOBBFile ()
+	{
+		File.WriteAllText (Application.persistentDataPath + "/OBB.txt", MVersion + "." + SVersion);
+	}
+
+	/// <summary>
+	/// The local player's outfit before it is read from the server: nothing worn.
+	/// </summary>
+	public void ResetAvatar ()
+	{
+		Array.Clear (avatar, 0, avatar.Length);
 	}
 }

@@ -17,7 +17,7 @@ public partial class GameServer
 	{
 		public TcpClient client;
 		public NetworkStream stream;
-		public object account;
+		public Account account;
 
 		public void Send (int major, int minor, params object[] fields)
 		{
@@ -25,6 +25,11 @@ public partial class GameServer
 			foreach (object field in fields) {
 				message.Push (field);
 			}
+			Send (message);
+		}
+
+		public void Send (Message message)
+		{
 			message.PushEnd (false);
 			lock (this) {
 				try {
@@ -46,6 +51,7 @@ public partial class GameServer
 	public GameServer (int port, int httpPort)
 	{
 		On (151, delegate { });
+		ServeLogin ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -139,7 +145,9 @@ public partial class GameServer
 	void Heartbeat ()
 	{
 		while (true) {
-			Thread.Sleep ((int)(heartbeatSeconds * 1000));
+			for (float slept = 0; slept < heartbeatSeconds; slept += 0.1f) {
+				Thread.Sleep (100);
+			}
 			foreach (Session session in Sessions ()) {
 				session.Send (150, 0);
 				SendTime (session);

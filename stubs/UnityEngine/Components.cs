@@ -15,6 +15,10 @@ namespace UnityEngine
 			get { return playedAt >= 0 && clip != null && (loop || Time.time < playedAt + clip.length); }
 		}
 
+		public float time {
+			get { return isPlaying ? (clip.length > 0 ? (Time.time - playedAt) % clip.length : 0) : 0; }
+		}
+
 		public void Play ()
 		{
 			playedAt = Time.time;
@@ -57,10 +61,21 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void AddClip (AnimationClip clip, string newName)
+		public AnimationState AddClip (AnimationClip clip, string newName)
 		{
 			clips [newName] = clip;
+			AnimationState state = new AnimationState ();
+			state.name = newName;
+			state.clip = clip;
+			return state;
 		}
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public int layer;
 	}
 
 	public class AnimationClip : Object

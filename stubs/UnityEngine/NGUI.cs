@@ -17,6 +17,7 @@ public class UIWidget : MonoBehaviour
 public class UILabel : UIWidget
 {
 	private string _text = "";
+	public int param;
 
 	public string text {
 		get { return _text; }

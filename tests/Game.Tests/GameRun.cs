@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,7 @@ using Xunit;
 public static class GameRun
 {
 	static GameServer _server;
+	static GameServer _server2;
 
 	public static GameServer server {
 		get {
@@ -24,22 +26,83 @@ public static class GameRun
 		}
 	}
 
-	/// <summary>Resets the engine and loads the first level.</summary>
+	/// <summary>A second server, the second entry of the server list.</summary>
+	public static GameServer server2 {
+		get {
+			if (_server2 == null) {
+				_server2 = new GameServer (0, 0);
+				_server2.serverID = 2;
+			}
+			return _server2;
+		}
+	}
+
+	/// <summary>
+	/// A fresh game: the engine reset, the game's singletons new, the server list in the persistent
+	/// folder naming the test servers; then the first level loads.
+	/// </summary>
 	public static void Start (string level)
 	{
+		Singleton<ClientSocket>.instance.Close ();
 		Host.Reset ();
+		lock (Host.log) {
+			Host.log.Clear ();
+		}
+		foreach (Type type in typeof(Scenes).Assembly.GetTypes ()) {
+			foreach (FieldInfo field in type.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if ((field.Name == "instance" || field.Name == "_instance") && !type.ContainsGenericParameters) {
+					field.SetValue (null, null);
+				}
+			}
+			try {
+				if (!type.ContainsGenericParameters)
+					typeof(Singleton<>).MakeGenericType (type).GetField ("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
+			} catch (ArgumentException) {
+			}
+		}
+		typeof(Preload).GetField ("wwwPreload", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
+		server.full = false;
+		server.maintenance = false;
 		Host.LevelBuilder = Scenes.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Path.Combine (Path.GetTempPath (), "game-tests", Guid.NewGuid ().ToString ("N"));
+		File.WriteAllText (Path.Combine (Host.persistentDataPath, "patchlist"), "测试服-127.0.0.1-" + server.port + "-1/测试二服-127.0.0.1-" + server2.port + "-2");
 		WebRequest.DefaultWebProxy = new WebProxy ("http://127.0.0.1:" + server.httpPort);
-		Singleton<ClientSocket>.instance.Close ();
 		Host.LoadLevel (level);
+	}
+
+	/// <summary>An account with a character that has begun the new-player steps.</summary>
+	public static Account Player (string name)
+	{
+		lock (server) {
+			Account account = server.Register (name + Guid.NewGuid ().ToString ("N").Substring (0, 6), "123456");
+			account.nick = account.name;
+			account.newPlayerStep = 1;
+			account.registeredOnly = false;
+			return account;
+		}
+	}
+
+	/// <summary>Types into an input of the level.</summary>
+	public static void Type (string path, string text)
+	{
+		GameObject go = null;
+		foreach (GameObject candidate in Host.SceneObjects) {
+			if (candidate.name == path) {
+				go = candidate;
+			}
+		}
+		go.GetComponent<UIInput> ().text = text;
 	}
 
 	/// <summary>Runs frames until the condition holds, failing after a few seconds.</summary>
 	public static void Until (Func<bool> condition, string what)
 	{
-		Assert.True (Host.RunUntil (condition, 10f), "timed out waiting for " + what);
+		if (!Host.RunUntil (condition, 10f)) {
+			lock (Host.log) {
+				Assert.Fail ("timed out waiting for " + what + " in " + Application.loadedLevelName + "; log:\n" + string.Join ("\n", Host.log.GetRange (Math.Max (0, Host.log.Count - 25), Math.Min (25, Host.log.Count))));
+			}
+		}
 	}
 
 	public static T Find<T> (string path) where T : Component
