@@ -1,6 +1,7 @@
 // Stand-in for Unity's built-in components as data holders: audio source, animation, colliders,
 // renderers and cameras. Nothing is rendered or heard; a clip plays for its length in game time.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,7 +27,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Animation : Behaviour
+	public class Animation : Behaviour, IEnumerable
 	{
 		private string playing;
 		private float playedAt;
@@ -35,6 +36,7 @@ namespace UnityEngine
 		internal override void ResetState ()
 		{
 			clips = new Dictionary<string, AnimationClip> (clips);
+			states = new Dictionary<string, AnimationState> ();
 		}
 
 		public bool isPlaying {
@@ -61,11 +63,124 @@ namespace UnityEngine
 		{
 			clips [newName] = clip;
 		}
+
+		/// <summary>The default clip.</summary>
+		public AnimationClip clip;
+		private Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState> ();
+
+		public void AddClip (AnimationClip clip, string newName, int firstFrame, int lastFrame)
+		{
+			AddClip (clip, newName);
+		}
+
+		public void RemoveClip (string name)
+		{
+			clips.Remove (name);
+			states.Remove (name);
+			if (playing == name) {
+				playing = null;
+			}
+		}
+
+		public AnimationClip GetClip (string name)
+		{
+			AnimationClip found;
+			return clips.TryGetValue (name, out found) ? found : null;
+		}
+
+		public void CrossFade (string name)
+		{
+			Play (name);
+		}
+
+		public void Stop ()
+		{
+			playing = null;
+		}
+
+		/// <summary>The state of a clip by name, or null when there is no such clip.</summary>
+		public AnimationState this [string name] {
+			get {
+				AnimationClip found = GetClip (name);
+				AnimationState state;
+				if (found != null && (!states.TryGetValue (name, out state) || state.clip != found)) {
+					state = states [name] = new AnimationState ();
+					state.name = name;
+					state.clip = found;
+				}
+				return found == null ? null : states [name];
+			}
+		}
+
+		public IEnumerator GetEnumerator ()
+		{
+			foreach (string name in new List<string> (clips.Keys)) {
+				yield return this [name];
+			}
+		}
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public float speed = 1f;
+		public WrapMode wrapMode;
+
+		public float length {
+			get { return clip.length; }
+		}
+	}
+
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1
+	}
+
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe (float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	/// <summary>A curve through its keys, straight between them and flat beyond the ends.</summary>
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+
+		public AnimationCurve (params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
+		public float Evaluate (float time)
+		{
+			if (keys.Length == 0) {
+				return 0;
+			}
+			for (int i = 0; i < keys.Length; i++) {
+				if (time < keys [i].time) {
+					if (i == 0) {
+						return keys [0].value;
+					}
+					Keyframe a = keys [i - 1], b = keys [i];
+					return Mathf.Lerp (a.value, b.value, (time - a.time) / (b.time - a.time));
+				}
+			}
+			return keys [keys.Length - 1].value;
+		}
 	}
 
 	public class Collider : Component
@@ -80,10 +195,52 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
+		private Material[] _materials = new Material[0];
+		private bool instanced;
+
+		public Material[] sharedMaterials {
+			get { return _materials; }
+			set {
+				_materials = value;
+				instanced = false;
+			}
+		}
+
+		/// <summary>This renderer's own copies of its materials, made on the first read and named "... (Instance)".</summary>
+		public Material[] materials {
+			get {
+				if (!instanced) {
+					instanced = true;
+					_materials = Array.ConvertAll (_materials, shared => {
+						Material copy = new Material (shared);
+						copy.name = shared.name + " (Instance)";
+						return copy;
+					});
+				}
+				return _materials;
+			}
+			set {
+				_materials = value;
+				instanced = true;
+			}
+		}
 	}
 
 	public class Camera : Behaviour
 	{
+		public float fieldOfView = 60f;
+
+		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		public static Camera mainCamera {
+			get {
+				foreach (GameObject go in GameObject.FindGameObjectsWithTag ("MainCamera")) {
+					if (go.camera != null && go.camera.enabled) {
+						return go.camera;
+					}
+				}
+				return null;
+			}
+		}
 	}
 
 	public static class Screen

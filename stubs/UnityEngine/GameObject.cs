@@ -280,6 +280,17 @@ namespace UnityEngine
 			}
 			return found.ToArray ();
 		}
+
+		public Component[] GetComponentsInChildren (Type type)
+		{
+			return Array.FindAll (GetComponentsInChildren<Component> (), type.IsInstanceOfType);
+		}
+
+		public Component GetComponentInChildren (Type type)
+		{
+			Component[] all = GetComponentsInChildren (type);
+			return all.Length > 0 ? all [0] : null;
+		}
 	}
 
 	public enum SendMessageOptions

@@ -68,6 +68,19 @@ namespace UnityEngine
 		public void Unload (bool unloadAllLoadedObjects)
 		{
 		}
+
+		/// <summary>A blank bundle holds nothing: the request is done with no asset.</summary>
+		public AssetBundleRequest LoadAsync (string name, Type type)
+		{
+			AssetBundleRequest request = new AssetBundleRequest ();
+			request.done = true;
+			return request;
+		}
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset;
 	}
 
 	public class AudioClip : Object

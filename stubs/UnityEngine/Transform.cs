@@ -134,5 +134,10 @@ namespace UnityEngine
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler (value); }
 		}
+
+		public int GetChildCount ()
+		{
+			return children.Count;
+		}
 	}
 }
