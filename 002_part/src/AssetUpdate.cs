@@ -31,7 +31,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	}
 
 	/// <summary>
-	/// Loads the shared tables a level reads: the loading tips ("id,text" rows).
+	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items and the
+	/// avatars.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -39,6 +40,21 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 			Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
 			Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Tips", OnTipsLoadFinish);
 		}
+		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
+	}
+
+	private void OnItemLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<ItemInformationManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Item", OnItemLoadFinish);
+	}
+
+	private void OnAvatarLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<AvatarInformationManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Avatar", OnAvatarLoadFinish);
 	}
 
 	private void OnTipsLoadFinish (TextAsset asset, params object[] args)

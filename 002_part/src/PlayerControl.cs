@@ -16,7 +16,7 @@ public class PlayerControl : MonoBehaviour
     private byte bySex;
 
     public GameObject player;
-    private int[] CoatWhole = new int[] { 100006, 100021, 100031, 100034, 100041, 100052, 100055, 100070, 100071 };
+    public static int[] CoatWhole = new int[] { 100006, 100021, 100031, 100034, 100041, 100052, 100055, 100070, 100071 };
     private bool isPlayingAnim;
     private int nVIPNew;
     private GameObject FootEffect;

@@ -37,6 +37,18 @@ public static partial class Scenes
 			mask.AddComponent<UIAnchor> ();
 			mask.AddComponent<PopupMask> ();
 			return mask;
+		case "Data/Prefabs/DancerMale":
+			return BuildDancer ("DancerMale");
+		case "Data/Prefabs/DancerFemale":
+			return BuildDancer ("DancerFemale");
+		case "EffectPrefab/vip_round":
+			return BuildVipRound ();
+		case string item when item.StartsWith ("Avatar/"):
+			return BuildItem (item);
+		case string effect when effect.StartsWith ("EffectPrefab/composite/"):
+			return BuildEffect (effect);
+		case string clip when clip.StartsWith ("Motion/"):
+			return BuildClip (clip);
 		}
 		return null;
 	}

@@ -9,4 +9,8 @@ public enum State
 	StateShop,
 	StateGame,
 	StateCommunityHall,
+	StateLobby,
+	StateRoom,
+	StateMarry,
+	StateTalent,
 }

@@ -42,4 +42,64 @@ public class UserMgr
 			}
 		}
 	}
+	private int[] avatar = new int[20];
+	private int[] avatarEft = new int[20];
+
+	/// <summary>
+	/// The items the player wears, by slot.
+	/// </summary>
+	public int[] GetAvatarPart ()
+	{
+		return avatar;
+	}
+
+	public int GetAvatar (int part)
+	{
+		return avatar [part];
+	}
+
+	public void SetAvatar (int part, int itemCode)
+	{
+		avatar [part] = itemCode;
+	}
+
+	public void SetAvatarEft (int part, int quality)
+	{
+		avatarEft [part] = quality;
+	}
+
+	/// <summary>
+	/// A whole-body coat leaves no room for pants.
+	/// </summary>
+	public bool IsWholeCoat (int itemCode)
+	{
+		return Array.IndexOf (PlayerControl.CoatWhole, itemCode) != -1;
+	}
+
+	/// <summary>
+	/// Heels are women's shoes (the slot of shoes, 4, in a woman's small type).
+	/// </summary>
+	public bool IsHighHeel (int itemCode)
+	{
+		return SmallType (itemCode) == AvatarPart.MaxPerPart + 4;
+	}
+
+	/// <summary>
+	/// Wings lift their wearer: a man's or a woman's wing.
+	/// </summary>
+	public bool IsFlyWingMale (int itemCode)
+	{
+		return SmallType (itemCode) == (int)PlayerPart.Wing;
+	}
+
+	public bool IsFlyWingFemale (int itemCode)
+	{
+		return SmallType (itemCode) == AvatarPart.MaxPerPart + (int)PlayerPart.Wing;
+	}
+
+	private int SmallType (int itemCode)
+	{
+		ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance [itemCode];
+		return item == null ? -1 : item.smallType;
+	}
 }

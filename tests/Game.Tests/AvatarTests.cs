@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AvatarTests
+{
+	/// <summary>A dancer's holder as the dancer screens have it, with the shared tables loaded.</summary>
+	static PlayerControl Holder ()
+	{
+		GameRun.Start ("StateLobby");
+		ModelLocator.getInstance.CurState = State.StateLobby;
+		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
+		PlayerControl control = new GameObject ("PlayerControl").AddComponent<PlayerControl> ();
+		control.malePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerMale", typeof(GameObject));
+		control.femalePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerFemale", typeof(GameObject));
+		return control;
+	}
+
+	/// <summary>A field named name wearing the given slot, item pairs.</summary>
+	static PlayerField Field (string name, params int[] slotItems)
+	{
+		PlayerField field = new PlayerField ();
+		field.PlayerName = name;
+		for (int i = 0; i < slotItems.Length; i += 2) {
+			field.parts [slotItems [i]] = slotItems [i + 1];
+		}
+		return field;
+	}
+
+	static void Dress (PlayerControl control, byte sex, int vip, PlayerField field)
+	{
+		control.SendMessage ("SetSex", sex);
+		control.SendMessage ("SetVIPNewLevel", vip);
+		control.SendMessage ("Create", field);
+		Host.RunFrames (3);
+	}
+
+	/// <summary>The items of the combined outfit, in slot order.</summary>
+	static string[] Outfit (GameObject dancer)
+	{
+		return dancer.GetComponent<SkinnedMeshRenderer> ().materials.Select (m => m.name.Replace (" (Instance)", "")).ToArray ();
+	}
+
+	static int Worn (GameObject dancer, int slot)
+	{
+		return dancer.transform.Find (((PlayerPart)slot).ToString ()).GetComponent<AttachmentField> ().itemCode;
+	}
+
+	static bool Clones ()
+	{
+		return Host.SceneObjects.Any (go => go.name.EndsWith ("(Clone)") && go.transform.parent == null);
+	}
+
+	[Fact]
+	public void CreateDressesTheDancerAndRedressesIt ()
+	{
+		PlayerControl control = Holder ();
+		BackpackManager.instance.items [10601] = new BackpackManager.BackpackInformation { quality = 2 };
+		PlayerField field = Field ("1", 0, 10001, 2, 10201, 3, 10301, 5, 10502, 6, 10601);
+		field.partsEft [2] = 1;
+		Dress (control, 1, 0, field);
+		GameObject dancer = control.player;
+		Assert.Equal ("1", dancer.name);
+		Assert.Equal (new[] { "10003", "10201", "10301", "10502", "10603" }, Outfit (dancer));
+		Assert.Equal (new[] { 10003, 10201, 10603 }, new[] { Worn (dancer, 0), Worn (dancer, 2), Worn (dancer, 6) });
+		Assert.NotNull (dancer.transform.Find ("Bip01/Bip01 Head/glow_Bip01 Head"));
+		Assert.Equal ("m_flystay", dancer.animation.clip.name);
+		Assert.Null (GameObject.Find ("mesh(Clone)"));
+		Assert.False (Clones ());
+
+		Dress (control, 1, 0, Field ("1", 2, 100006, 4, 10401));
+		Assert.Same (dancer, control.player);
+		Assert.Equal (new[] { "100006", "10401" }, Outfit (dancer));
+		Assert.Null (dancer.transform.Find ("Bip01/Bip01 Head/glow_Bip01 Head"));
+		Assert.False (Clones ());
+		Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
+	}
+
+	[Fact]
+	public void VipLevelPutsTheRoundUnderTheDancersFeet ()
+	{
+		PlayerControl control = Holder ();
+		Dress (control, 1, 3, Field ("2", 2, 10201));
+		Dress (control, 1, 3, Field ("2", 2, 10201));
+		GameObject dancer = control.player;
+		Transform round = dancer.transform.Find ("vip_round(Clone)");
+		Assert.Single (dancer.GetComponentsInChildren<Transform> (), t => t.name == "vip_round(Clone)");
+		Assert.Equal ("vip3", round.GetChild (0).renderer.materials [0].GetTexture ("_MainTex").name);
+		dancer.transform.position = new Vector3 (1, 2, 3);
+		Host.Frame ();
+		Transform feet = dancer.transform.Find ("Bip01/Bip01 Footsteps");
+		Assert.Equal (new Vector3 (feet.position.x, 2.1f, feet.position.z), round.position);
+	}
+
+	class Profile : MonoBehaviour
+	{
+		public List<string> calls = new List<string> ();
+
+		void OpenUserInfoDialog (GameObject go)
+		{
+			calls.Add ("open " + go.name);
+		}
+
+		void BanPlayer (GameObject go)
+		{
+			calls.Add ("ban " + go.name);
+		}
+	}
+
+	[Fact]
+	public void OneTapOpensTheProfileTwoBan ()
+	{
+		PlayerControl control = Holder ();
+		Profile profile = new GameObject ("UI Root (2D)").AddComponent<Profile> ();
+		Dress (control, 0, 0, Field ("4", 2, 10201));
+		control.SendMessage ("PlayerClick", control.player);
+		Host.Wait (0.2f);
+		Assert.Empty (profile.calls);
+		Host.Wait (0.15f);
+		Assert.Equal (new[] { "open 4" }, profile.calls);
+		control.SendMessage ("PlayerClick", control.player);
+		Host.Frame ();
+		control.SendMessage ("BanPlayer", control.player);
+		Host.Wait (0.5f);
+		Assert.Equal (new[] { "open 4", "ban 4" }, profile.calls);
+	}
+
+	[Fact]
+	public void BonesAreListedAndStageLightsSwingWithinBounds ()
+	{
+		PlayerControl control = Holder ();
+		Dress (control, 1, 0, Field ("5"));
+		Assert.Equal (new[] { "Bip01", "Bip01 Head", "Bip01 Footsteps" }, control.player.GetComponent<AllBones> ().bones.Select (b => b.name));
+		Camera camera = new GameObject ("Main Camera").AddComponent<Camera> ();
+		camera.tag = "MainCamera";
+		Rotlight stage = new GameObject ("Stage").AddComponent<Rotlight> ();
+		stage.animMat = new Material (Shader.Find ("Particles/Additive"));
+		stage.animMat.name = "beam";
+		stage.animMat.SetColor ("_TintColor", new Color (1, 0.5f, 0, 1));
+		stage.animCur = new AnimationCurve (new Keyframe (0, 0), new Keyframe (Time.time + 1, 0.8f));
+		stage.lights = new Transform[2];
+		float[] start = { 0, 40 };
+		for (int i = 0; i < 2; i++) {
+			Renderer light = new GameObject ("Light" + i).AddComponent<Renderer> ();
+			light.transform.parent = stage.transform;
+			light.transform.localEulerAngles = new Vector3 (start [i], 0, 0);
+			light.sharedMaterials = new[] { stage.animMat };
+			stage.lights [i] = light.transform;
+		}
+		Host.Wait (3f);
+		Assert.Equal (65, camera.fieldOfView);
+		float[] swing = stage.lights.Select ((t, i) => (t.localEulerAngles.x - start [i] + 540) % 360 - 180).ToArray ();
+		Assert.All (swing, angle => Assert.InRange (angle, -30, 30));
+		Assert.Contains (swing, angle => Math.Abs (angle) > 0.5f);
+		Color tint = stage.lights [0].renderer.materials [0].GetColor ("_TintColor");
+		Assert.Equal (new[] { 1, 0.5f, 0, 0.8f }, new[] { tint.r, tint.g, tint.b, tint.a });
+	}
+}
