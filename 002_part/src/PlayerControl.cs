@@ -88,6 +88,7 @@ public class PlayerControl : MonoBehaviour
             if (!player)
             {
                 player = Instantiate(src) as GameObject;
+                player.transform.parent = transform;
             }
 
             ((Object)player).name = playerField.PlayerName;
@@ -288,7 +289,7 @@ public class PlayerControl : MonoBehaviour
             yield break;
         }
 
-        if (vipMotion.IndexOf("VIP_") == -1)
+        if (animation.IndexOf("VIP_") == -1)
         {
             player.animation.CrossFade(animation);
             player.animation[animation].wrapMode = WrapMode.Once;
@@ -317,8 +318,6 @@ public class PlayerControl : MonoBehaviour
                 StartCoroutine(hideOthers());
                 StartCoroutine(showOthers(player.animation[vipMotion].length));
 
-                // vipMotion is only cleared when the clip existed, so a missing VIP clip keeps
-                // every later request on the VIP branch.
                 vipMotion = string.Empty;
             }
 

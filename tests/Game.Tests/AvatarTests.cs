@@ -94,6 +94,50 @@ public class AvatarTests
 		Assert.Equal (new Vector3 (feet.position.x, 2.1f, feet.position.z), round.position);
 	}
 
+	static AnimationClip Clip (string name)
+	{
+		AnimationClip clip = new AnimationClip ();
+		clip.name = name;
+		clip.length = 1f;
+		return clip;
+	}
+
+	static string Play (PlayerControl control, object clip)
+	{
+		control.SendMessage ("IsPlayingAnim");
+		control.SendMessage ("AnimationCrossFade", clip);
+		Host.Frame ();
+		return control.motionName;
+	}
+
+	[Fact]
+	public void MotionsPlayByIdByNameAndTheVipClipBySex ()
+	{
+		PlayerControl control = Holder ();
+		Dress (control, 1, 0, Field ("3", 2, 10201));
+		MotionMgr.getInstance.loadDaijiMaleMotionFromResources (control, "man_daiji");
+		for (int i = 0; i < 6; i++) {
+			control.SendMessage ("LoadPlayerOneMotion", MotionMgr.getInstance.GetMaleMotion (i));
+		}
+		control.LoadPlayerOneMotion (Clip ("VIP_man"));
+		control.LoadPlayerOneMotion (Clip ("VIP_woman"));
+		Assert.NotNull (control.player.animation.GetClip ("VIP_man"));
+		Assert.Equal ("man_daiji_03", Play (control, 3));
+		Assert.True (control.player.animation.IsPlaying ("man_daiji_03"));
+		control.SendMessage ("IsPlayingAnim");
+		Host.Wait (2.1f);
+		control.SendMessage ("AnimationCrossFade", "man_daiji_01");
+		Host.Frame ();
+		Assert.Equal ("man_daiji_03", control.motionName);
+		Assert.Equal ("man_daiji_01", Play (control, "man_daiji_01"));
+		Host.Wait (2.1f);
+		Assert.Equal ("VIP_man", Play (control, "VIP_woman"));
+		Host.Wait (1.1f);
+		Assert.Equal ("VIP_man", Play (control, "VIP_missing"));
+		Assert.Equal ("man_daiji_02", Play (control, 2));
+		Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
+	}
+
 	class Profile : MonoBehaviour
 	{
 		public List<string> calls = new List<string> ();
