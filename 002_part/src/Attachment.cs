@@ -136,7 +136,7 @@ public class Attachment : MonoBehaviour
             yield break;
         }
         attachmentField.itemCode = null != childField ? childField.itemCode : attachmentField.itemCode;
-        GameObject attachment = Instantiate(childField.gameObject) as GameObject;
+        GameObject attachment = Instantiate(null != childField ? childField.gameObject : prefab) as GameObject;
 
         attachment.transform.parent = transform;
         attachment.transform.localScale = Vector3.one;

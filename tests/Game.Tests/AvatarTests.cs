@@ -201,4 +201,16 @@ public class AvatarTests
 		Color tint = stage.lights [0].renderer.materials [0].GetColor ("_TintColor");
 		Assert.Equal (new[] { 1, 0.5f, 0, 0.8f }, new[] { tint.r, tint.g, tint.b, tint.a });
 	}
+
+	[Fact]
+	public void AnItemWithoutItsSlotMarkDoesNotStopTheDancer ()
+	{
+		PlayerControl control = Holder ();
+		Dress (control, 1, 0, Field ("6", 2, 10201, 7, 99999));
+		Assert.Equal (new[] { "10201" }, Outfit (control.player));
+		Dress (control, 1, 0, Field ("6", 3, 10301));
+		Assert.Equal (new[] { "10301" }, Outfit (control.player));
+		Assert.False (Clones ());
+		Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
+	}
 }
