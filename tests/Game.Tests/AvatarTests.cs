@@ -12,6 +12,7 @@ public class AvatarTests
 		GameRun.Start ("StateLobby");
 		ModelLocator.getInstance.CurState = State.StateLobby;
 		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
+		BackpackManager.instance.items.Clear ();
 		PlayerControl control = new GameObject ("PlayerControl").AddComponent<PlayerControl> ();
 		control.malePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerMale", typeof(GameObject));
 		control.femalePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerFemale", typeof(GameObject));
@@ -212,5 +213,37 @@ public class AvatarTests
 		Assert.Equal (new[] { "10301" }, Outfit (control.player));
 		Assert.False (Clones ());
 		Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
+	}
+
+	[Fact]
+	public void OutfitAvatarsGoByPriorityAndTheWingByItsQuality ()
+	{
+		PlayerControl control = Holder ();
+		AvatarInformationManager avatars = AvatarInformationManager.instance;
+		Assert.Equal ("man_kuwu", avatars.GetMotionName (new[] { 10202, 10502, 10604 }));
+		Assert.Equal (100021, avatars.DoubleMotionAvatar (new[] { 10202, 100021 }).itemCode);
+		Assert.Null (avatars.DoubleMotionAvatar (new[] { 10202, 10502 }));
+		Assert.True (avatars.isDoubleMotion ("couple_a_w_02"));
+		Assert.False (avatars.isDoubleMotion ("man_kuwu_02"));
+		Assert.Equal (10001, avatars [10202].ChangeAvatar (new[] { 10001 }, true) [0]);
+		Assert.True (UserMgr.getInstance.IsWholeCoat (100021));
+		Assert.False (UserMgr.getInstance.IsWholeCoat (10201));
+		PlayerField field = Field ("7", 0, 10001, 2, 10202, 5, 10502, 6, 10601);
+		field.partsEft [6] = 1;
+		Dress (control, 1, 0, field);
+		Assert.Equal (new[] { 10002, 10602 }, new[] { Worn (control.player, 0), Worn (control.player, 6) });
+	}
+
+	[Fact]
+	public void WingsSetTheDancersIdle ()
+	{
+		PlayerControl control = Holder ();
+		Dress (control, 0, 0, Field ("8", 6, 110601));
+		Assert.Equal ("w_flystay", control.motionName);
+		Dress (control, 0, 0, Field ("8", 2, 10201));
+		Assert.Null (control.player.animation.GetClip ("w_flystay"));
+		Assert.False (control.player.animation.isPlaying);
+		Dress (control, 0, 0, Field ("8", 6, 10604));
+		Assert.Equal ("m_liuguang", control.motionName);
 	}
 }
