@@ -128,10 +128,36 @@ public static class Program
 				screen.AppendLine ("  " + PathOf (go) + " [" + input.text + "]");
 			} else if (label != null && label.text != "") {
 				screen.AppendLine ("  " + PathOf (go) + ": " + label.text);
+			} else if (go.GetComponent<Character> () != null) {
+				screen.AppendLine ("  dancer " + PathOf (go) + Dancer (go));
 			} else if (go.name.StartsWith ("Panel") || go.name.StartsWith ("State")) {
 				screen.AppendLine ("  " + PathOf (go));
 			}
 		}
 		return screen.ToString ();
+	}
+
+	/// <summary>A dancer's worn items by slot (those in its combined outfit), its clip and its effects.</summary>
+	static string Dancer (GameObject dancer)
+	{
+		StringBuilder line = new StringBuilder (":");
+		string outfit = "";
+		foreach (Material material in dancer.GetComponent<SkinnedMeshRenderer> ().materials) {
+			outfit += " " + material.name.Replace (" (Instance)", "") + " ";
+		}
+		foreach (Attachment slot in dancer.GetComponentsInChildren<Attachment> ()) {
+			if (outfit.Contains (" " + slot.attachmentField.itemCode + " ")) {
+				line.Append (" " + slot.attachmentField.GetPoint () + "=" + slot.attachmentField.itemCode);
+			}
+		}
+		line.Append ("; clip " + (dancer.animation.clip == null ? "none" : dancer.animation.clip.name) + (dancer.animation.isPlaying ? " (playing)" : ""));
+		Transform[] bones = dancer.GetComponent<AllBones> ().bones;
+		foreach (Transform t in dancer.GetComponentsInChildren<Transform> ()) {
+			bool carried = t.parent == dancer.transform || Array.IndexOf (bones, t.parent) >= 0;
+			if (carried && Array.IndexOf (bones, t) < 0 && t.GetComponent<Attachment> () == null) {
+				line.Append ("; effect " + t.name + " on " + t.parent.name);
+			}
+		}
+		return line.ToString ();
 	}
 }
