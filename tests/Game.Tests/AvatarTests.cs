@@ -13,6 +13,9 @@ public class AvatarTests
 		ModelLocator.getInstance.CurState = State.StateLobby;
 		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
 		BackpackManager.instance.items.Clear ();
+		lock (Host.log) {
+			Host.log.Clear ();
+		}
 		PlayerControl control = new GameObject ("PlayerControl").AddComponent<PlayerControl> ();
 		control.malePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerMale", typeof(GameObject));
 		control.femalePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerFemale", typeof(GameObject));
