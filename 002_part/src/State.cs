@@ -13,4 +13,8 @@ public enum State
 	StateNewPlayer,
 	StatePlayer,
 	StateGarden,
+	StateLobby,
+	StateRoom,
+	StateMarry,
+	StateTalent,
 }
