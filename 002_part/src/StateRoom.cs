@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Module.Log;
 using UnityEngine;
 
 public partial class StateRoom : EventBehaviour {

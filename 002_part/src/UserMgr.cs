@@ -36,6 +36,7 @@ public class UserMgr
 	public bool isMusicPlaying = true;
 	public GameObject[] nakedstate = new GameObject[5];
 	private int[] avatar = new int[20];
+	public byte bySendColor;
 	public int RecommendServer;
 	public int RecommendServer2;
 	private List<PatchInfo> patchInfos = new List<PatchInfo> ();
