@@ -220,6 +220,10 @@ public class ClientSocket : Singleton<ClientSocket>
 	
 	private void ConnectCompleted (object sender, SocketAsyncEventArgs e)
 	{
+		if (sender != this._socket) { // 重连后旧socket的连接回调不再处理，否则会在新socket上接收
+			((Socket) sender).Close ();
+			return;
+		}
 		try {
 			debug = e.SocketError.ToString ();
 			
@@ -239,6 +243,10 @@ public class ClientSocket : Singleton<ClientSocket>
 
 	private void ConnectCompletedUntilSuccess (object sender, SocketAsyncEventArgs e)
 	{
+		if (sender != this._socket) { // 重连后旧socket的连接回调不再处理，否则会在新socket上接收
+			((Socket) sender).Close ();
+			return;
+		}
 		try {
 			debug = e.SocketError.ToString ();
 			
@@ -277,6 +285,7 @@ public class ClientSocket : Singleton<ClientSocket>
 	private void RecieveCompleted (object sender, SocketAsyncEventArgs e)
 	{	
 		if (sender != this._socket) { // 重连后旧socket的接收回调不再处理，否则会关闭新socket
+			((Socket) sender).Close ();
 			return;
 		}
 		try {
@@ -286,7 +295,7 @@ public class ClientSocket : Singleton<ClientSocket>
 				}
 				
 				Singleton<LogManager>.instance.DebugLogError (e.SocketError);
-				this.Close ();
+				((Socket) sender).Close (); // 只关闭出错的socket，此时可能已重连
 				Singleton<LogManager>.instance.DebugLog("disconnected");
 				
 				return;

@@ -83,6 +83,16 @@ public static class GameRun
 		}
 	}
 
+	/// <summary>The server's session of the game's current connection, null while there is none.</summary>
+	public static GameServer.Session Session ()
+	{
+		System.Net.Sockets.Socket socket = (System.Net.Sockets.Socket) typeof(ClientSocket).GetField ("_socket", BindingFlags.Instance | BindingFlags.NonPublic).GetValue (Singleton<ClientSocket>.instance);
+		if (socket == null || !socket.Connected) {
+			return null;
+		}
+		return Array.Find (server.Sessions (), s => s.client.Client.RemoteEndPoint.Equals (socket.LocalEndPoint));
+	}
+
 	/// <summary>Types into an input of the level.</summary>
 	public static void Type (string path, string text)
 	{

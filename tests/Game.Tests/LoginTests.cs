@@ -100,8 +100,8 @@ public class LoginTests
 		Enter ();
 		login.SendMessage ("ConnectNet");
 		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
-		GameRun.Until (() => GameRun.server.Sessions ().Length > 0 && Singleton<ClientSocket>.instance.IsConnected (), "the connection");
-		GameServer.Session session = GameRun.server.Sessions () [GameRun.server.Sessions ().Length - 1];
+		GameRun.Until (() => GameRun.Session () != null, "the connection");
+		GameServer.Session session = GameRun.Session ();
 		session.Send (600, 7, 2);
 		GameRun.Until (() => GameRun.Prompts ().Length == 1, "the prompt");
 		Assert.Equal (Text (LanguageKey.LANGUUAGE_KEY_184), GameRun.Prompts () [0]);
@@ -209,11 +209,9 @@ public class LoginTests
 	{
 		Enter ();
 		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
-		GameRun.Until (() => Singleton<ClientSocket>.instance.IsConnected (), "the connection");
+		GameRun.Until (() => GameRun.Session () != null, "the connection");
 		ModelLocator.getInstance.CurState = State.StateCommunityHall;
-		foreach (GameServer.Session session in GameRun.server.Sessions ()) {
-			session.client.Close ();
-		}
+		GameRun.Session ().client.Close ();
 		GameRun.Until (() => NoticeDlg.instance.actived, "the disconnect notice");
 		Assert.Equal ("sorry，网络连接已断开，请重新连接吧", NoticeDlg.instance.text.text);
 		NoticeDlg.instance.SendMessage ("OnOK");

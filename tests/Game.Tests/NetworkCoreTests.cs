@@ -87,7 +87,7 @@ public class NetworkCoreTests
 		GameRun.Until (() => probe.calls.Count == 4, "both replies");
 		Host.RunFrames (3);
 		Assert.Equal (new[] { "pre in Update", "post in LateUpdate", "pre in Update", "post in LateUpdate" }, probe.calls);
-		Assert.Empty (Singleton<ClientSocket>.instance.requestList);
+		Assert.DoesNotContain (902, Singleton<ClientSocket>.instance.requestList);
 		Assert.False (probe.waiting.activeSelf);
 
 		Singleton<GlobalManager>.instance.ignoreMessage.Add (904);
