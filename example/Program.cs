@@ -55,7 +55,8 @@ public static class Program
 		case "send":
 			string[] message = (argument ?? "").Split (new char[] { ' ' }, 2);
 			if (message.Length > 1) {
-				target.SendMessage (message [0], message [1]);
+				GameObject button = Find (message [1]); // a button sends itself
+				target.SendMessage (message [0], button != null ? (object)button : message [1]);
 			} else {
 				target.SendMessage (message [0]);
 			}

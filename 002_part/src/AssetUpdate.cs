@@ -83,6 +83,16 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<AudioClip>>.instance.LoadAsset (this, Singleton<MusicInfoManager>.instance.GetSongNameByID (id), OnMusicLoadFinish, source);
 	}
 
+	/// <summary>
+	/// Plays the song file of the Music folder on the source.
+	/// </summary>
+	public void LoadMusic (AudioSource source, string name, bool loop)
+	{
+		source.loop = loop;
+		Singleton<AssetManager<AudioClip>>.instance.folder = "Music";
+		Singleton<AssetManager<AudioClip>>.instance.LoadAsset (this, name, OnMusicLoadFinish, source);
+	}
+
 	private void OnMusicLoadFinish (AudioClip asset, params object[] args)
 	{
 		AudioSource source = (AudioSource)args [0];

@@ -35,4 +35,17 @@ public class ModelLocator
 		strIpPort = string.Empty;
 		refreshToken = string.Empty;
 	}
+
+	/// <summary>
+	/// The name of the men's idle clip index (0 to 5), as the creation screen loads them.
+	/// </summary>
+	public string GetMaleMotion (int index)
+	{
+		return "man_daiji_" + index.ToString ().PadLeft (2, '0');
+	}
+
+	public string GetFemaleMotion (int index)
+	{
+		return "woman_daiji_" + index.ToString ().PadLeft (2, '0');
+	}
 }

@@ -43,6 +43,11 @@ public class NoticeDlg : MonoBehaviour
 		showDlgState (state);
 	}
 
+	public void ShowNoticeDialog (LanguageKey key, NoticeDlgState state)
+	{
+		ShowNoticeDialog (UserMgr.getInstance.languageReader [key], state);
+	}
+
 	void SetFunctionName (string name)
 	{
 		functionName = name;

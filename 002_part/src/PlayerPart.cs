@@ -1,6 +1,5 @@
 /// <summary>
-/// The dancer's slots by name, as indices of PlayerField.parts; the dancer's part children are
-/// named after them.
+/// The dancer's slots by name, as indices of PlayerField.parts.
 /// </summary>
 public enum PlayerPart
 {

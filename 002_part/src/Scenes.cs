@@ -24,6 +24,12 @@ public static partial class Scenes
 		case "StateLogin":
 			BuildLogin ();
 			break;
+		case "StateNewPlayer":
+			BuildNewPlayer ();
+			break;
+		case "StatePlayer":
+			BuildPlayer ();
+			break;
 		}
 	}
 

@@ -30,9 +30,56 @@ public class UIInput : MonoBehaviour
 	public string text = "";
 }
 
+/// <summary>
+/// A checkbox: turning it on or off tells its receiver (functionName with the state); checked
+/// before its Start, it tells it at Start. Checkboxes under one radioButtonRoot are a group.
+/// </summary>
 public class UICheckbox : MonoBehaviour
 {
-	public bool isChecked;
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
+	public Transform radioButtonRoot;
+	private bool mChecked;
+	private bool mStarted;
+
+	public bool isChecked {
+		get { return mChecked; }
+		set {
+			if (mChecked != value) {
+				mChecked = value;
+				if (mStarted) {
+					Notify ();
+				}
+			}
+		}
+	}
+
+	void Start ()
+	{
+		mStarted = true;
+		if (mChecked) {
+			Notify ();
+		}
+	}
+
+	void Notify ()
+	{
+		if (mChecked && radioButtonRoot != null) {
+			foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox> (true)) {
+				if (other != this) {
+					other.isChecked = false;
+				}
+			}
+		}
+		if (eventReceiver != null && !string.IsNullOrEmpty (functionName)) {
+			eventReceiver.SendMessage (functionName, mChecked);
+		}
+	}
+}
+
+public class UIButton : MonoBehaviour
+{
+	public bool isEnabled = true;
 }
 
 public class UISprite : UIWidget
