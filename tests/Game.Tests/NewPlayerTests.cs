@@ -96,7 +96,7 @@ public class NewPlayerTests
 		GameObject button = GameObject.Find ("ButtonAddFriends");
 		newPlayer.SendMessage ("AddFriends", button);
 		Assert.False (button.GetComponent<UIButton> ().isEnabled);
-		GameRun.Until (() => GameRun.Session ().account.friends.Count == 4, "the friends");
+		GameRun.Until (() => GameRun.Session ().account.friends.Count == 4 && GameRun.Prompts ().Length > 0, "the friends");
 		Host.Wait (0.3f);
 		Assert.Equal (new[] { Text (LanguageKey.STATE_NEW_PLAYER_GW_FRIENDADD_ACK_TIP1) }, GameRun.Prompts ());
 		newPlayer.SendMessage ("AddFriends", button);
