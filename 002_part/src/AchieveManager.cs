@@ -275,10 +275,8 @@ public class AchieveManager : CollectionSingleton<AchieveManager, AchieveManager
 	public List<Int32> sixCollections {
 		get {
 			List<Int32> result = new List<Int32>(collections);
-			// Pads with 0 up to exactly six entries. The loop ends only when the count reaches 6,
-			// so more than six collections would make it run without end. This throws when
-			// collections is null.
-			for(Int32 i = result.Count; i != 0x06; i++) { result.Add(0x00); }
+			// Pads with 0 up to six entries. This throws when collections is null.
+			for(Int32 i = result.Count; i < 0x06; i++) { result.Add(0x00); } // 多于六个时不再补零，以免死循环
 			return result;
 		}
 	}

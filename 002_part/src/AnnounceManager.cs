@@ -115,7 +115,6 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
 					_AnnounceInfo.Add(item.Key, item.Value);
 				}
 			
-				// This throws when no row is visible, since the loader reads slot 0 at once.
 				StateUpdate.instance.StartCoroutine(loadBundleAnnouncePic());
 		}
 	}	
@@ -138,6 +137,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
         string url = null;
         string path = null;
         bool isInterNet = false;
+        if (_curLoadPicIndex >= _AnnounceInfo.Count) { isLoadFinish = true; yield break; } // 没有可显示的公告时不读槽位0
         if (!System.IO.Directory.Exists(UnityEngine.Application.persistentDataPath + "/AnnounceUnity")) {
 			System.IO.Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/AnnounceUnity");
 		}

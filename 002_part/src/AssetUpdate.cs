@@ -35,8 +35,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	}
 
 	/// <summary>
-	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items and the
-	/// avatars.
+	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
+	/// avatars and the achievements.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -47,6 +47,13 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Achieve", OnAchieveLoadFinish);
+	}
+
+	private void OnAchieveLoadFinish (TextAsset asset, params object[] args)
+	{
+		AchieveInformationManager.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Achieve", OnAchieveLoadFinish);
 	}
 
 	private void OnItemLoadFinish (TextAsset asset, params object[] args)

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The game's log: every line goes to Unity's console.
 /// </summary>
-public class LogManager
+public class LogManager : Singleton<LogManager>
 {
 	public void DebugLog (object message)
 	{

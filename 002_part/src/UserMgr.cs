@@ -289,4 +289,11 @@ public class UserMgr
 		ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance [itemCode];
 		return item == null ? -1 : item.smallType;
 	}
+
+	/// <summary>
+	/// The player's gender (1 male, see Gender) and wallet: gold coins and diamonds.
+	/// </summary>
+	public int Gender;
+	public int GCash;
+	public int MCash;
 }

@@ -69,11 +69,13 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>A blank bundle holds nothing: the request is done with no asset.</summary>
+		/// <summary>A blank bundle: the request is done at once with a placeholder of the asked type named
+		/// after the asset (a component sits on an object of that name).</summary>
 		public AssetBundleRequest LoadAsync (string name, Type type)
 		{
 			AssetBundleRequest request = new AssetBundleRequest ();
 			request.done = true;
+			request.asset = typeof(Component).IsAssignableFrom (type) ? Host.BuildAsset (() => new GameObject (name).AddComponent (type)) : Resources.Load (name, type);
 			return request;
 		}
 	}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a manager that keeps a collection of records.
+/// </summary>
+public interface ICollectionSingleton
+{
+}

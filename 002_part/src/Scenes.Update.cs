@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public static partial class Scenes
+{
+	/// <summary>
+	/// The update level: the state object that runs the announcement loader, and the achievement
+	/// panel with its replies.
+	/// </summary>
+	static void BuildUpdate ()
+	{
+		GameObject panel = UIRoot ();
+		Child<StateUpdate> ("StateUpdate", panel);
+		PanelAchieve achieve = Child<PanelAchieve> ("PanelAchieve", panel);
+		ClientBehaviour replies = achieve.gameObject.AddComponent<ClientBehaviour> ();
+		Bind (replies, 4300, 1, achieve, "ACHIEVEMENT_GET_INFO_ACK");
+		Bind (replies, 4300, 3, achieve, "ACHIEVEMENT_GET_REWARD_ACK");
+	}
+}

@@ -1,0 +1,52 @@
+// Stand-in for the game server's achievements (major 4300): each player's progress, the list
+// (4300/0) and the reward claim (4300/2), which is granted once.
+using System.Collections.Generic;
+
+public partial class Account
+{
+	/// <summary>Achievement id → { progress, state } (1 in progress, 2 completed, 3 received).</summary>
+	public Dictionary<int, int[]> achievements = new Dictionary<int, int[]> {
+		{ 1001, new[] { 10, 2 } },
+		{ 1003, new[] { 5, 2 } },
+		{ 2001, new[] { 1, 1 } },
+	};
+}
+
+public partial class GameServer
+{
+	/// <summary>The next step of each chain (the achievement table's previousID).</summary>
+	static readonly Dictionary<int, int> nextAchievement = new Dictionary<int, int> { { 1001, 1002 } };
+
+	void ServeAchieve ()
+	{
+		On (4300, (session, request) => {
+			if (session.account == null) {
+				return;
+			}
+			Message reply = new Message (4300, 1);
+			reply.Push (session.account.achievements.Count);
+			foreach (KeyValuePair<int, int[]> a in session.account.achievements) {
+				reply.Push (a.Key).Push (a.Value [0]).Push ((byte)a.Value [1]);
+			}
+			session.Send (reply);
+		});
+		// 0 granted (with the next step's progress and state), 1 unknown, 2 not completed, 3 received.
+		On (4302, (session, request) => {
+			int id = 0, next;
+			int[] a;
+			request.Pop (ref id);
+			if (session.account == null || !session.account.achievements.TryGetValue (id, out a)) {
+				session.Send (4300, 3, 1);
+			} else if (a [1] != 2) {
+				session.Send (4300, 3, a [1] == 3 ? 3 : 2);
+			} else if (nextAchievement.TryGetValue (id, out next)) {
+				session.account.achievements.Remove (id);
+				session.account.achievements [next] = new[] { a [0], 1 };
+				session.Send (4300, 3, 0, id, next, a [0], (byte)1);
+			} else {
+				a [1] = 3;
+				session.Send (4300, 3, 0, id, 0);
+			}
+		});
+	}
+}

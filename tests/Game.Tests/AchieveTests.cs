@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AchieveTests
+{
+	static AchieveManager achieve {
+		get { return AchieveManager.instance; }
+	}
+
+	static string Text (LanguageKey key)
+	{
+		return UserMgr.getInstance.languageReader [key];
+	}
+
+	/// <summary>A male player logged in, in the update level with the achievement panel open.</summary>
+	static void OpenPanel ()
+	{
+		GameRun.Start ("StateLogin");
+		Host.Frame ();
+		Account player = GameRun.Player ("achiever");
+		GameRun.Type ("UserNameLogin", player.userId);
+		GameRun.Type ("PasswordLogin", player.password);
+		StateLogin.instance.SendMessage ("LoginOK");
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the login");
+		UserMgr.getInstance.Gender = 1;
+		Host.LoadLevel ("StateUpdate");
+		GameRun.Until (() => achieve [1003] != null, "the achievement list");
+	}
+
+	static void Claim (int id, string prompt)
+	{
+		GameObject.Find ("PanelAchieve").SendMessage ("OnReward", id.ToString ());
+		GameRun.Until (() => GameRun.Prompts ().Contains (prompt), "the prompt " + prompt);
+	}
+
+	[Fact]
+	public void TheListFillsProgressCountsAndCollections ()
+	{
+		OpenPanel ();
+		Assert.Equal (AchieveManager.AchieveState.Completed, achieve [1001].state);
+		Assert.Equal ("累计跳舞10/10次", achieve [1001].condition);
+		Assert.Equal ("1/2", achieve [2001].progressText);
+		Assert.Equal (new[] { 10201, 10601, 0, 0, 0, 0 }, achieve [2001].collections);
+		Assert.Equal (new byte[] { 1, 2 }, achieve.types.OrderBy (t => t).ToArray ());
+		AchieveManager.TypeInformation dances = achieve [(byte)1];
+		Assert.Equal (new[] { 1001, 1003 }, dances.achievementIDs);
+		Assert.Equal (2, dances.completedCount);
+		Assert.Equal (2, dances.unreceivedCount);
+		Assert.Equal ("0/1", achieve [(byte)2].typeProgress);
+	}
+
+	[Fact]
+	public void ClaimsGrantOnceAndRefusalsPrompt ()
+	{
+		OpenPanel ();
+		Claim (1001, "金币x100");
+		Assert.Equal (100, UserMgr.getInstance.GCash);
+		Assert.Equal (new[] { 1002, 1003 }, achieve [(byte)1].achievementIDs);
+		Assert.True (achieve [1002].inProgress);
+		Claim (1003, "钻石x10");
+		Assert.Equal (10, UserMgr.getInstance.MCash);
+		Assert.True (achieve [1003].received);
+		Assert.Equal (0, achieve [(byte)1].unreceivedCount);
+		Claim (9999, Text (LanguageKey.ACHIEVE_ERR_00));
+		Claim (2001, Text (LanguageKey.ACHIEVE_ERR_01));
+		Claim (1003, Text (LanguageKey.ACHIEVE_ERR_02));
+		Assert.Equal (10, UserMgr.getInstance.MCash);
+	}
+
+	[Fact]
+	public void DefinitionsLinkChainsAndSplitCollectionsBySex ()
+	{
+		GameRun.Start ("StateUpdate");
+		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
+		AchieveInformationManager definitions = AchieveInformationManager.instance;
+		Assert.False (definitions [1001].tail);
+		Assert.True (definitions [1002].tail);
+		Assert.Equal (new[] { 1001, 1002, 1003 }, definitions [(byte)1]);
+		Assert.Equal (AchieveInformationManager.Mode.CollectionType, definitions [2001].mode);
+		Assert.Equal (new[] { 10201, 10601 }, definitions [2001].maleItems);
+		Assert.Equal (new[] { 110401 }, definitions [2001].femaleItems);
+	}
+
+	[Fact]
+	public void MoreThanSixCollectionsEndThePadding ()
+	{
+		GameRun.Start ("StateUpdate");
+		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
+		UserMgr.getInstance.Gender = 1;
+		achieve.selectedAchievementID = 2002;
+		Assert.Equal (7, achieve.sixCollections.Count);
+		UserMgr.getInstance.Gender = 0;
+		Assert.Equal (new[] { 0, 0, 0, 0, 0, 0 }, achieve.sixCollections);
+	}
+
+	[Fact]
+	public void RecentContactsAreCreatedThenUpdated ()
+	{
+		RecentPanelData.instance.UpdateRecentData (3, "小舞", "photo3.png");
+		RecentPanelData.instance.UpdateRecentData (3, "小舞2");
+		RecentPanelData.RecentData contact = RecentPanelData.instance [3];
+		Assert.Equal (new object[] { 3, "小舞2", null, "qinglv" }, new object[] { contact.index, contact.nameContent, contact.photoName, contact.iconName });
+		Assert.Null (RecentPanelData.instance [4]);
+	}
+
+	[Fact]
+	public void BannersLoadInTurnSkippingMissingFiles ()
+	{
+		GameRun.Start ("StateUpdate");
+		Directory.CreateDirectory (Application.persistentDataPath + "/AnnounceUnity");
+		File.WriteAllBytes (Application.persistentDataPath + "/AnnounceUnity/banner1.unity3d", new byte[1]);
+		AnnounceManager banners = AnnounceManager.instance;
+		banners.streamReader = "index,picName,gotoState,order,show\n7,banner1,3,1,1\n8,hidden,2,2,0\n9,banner2,1,3,1\n";
+		Assert.Equal (new[] { 0, 1 }, banners.slots.OrderBy (s => s).ToArray ());
+		Assert.Equal (new[] { "banner1", "banner2" }, banners.slots.Select (s => banners [s].picName).OrderBy (n => n).ToArray ());
+		Assert.Equal (banners [0].picName, banners.GetCurLoadPicName ());
+		Assert.False (banners.isLoadDownFinish ());
+		GameRun.Until (() => banners.isLoadFinish, "the banners");
+		Assert.Equal ("banner1", banners.slots.Single (s => banners [s].atlas != null) is int slot ? banners [slot].atlas.name : null);
+		Assert.True (banners.isLoadDownFinish ());
+	}
+
+	[Fact]
+	public void ABannerListWithNoVisibleRowLoadsNothing ()
+	{
+		GameRun.Start ("StateUpdate");
+		AnnounceManager.instance.streamReader = "index,picName,gotoState,order,show\n1,hidden,2,2,0\n";
+		Assert.Equal (0, AnnounceManager.instance.AnnounceCount);
+		Assert.True (AnnounceManager.instance.isLoadDownFinish ());
+		Host.Frame ();
+		lock (Host.log) {
+			Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
+		}
+	}
+}
