@@ -118,7 +118,7 @@ public class AchieveTests
 		Assert.Equal (banners [0].picName, banners.GetCurLoadPicName ());
 		Assert.False (banners.isLoadDownFinish ());
 		GameRun.Until (() => banners.isLoadFinish, "the banners");
-		Assert.Equal ("banner1", banners.slots.Single (s => banners [s].atlas != null) is int slot ? banners [slot].atlas.name : null);
+		Assert.Equal (new[] { "banner1" }, banners.slots.Where (s => banners [s].atlas != null).Select (s => banners [s].atlas.name));
 		Assert.True (banners.isLoadDownFinish ());
 	}
 
