@@ -30,6 +30,9 @@ public static partial class Scenes
 		case "StatePlayer":
 			BuildPlayer ();
 			break;
+		case "StateUpdate":
+			BuildUpdate ();
+			break;
 		}
 	}
 
