@@ -89,4 +89,9 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		source.clip = asset;
 		source.Play ();
 	}
+
+	/// <summary>
+	/// The UI atlases loaded so far, by name.
+	/// </summary>
+	public System.Collections.Generic.Dictionary<string, UIAtlas> atlases = new System.Collections.Generic.Dictionary<string, UIAtlas> ();
 }

@@ -15,6 +15,7 @@ public static partial class Scenes
 	public static void Build (string level)
 	{
 		if (GameObject.FindGameObjectWithTag ("NetControl") == null) {
+			HtmlContainer.RegisterHtEngine ();
 			BuildNetControl ();
 		}
 		switch (level) {

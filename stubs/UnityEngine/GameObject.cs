@@ -291,6 +291,18 @@ namespace UnityEngine
 			Component[] all = GetComponentsInChildren (type);
 			return all.Length > 0 ? all [0] : null;
 		}
+
+		/// <summary>Sends to this object, then to each parent up to the root.</summary>
+		public void SendMessageUpwards (string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			for (Transform t = _transform; t != null; t = t.parentTransform) {
+				received |= Host.Send (t.gameObject, methodName, value, true, false);
+			}
+			if (!received && options == SendMessageOptions.RequireReceiver) {
+				Debug.LogWarning ("SendMessageUpwards " + methodName + " has no receiver above " + name);
+			}
+		}
 	}
 
 	public enum SendMessageOptions

@@ -126,6 +126,15 @@ namespace UnityEngine
 		}
 
 		public static Vector4 zero { get { return new Vector4 (0, 0, 0, 0); } }
+
+		public Vector4 (float x, float y) : this (x, y, 0, 0)
+		{
+		}
+
+		public static Vector4 operator - (Vector4 a, Vector4 b)
+		{
+			return new Vector4 (a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
+		}
 	}
 
 	public struct Quaternion
@@ -250,6 +259,30 @@ namespace UnityEngine
 		{
 			return new Rect (left, top, right - left, bottom - top);
 		}
+
+		public float xMin { get { return x; } }
+
+		public float yMin { get { return y; } }
+
+		public float xMax { get { return x + width; } }
+
+		public float yMax { get { return y + height; } }
+	}
+
+	public struct Bounds
+	{
+		public Vector3 center;
+		public Vector3 size;
+
+		public Bounds (Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			this.size = size;
+		}
+
+		public Vector3 min { get { return center - size * 0.5f; } }
+
+		public Vector3 max { get { return center + size * 0.5f; } }
 	}
 
 	public static class Mathf
@@ -262,6 +295,11 @@ namespace UnityEngine
 		public static float Min (float a, float b)
 		{
 			return Math.Min (a, b);
+		}
+
+		public static float Max (float a, float b)
+		{
+			return Math.Max (a, b);
 		}
 
 		public static int CeilToInt (float f)

@@ -1,6 +1,7 @@
 // Stand-in for the NGUI widget kit (global namespace, as the game calls it): widgets are data
 // holders (label text, sprite name, slider value, colour and alpha); tweens move their value from
 // `from` to `to` over `duration` in game time and tell onFinished when done.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -12,6 +13,11 @@ public class UIWidget : MonoBehaviour
 		get { return color.a; }
 		set { color.a = value; }
 	}
+
+	/// <summary>The widget's size before its scale: it covers x 0..size.x and y -size.y..0.</summary>
+	public virtual Vector2 relativeSize {
+		get { return new Vector2 (1f, 1f); }
+	}
 }
 
 public class UILabel : UIWidget
@@ -22,6 +28,34 @@ public class UILabel : UIWidget
 	public string text {
 		get { return _text; }
 		set { _text = value ?? ""; }
+	}
+
+	public enum Effect
+	{
+		None,
+		Shadow,
+		Outline,
+	}
+
+	/// <summary>The widest line in font sizes (a Latin character is half of one), by the line count.</summary>
+	public override Vector2 relativeSize {
+		get {
+			string[] lines = _text.Split ('\n');
+			float width = 0f;
+			foreach (string line in lines) {
+				width = Mathf.Max (width, Ems (line));
+			}
+			return new Vector2 (width, lines.Length);
+		}
+	}
+
+	internal static float Ems (string text)
+	{
+		float ems = 0f;
+		foreach (char c in text) {
+			ems += c < 128 ? 0.5f : 1f;
+		}
+		return ems;
 	}
 }
 
@@ -39,14 +73,48 @@ public class UISprite : UIWidget
 {
 	public UIAtlas atlas;
 	public string spriteName;
+
+	public UIAtlas.Sprite sprite {
+		get { return atlas == null ? null : atlas.GetSprite (spriteName); }
+	}
+
+	/// <summary>Scales the sprite to its size in the atlas.</summary>
+	public virtual void MakePixelPerfect ()
+	{
+		if (sprite != null) {
+			transform.localScale = new Vector3 (sprite.outer.width, sprite.outer.height, 1f);
+		}
+	}
 }
 
 public class UISlicedSprite : UISprite
 {
+	/// <summary>A sliced sprite keeps the size it was given, in whole pixels.</summary>
+	public override void MakePixelPerfect ()
+	{
+		Vector3 scale = transform.localScale;
+		transform.localScale = new Vector3 (Mathf.RoundToInt (scale.x), Mathf.RoundToInt (scale.y), 1f);
+	}
 }
 
 public class UIAtlas : MonoBehaviour
 {
+	public class Sprite
+	{
+		public string name;
+		public Rect outer;
+		public float paddingLeft;
+		public float paddingRight;
+		public float paddingTop;
+		public float paddingBottom;
+	}
+
+	public List<Sprite> spriteList = new List<Sprite> ();
+
+	public Sprite GetSprite (string name)
+	{
+		return spriteList.Find (s => s.name == name);
+	}
 }
 
 public class UISlider : MonoBehaviour
@@ -119,5 +187,121 @@ public class TweenAlpha : UITweener
 		if (widget != null) {
 			widget.alpha = Mathf.Lerp (from, to, factor);
 		}
+	}
+}
+
+public class UIPanel : MonoBehaviour
+{
+	/// <summary>The visible area in the panel's space: centre x, centre y, width, height.</summary>
+	public Vector4 clipRange;
+}
+
+public class UIButtonColor : MonoBehaviour
+{
+	public GameObject tweenTarget;
+	public Color hover;
+	public Color pressed;
+}
+
+/// <summary>On a click, sends functionName to target (or its own object) with the clicked object.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick ()
+	{
+		(target != null ? target : gameObject).SendMessage (functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+public class UIDragPanelContents : MonoBehaviour
+{
+}
+
+public class UISpriteAnimation : MonoBehaviour
+{
+	public int framesPerSecond;
+	public string namePrefix;
+}
+
+/// <summary>Moves a panel to a position in game time, shifting its clip range the other way.</summary>
+public class SpringPanel : MonoBehaviour
+{
+	public Vector3 target;
+	public float strength;
+
+	public static SpringPanel Begin (GameObject go, Vector3 pos, float strength)
+	{
+		SpringPanel spring = go.GetComponent<SpringPanel> () ?? go.AddComponent<SpringPanel> ();
+		spring.target = pos;
+		spring.strength = strength;
+		spring.enabled = true;
+		return spring;
+	}
+
+	void Update ()
+	{
+		Vector3 before = transform.localPosition;
+		Vector3 after = before + (target - before) * Mathf.Min (1f, strength * Time.deltaTime);
+		if (System.Math.Abs (target.x - after.x) < 0.01f && System.Math.Abs (target.y - after.y) < 0.01f) {
+			after = target;
+			enabled = false;
+		}
+		transform.localPosition = after;
+		UIPanel panel = GetComponent<UIPanel> ();
+		if (panel != null) {
+			panel.clipRange -= new Vector4 (after.x - before.x, after.y - before.y);
+		}
+	}
+}
+
+public static class NGUITools
+{
+	public static GameObject AddChild (GameObject parent)
+	{
+		GameObject go = new GameObject ();
+		go.transform.parent = parent.transform;
+		go.layer = parent.layer;
+		return go;
+	}
+
+	public static T AddChild<T> (GameObject parent) where T : Component
+	{
+		return AddChild (parent).AddComponent<T> ();
+	}
+
+	public static BoxCollider AddWidgetCollider (GameObject go)
+	{
+		return go.GetComponent<BoxCollider> () ?? go.AddComponent<BoxCollider> ();
+	}
+}
+
+public static class NGUIMath
+{
+	public static Bounds CalculateRelativeWidgetBounds (Transform trans)
+	{
+		return CalculateRelativeWidgetBounds (trans, trans, false, false);
+	}
+
+	/// <summary>
+	/// The bounds of the widgets under child (itself included) in root's space; zero when there
+	/// are none. The last flag (false in every call) is not used.
+	/// </summary>
+	public static Bounds CalculateRelativeWidgetBounds (Transform root, Transform child, bool considerInactive, bool unused)
+	{
+		bool found = false;
+		Vector3 min = Vector3.zero, max = Vector3.zero;
+		foreach (UIWidget widget in child.GetComponentsInChildren<UIWidget> (considerInactive)) {
+			Vector2 size = widget.relativeSize;
+			foreach (Vector3 corner in new[] { Vector3.zero, new Vector3 (size.x, -size.y) }) {
+				Vector3 world = widget.transform.position + Vector3.Scale (widget.transform.lossyScale, corner) - root.position;
+				Vector3 p = new Vector3 (world.x / root.lossyScale.x, world.y / root.lossyScale.y, world.z / root.lossyScale.z);
+				min = found ? new Vector3 (Mathf.Min (min.x, p.x), Mathf.Min (min.y, p.y), Mathf.Min (min.z, p.z)) : p;
+				max = found ? new Vector3 (Mathf.Max (max.x, p.x), Mathf.Max (max.y, p.y), Mathf.Max (max.z, p.z)) : p;
+				found = true;
+			}
+		}
+		return new Bounds ((min + max) * 0.5f, max - min);
 	}
 }
