@@ -154,9 +154,9 @@ public class HtmlContainer : MonoBehaviour
 
     private void Awake()
     {
-        HTMLEngine.HtEngine.LinkHoverColor = HTMLEngine.HtColor.RGBA((byte)linkHover.r, (byte)linkHover.g, (byte)linkHover.b, (byte)linkHover.a);
+        HTMLEngine.HtEngine.LinkHoverColor = HTMLEngine.HtColor.RGBA((byte)(linkHover.r * 255), (byte)(linkHover.g * 255), (byte)(linkHover.b * 255), (byte)(linkHover.a * 255)); // 颜色分量是0..1,乘255再转byte
         HTMLEngine.HtEngine.LinkPressedFactor = linkPressedFactor;
-        HTMLEngine.HtEngine.LinkFunctionName = "onLinkClicked";
+        HTMLEngine.HtEngine.LinkFunctionName = "OnLinkClicked"; // 与处理方法OnLinkClicked大小写一致
         if (!string.IsNullOrEmpty(defaultFontFace))
         {
             HTMLEngine.HtEngine.DefaultFontFace = defaultFontFace;
@@ -232,7 +232,7 @@ public class HtmlContainer : MonoBehaviour
             text = text.Substring(colonIndex + 1, text.Length - colonIndex - 1);
         }
 
-        string content = string.Empty;
+        string content = htmlParse == null ? text : htmlParse(text, fontColor, vip, 0, (byte)(snedColor + 1)); // 没有昵称时气泡也要显示文字
         if (!string.IsNullOrEmpty(nickname))
         {
             // Without a nickname board the colon is put back, so the line still reads as name,
@@ -470,9 +470,10 @@ public class HtmlContainer : MonoBehaviour
                     NGUILinkText link = null;
                     // The search stops at the first sliced sprite that has a link. If none is
                     // found, link keeps whatever the last sprite child held, which may be null.
-                    for (int childIndex = 0; childIndex != oldest.transform.childCount; childIndex++)
+                    Transform entry = oldest.transform.FindChild("element"); // 气泡在element下,不是条目的直接子物体
+                    for (int childIndex = 0; childIndex != entry.childCount; childIndex++)
                     {
-                        Transform part = oldest.transform.GetChild(childIndex);
+                        Transform part = entry.GetChild(childIndex);
                         UISprite partSprite = part.GetComponent<UISprite>();
                         if (partSprite != null)
                         {
