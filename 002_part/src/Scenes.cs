@@ -10,7 +10,7 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// Builds the objects of a level. The first level of a run also gets the NetControl object,
-	/// which lives across levels.
+	/// which lives across levels, and registers the HTML text engine's logger and device.
 	/// </summary>
 	public static void Build (string level)
 	{
