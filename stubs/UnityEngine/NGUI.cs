@@ -1,6 +1,7 @@
 // Stand-in for the NGUI widget kit (global namespace, as the game calls it): widgets are data
 // holders (label text, sprite name, slider value, colour and alpha); tweens move their value from
-// `from` to `to` over `duration` in game time and tell onFinished when done.
+// `from` to `to` over `duration` in game time and tell onFinished when done. A widget covers its
+// size times its scale, which gives the bounds the chat log lays out by; a spring scrolls a panel.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,16 +38,9 @@ public class UILabel : UIWidget
 		Outline,
 	}
 
-	/// <summary>The widest line in font sizes (a Latin character is half of one), by the line count.</summary>
+	/// <summary>One line as wide as its text in font sizes (a Latin character is half of one).</summary>
 	public override Vector2 relativeSize {
-		get {
-			string[] lines = _text.Split ('\n');
-			float width = 0f;
-			foreach (string line in lines) {
-				width = Mathf.Max (width, Ems (line));
-			}
-			return new Vector2 (width, lines.Length);
-		}
+		get { return new Vector2 (Ems (_text), 1f); }
 	}
 
 	internal static float Ems (string text)
