@@ -48,4 +48,9 @@ public class ModelLocator
 	{
 		return "woman_daiji_" + index.ToString ().PadLeft (2, '0');
 	}
+
+	/// <summary>
+	/// The ranking list shown on the talent screens (0 the first).
+	/// </summary>
+	public int RankType;
 }

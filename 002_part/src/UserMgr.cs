@@ -296,4 +296,27 @@ public class UserMgr
 	public int Gender;
 	public int GCash;
 	public int MCash;
+
+	/// <summary>
+	/// The profile screens: the local player's name, level, couple and city; whose profile is open
+	/// (TargetName), how it opened (byStatePlayerInfo) and whether the next detail is the partner's
+	/// (byUserCoupleState 2).
+	/// </summary>
+	public string UserName = string.Empty;
+	public ushort Level;
+	public byte byCoupleState;
+	public string strCoupleNick = string.Empty;
+	public string TargetName = string.Empty;
+	public byte byStatePlayerInfo;
+	public byte byUserCoupleState;
+	public string strProvince = string.Empty;
+	public string strCity = string.Empty;
+
+	/// <summary>
+	/// A player who wears a foot halo of his own (slot 17, as PlayerControl shows it) gets no VIP one.
+	/// </summary>
+	public bool isEquipFootHalo (StateRoom.User user)
+	{
+		return user.defaultavatar [17] != 0;
+	}
 }
