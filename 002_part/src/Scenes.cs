@@ -34,6 +34,9 @@ public static partial class Scenes
 		case "StateUpdate":
 			BuildUpdate ();
 			break;
+		case "StateTalent":
+			BuildTalent ();
+			break;
 		}
 	}
 

@@ -76,9 +76,7 @@ public class TalentMainDlg : EventBehaviour
         if (avtInfo != null && avtInfo.isDoubleMotion)
         {
             int index = UnityEngine.Random.Range(0, 6);
-            // The slot 4 clip is chosen by the local user's gender, not by the gender of the slot
-            // 4 player.
-            if (UserMgr.getInstance.Gender == (int)Gender.Female)
+            if (user.bySex == (int)Gender.Female) // 按4号位玩家的性别选片段，而非本地玩家
             {
                 string motionName = avtInfo.femaleMotion + "_" + index.ToString().PadLeft(2, '0');
                 playerControl[4].SendMessage("AnimationCrossFade", motionName);
@@ -89,7 +87,7 @@ public class TalentMainDlg : EventBehaviour
                 playerControl[4].SendMessage("AnimationCrossFade", motionName);
             }
 
-            if (user.bySex == (int)Gender.Female)
+            if (user2.bySex == (int)Gender.Female) // 搭档按自己的性别选片段
             {
                 string motionName = avtInfo.femaleMotion + "_" + index.ToString().PadLeft(2, '0');
                 playerControl2.SendMessage("AnimationCrossFade", motionName);
@@ -335,9 +333,7 @@ public class TalentMainDlg : EventBehaviour
                     else
                     {
                         Singleton<LogManager>.instance.DebugLogError(eft);
-                        // An unknown item code stops the loop, so any items after it are not
-                        // popped and the fields read next come from the wrong offsets.
-                        break;
+                        continue; // 未知物品跳过，后面的物品照常读取
                     }
 
                     // Once a whole coat has been seen, later slot-3 items are dropped, because a

@@ -54,6 +54,7 @@ public partial class GameServer
 		ServeLogin ();
 		ServeNewPlayer ();
 		ServeAchieve ();
+		ServeTalent ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public static partial class Scenes
+{
+	/// <summary>
+	/// The talent level: the podium (TalentMainDlg with its five dancer holders, the partner's
+	/// holder and the six name labels) and the talent profile (PlayerInfoTalent with its one or two
+	/// dancers and the waiting panel), both hidden until the talent list opens one; each takes the
+	/// user detail reply (700, 9)+1 while it is shown.
+	/// </summary>
+	static void BuildTalent ()
+	{
+		GameObject panel = UIRoot ();
+		GameObject podium = Child ("TalentMainDlg", panel);
+		TalentMainDlg main = podium.AddComponent<TalentMainDlg> ();
+		main.player = new GameObject[5];
+		main.playerlabel = new UILabel[6];
+		for (int i = 0; i < 6; i++) {
+			main.playerlabel [i] = Child<UILabel> ("Name" + i, podium);
+		}
+		for (int i = 0; i < 5; i++) {
+			main.player [i] = Holder ("Player" + i);
+			main.player [i].transform.parent = podium.transform;
+		}
+		main.playerControl = main.player;
+		main.player2 = main.playerControl2 = Holder ("PlayerCouple");
+		main.player2.transform.parent = podium.transform;
+		Bind (podium.AddComponent<ClientBehaviour> (), 700, 10, main, "MSG_XG_USERDETAIL_ACK");
+		podium.SetActive (false);
+
+		GameObject profile = Child ("PlayerInfoTalent", panel);
+		PlayerInfoTalent info = profile.AddComponent<PlayerInfoTalent> ();
+		info.player = info.playerControl = Holder ("Player");
+		info.player.transform.parent = profile.transform;
+		info.player2 = info.playerControl2 = Holder ("Player2");
+		info.player2.transform.parent = profile.transform;
+		info.PanelWaiting = Child ("PanelWaiting", profile);
+		info.PanelWaiting.SetActive (false);
+		Bind (profile.AddComponent<ClientBehaviour> (), 700, 10, info, "MSG_XG_USERDETAIL_ACK");
+		profile.SetActive (false);
+	}
+}

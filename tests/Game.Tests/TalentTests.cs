@@ -1,0 +1,111 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TalentTests
+{
+	/// <summary>A player logged in and in the talent level.</summary>
+	static Account Enter ()
+	{
+		GameRun.Start ("StateLogin");
+		Host.Frame ();
+		Account me = GameRun.Player ("talent");
+		GameRun.Type ("UserNameLogin", me.userId);
+		GameRun.Type ("PasswordLogin", me.password);
+		StateLogin.instance.SendMessage ("LoginOK");
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the login");
+		Preload.PreloadScene ("StateTalent");
+		GameRun.Until (() => Application.loadedLevelName == "StateTalent", "the talent level");
+		return me;
+	}
+
+	static Account Dancer (string name, byte sex, params int[] worn)
+	{
+		Account a = GameRun.Player (name);
+		a.sex = sex;
+		foreach (int code in worn) {
+			a.worn.Add (new[] { code, 0 });
+		}
+		return a;
+	}
+
+	/// <summary>Opens a talent screen and asks for the names' details, as the talent list does.</summary>
+	static GameObject Open (string screen, params string[] names)
+	{
+		GameObject dlg = GameObject.Find ("UI Root (2D)/Camera/Anchor - TopLeft/PanelBase").transform.Find (screen).gameObject;
+		dlg.SetActive (true);
+		Host.Frame ();
+		foreach (string name in names) {
+			Singleton<ClientSocket>.instance.SendMessage (700, 9, name);
+		}
+		return dlg;
+	}
+
+	static PlayerControl Slot (GameObject dlg, string holder)
+	{
+		return dlg.transform.Find (holder).GetComponent<PlayerControl> ();
+	}
+
+	static string Clip (PlayerControl control)
+	{
+		return control.player == null ? null : control.motionName;
+	}
+
+	[Fact]
+	public void PodiumFillsFourSlotsThenTheCoupleInSlotFour ()
+	{
+		Enter ();
+		Account[] five = { Dancer ("m", 1, 10202), Dancer ("w", 0), Dancer ("m", 1), Dancer ("w", 0), Dancer ("w", 0) };
+		Account partner = Dancer ("p", 1);
+		TalentManager talent = Singleton<TalentManager>.instance;
+		talent.strTalentName = five.Select (a => a.nick).Concat (new[] { partner.nick }).ToArray ();
+		GameObject dlg = Open ("TalentMainDlg", talent.strTalentName.Take (5).ToArray ());
+		GameRun.Until (() => Clip (Slot (dlg, "PlayerCouple")) == "pose_man_qing_0", "the couple pose");
+		string[] clips = { "man_jiewu_00", "woman_talent_00", "man_talent_00", "woman_talent_00" };
+		for (int i = 0; i < 4; i++) {
+			PlayerControl slot = Slot (dlg, "Player" + i);
+			Assert.Equal (five [i].nick, dlg.transform.Find ("Name" + i).GetComponent<UILabel> ().text);
+			Assert.Equal (five [i].nick + "back", slot.player.name);
+			Assert.Equal (clips [i], Clip (slot));
+		}
+		Assert.Equal (10202, Slot (dlg, "Player0").player.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode);
+		Assert.Equal (partner.nick, dlg.transform.Find ("Name5").GetComponent<UILabel> ().text);
+		Assert.Equal (five [4].nick + "back", Slot (dlg, "Player4").player.name);
+		Assert.Equal ("pose_woman_qing_0", Clip (Slot (dlg, "Player4")));
+		Assert.Equal (partner.nick + "backtwo", Slot (dlg, "PlayerCouple").player.name);
+		Assert.True (HideSceneLoad.ShowScene);
+		Assert.Equal (6, GameRun.server.Count (709));
+	}
+
+	[Fact]
+	public void CoupleItemGivesEachPartnerTheHalfOfHisSex ()
+	{
+		Enter ();
+		UserMgr.getInstance.Gender = 1;
+		Account[] five = { Dancer ("a", 1), Dancer ("b", 1), Dancer ("c", 1), Dancer ("d", 1), Dancer ("e", 0, 100021) };
+		Account partner = Dancer ("f", 1);
+		Singleton<TalentManager>.instance.strTalentName = five.Select (a => a.nick).Concat (new[] { partner.nick }).ToArray ();
+		GameObject dlg = Open ("TalentMainDlg", five.Select (a => a.nick).ToArray ());
+		GameRun.Until (() => Clip (Slot (dlg, "Player4")) == "couple_a_w_00", "the woman's half in slot 4");
+		GameRun.Until (() => Clip (Slot (dlg, "PlayerCouple")) == "couple_a_m_00", "the man's half for the partner");
+	}
+
+	[Fact]
+	public void AnUnknownItemIsSkippedAndTheRestReadInPlace ()
+	{
+		Enter ();
+		GameObject dlg = Open ("TalentMainDlg", Dancer ("u", 1, 99999, 10502).nick);
+		GameRun.Until (() => Clip (Slot (dlg, "Player0")) == "man_kuwu_00", "the cap's motion");
+		Assert.Equal (10502, Slot (dlg, "Player0").player.transform.Find ("Slot5").GetComponent<AttachmentField> ().itemCode);
+		Assert.Null (Slot (dlg, "Player0").player.transform.Find ("vip_round(Clone)"));
+	}
+
+	[Fact]
+	public void AFailedDetailHidesThePodiumWithAPrompt ()
+	{
+		Enter ();
+		GameObject dlg = Open ("TalentMainDlg", "nobody");
+		GameRun.Until (() => GameRun.Prompts ().Contains ("该玩家不存在"), "the prompt");
+		Assert.False (dlg.activeSelf);
+	}
+}
