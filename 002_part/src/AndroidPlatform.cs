@@ -48,4 +48,12 @@ public class AndroidPlatform
 	{
 		InvokeMethod ("hideFloatBar");
 	}
+
+	/// <summary>
+	/// Hands a recharge order (JSON) to the platform's payment.
+	/// </summary>
+	public void recharge (string json)
+	{
+		new AndroidJavaClass ("com.unity3d.player.UnityPlayer").CallStatic ("recharge", json);
+	}
 }

@@ -35,8 +35,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	}
 
 	/// <summary>
-	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items and the
-	/// avatars.
+	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
+	/// avatars and the VIP tables.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -47,6 +47,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIP", OnVIPLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
 	}
 
 	private void OnItemLoadFinish (TextAsset asset, params object[] args)
@@ -88,5 +90,20 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		AudioSource source = (AudioSource)args [0];
 		source.clip = asset;
 		source.Play ();
+	}
+
+	/// <summary>
+	/// The VIP tier table (Data/VIP) and the VIP level table (Data/VIPNew).
+	/// </summary>
+	private void OnVIPLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<VIPManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIP", OnVIPLoadFinish);
+	}
+
+	private void OnVIPNewLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<VIPNewManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
 	}
 }

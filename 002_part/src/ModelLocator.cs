@@ -35,4 +35,7 @@ public class ModelLocator
 		strIpPort = string.Empty;
 		refreshToken = string.Empty;
 	}
+
+	/// <summary>The shop's kind; 1 lays out its buy buttons without send and other.</summary>
+	public int ShopType;
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-using anysdk;
-
 public class PanelVIP : EventBehaviour 
 {
 	private string[] strVIPName = {UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NAME1],UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NAME2],UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NAME3],UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NAME4],UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NAME5]};

@@ -19,4 +19,12 @@ public class Platform
 	{
 		return platform.platformName == "Local";
 	}
+
+	/// <summary>
+	/// A platform whose payment first asks the game server for a token (XMW, Amigo, Vivo).
+	/// </summary>
+	public bool IsPayRequestPlatform ()
+	{
+		return platform.platformName == "XMW" || platform.platformName == "Amigo" || platform.platformName == "Vivo";
+	}
 }

@@ -24,6 +24,9 @@ public static partial class Scenes
 		case "StateLogin":
 			BuildLogin ();
 			break;
+		case "Shopping Mall":
+			BuildShop ();
+			break;
 		}
 	}
 

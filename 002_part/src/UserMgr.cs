@@ -289,4 +289,17 @@ public class UserMgr
 		ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance [itemCode];
 		return item == null ? -1 : item.smallType;
 	}
+
+	// VIP and wallet
+	public string UserName = string.Empty;
+	public int Level;
+	public int GCash;
+	public int MCash;
+	public int RCash;
+	public byte byVIP;
+	public byte byPlatformVIP;
+	public byte byVIPSelect;
+	public int rechargeMoney;
+	public string testAddress = string.Empty;
+	public bool isShieldSystem;
 }

@@ -32,7 +32,42 @@ public class UIInput : MonoBehaviour
 
 public class UICheckbox : MonoBehaviour
 {
-	public bool isChecked;
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
+	public Transform radioButtonRoot;
+	private bool _checked;
+
+	/// <summary>
+	/// Turning on unchecks the others under radioButtonRoot; a change tells eventReceiver through
+	/// functionName(bool).
+	/// </summary>
+	public bool isChecked {
+		get { return _checked; }
+		set {
+			if (_checked == value) {
+				return;
+			}
+			if (value && radioButtonRoot != null) {
+				foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox> (true)) {
+					if (other != this && other.radioButtonRoot == radioButtonRoot) {
+						other.isChecked = false;
+					}
+				}
+			}
+			_checked = value;
+			if (eventReceiver != null && !string.IsNullOrEmpty (functionName)) {
+				eventReceiver.SendMessage (functionName, value);
+			}
+		}
+	}
+
+	/// <summary>A click toggles; a checked radio button stays on.</summary>
+	void OnClick ()
+	{
+		if (radioButtonRoot == null || !_checked) {
+			isChecked = !_checked;
+		}
+	}
 }
 
 public class UISprite : UIWidget
@@ -120,4 +155,34 @@ public class TweenAlpha : UITweener
 			widget.alpha = Mathf.Lerp (from, to, factor);
 		}
 	}
+}
+
+public class UIButton : MonoBehaviour
+{
+}
+
+/// <summary>A click sets the target active (state).</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick ()
+	{
+		if (target != null) {
+			target.SetActive (state);
+		}
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public void ResetPosition ()
+	{
+	}
+}
+
+public class UISpriteAnimation : MonoBehaviour
+{
+	public string namePrefix = "";
 }

@@ -1,18 +1,22 @@
 // Stand-ins for the mobile SDKs the game calls (not rebuilt): the Android bridge (there is no Java
-// here: calls do nothing and answer the type's default), ShareSDK (keeps its configuration; shares
-// nothing) and DataEye's account analytics (remembers the account only).
+// here: calls do nothing but go to the log, and answer the type's default), ShareSDK (keeps its
+// configuration; shares nothing) and DataEye's account analytics (remembers the account only).
 using System.Collections;
 
 namespace UnityEngine
 {
 	public class AndroidJavaObject
 	{
+		private string className;
+
 		public AndroidJavaObject (string className, params object[] args)
 		{
+			this.className = className;
 		}
 
 		public void CallStatic (string methodName, params object[] args)
 		{
+			Host.Log ("java " + className + "." + methodName + "(" + string.Join (", ", args) + ")");
 		}
 
 		public T CallStatic<T> (string methodName, params object[] args)

@@ -7,6 +7,7 @@ public class ScreenTests
 	public void LoadingScreenLeadsToTheLevel ()
 	{
 		GameRun.Start ("StateCommunityHall");
+		UserMgr.getInstance.ReadLanguages (SingletonBehaviour<AssetUpdate>.instance);
 		Preload.PreloadScene ("Shopping Mall");
 		GameRun.Until (() => Application.loadedLevelName == "StatePreLoad", "the loading screen");
 		Assert.Equal (State.StateShop, ModelLocator.getInstance.CurState);

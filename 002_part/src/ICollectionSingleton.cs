@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a manager that holds one collection of records for the whole game.
+/// </summary>
+public interface ICollectionSingleton
+{
+}
