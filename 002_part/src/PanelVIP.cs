@@ -49,7 +49,7 @@ public class PanelVIP : EventBehaviour
 	private void Start()
 	{
 		//默认选择当前VIP
-		Transform TransCheckbox = this.transform.Find("Checkbox"+UserMgr.getInstance.byVIP.ToString());
+		Transform TransCheckbox = this.transform.Find("VIP/Checkbox"+UserMgr.getInstance.byVIP.ToString()); // 档位勾选框在VIP页签下
 		if(TransCheckbox != null)
 		{
 			TransCheckbox.SendMessage("OnClick");
@@ -278,8 +278,7 @@ public class PanelVIP : EventBehaviour
 		}
 
 		// Selects the checkbox for the level just received so the price and button state match the
-		// updated byVIP. The lookup path here is "VIP/CheckboxN", while Start looks up "CheckboxN"
-		// directly.
+		// updated byVIP.
 		Transform TransCheckbox = this.transform.Find("VIP/Checkbox"+UserMgr.getInstance.byVIP.ToString());
 		if(TransCheckbox != null)
 		{
@@ -420,6 +419,7 @@ public class PanelVIP : EventBehaviour
 	//充值
 	private void TopUp()
 	{
+		if(VIPSelect == 0) return; // 未选档位时没有价格可读
 		// VIPType 3 corresponds to checkVIP(4), so the fourth tier never starts a payment from
 		// here. OnActivateUC sets VIPType to 4, which is not blocked by this check.
 		if(Singleton<VIPDesMananger>.instance.VIPType == 3)
@@ -497,8 +497,6 @@ public class PanelVIP : EventBehaviour
 	private void Recharge(Dictionary<string,object> authorization)
 	{
 		Dictionary<string,object> deviceinfo = new Dictionary<string,object>();
-		// Authorization entries are copied in first, so when a key such as accessToken is also
-		// present it is overwritten by the fixed fields assigned below.
 		if(authorization != null)
 		{
 			foreach(string key in authorization.Keys)
@@ -536,7 +534,7 @@ public class PanelVIP : EventBehaviour
 		deviceinfo["serverName"] = Msg.name;
 		deviceinfo["level"] = UserMgr.getInstance.Level;
 		deviceinfo["openId"] = ModelLocator.getInstance.openappid;
-		deviceinfo["accessToken"] = ModelLocator.getInstance.refreshToken;
+		if(!deviceinfo.ContainsKey("accessToken")) deviceinfo["accessToken"] = ModelLocator.getInstance.refreshToken; // 不覆盖服务器换来的accessToken
 		deviceinfo["notify_ip"] = UserMgr.getInstance.testAddress;
 		
 		// The price is recorded before the platform call so it is available once the payment flow

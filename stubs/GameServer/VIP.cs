@@ -23,8 +23,8 @@ public partial class GameServer
 	{
 		On (6100, delegate { });
 		On (6300, VIPInfoRequest);
-		On (6302, (session, request) => Claim (session, 6303, ref session.account.specificTaken));
-		On (6304, (session, request) => Claim (session, 6305, ref session.account.firstPayTaken));
+		On (6302, (session, request) => Claim (session, 3, ref session.account.specificTaken));
+		On (6304, (session, request) => Claim (session, 5, ref session.account.firstPayTaken));
 		On (6200, (session, request) => session.Send (6200, 1, 0, System.Guid.NewGuid ().ToString ("N"), System.Guid.NewGuid ().ToString ("N")));
 		On (6202, AppStorePayRequest);
 		On (6204, (session, request) => {
@@ -51,11 +51,11 @@ public partial class GameServer
 	}
 
 	/// <summary>A UC gift: 1 without platform VIP, 2 when taken before, else 0 and taken.</summary>
-	static void Claim (Session session, int reply, ref bool taken)
+	static void Claim (Session session, int minor, ref bool taken)
 	{
 		byte result = (byte)(session.account.platformVip == 0 ? 1 : taken ? 2 : 0);
 		taken |= result == 0;
-		session.Send (reply, 1, session.account.platformVip, result);
+		session.Send (6300, minor, session.account.platformVip, result);
 	}
 
 	/// <summary>Keeps the receipt sent in four parts; 0, or 1 for an empty receipt.</summary>
