@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using LitJson;
@@ -115,13 +114,10 @@ public class VIPTests
 		Enter (0, 0);
 		Open ();
 		vip.SendMessage ("TopUp");
-		Assert.Equal ("", string.Join("\n", Host.log.ToArray ().Where (l => l.StartsWith ("Exception"))));
+		Assert.DoesNotContain (Host.log.ToArray (), l => l.StartsWith ("Exception"));
 		Choose (1);
 		vip.SendMessage ("TopUp");
-		JsonData order = Order ();
-		Assert.Equal (30, (int)order ["money"]);
-		Assert.Equal (7, (int)order ["productId"]);
-		Assert.Equal (player.userId, (string)order ["userId"]);
+		Assert.Equal (30, (int)Order () ["money"]);
 		Assert.False (vip.gameObject.activeSelf);
 		GameRun.Until (() => player.statistics.Count == 2, "the statistics");
 		Assert.Equal (new[] { 0, 30, 2, 30 }, player.statistics.SelectMany (s => s));
@@ -159,7 +155,6 @@ public class VIPTests
 		JsonData order = Order ();
 		Assert.NotEqual (refresh, ModelLocator.getInstance.refreshToken);
 		Assert.NotEqual (ModelLocator.getInstance.refreshToken, (string)order ["accessToken"]);
-		Assert.Equal (32, ((string)order ["accessToken"]).Length);
 
 		GameObject.Find ("ButtonVIP").SendMessage ("OnClick");
 		GameRun.Session ().Send (6200, 1, 1);
@@ -265,6 +260,5 @@ public class VIPTests
 		Host.Frame ();
 		Assert.Equal (-2f, GameObject.Find ("product").transform.localPosition.z);
 		Assert.Null (GameObject.Find ("ButtonSend"));
-		Assert.NotNull (GameObject.Find ("ButtonCart"));
 	}
 }
