@@ -1,6 +1,7 @@
 // Stand-in for the NGUI widget kit (global namespace, as the game calls it): widgets are data
 // holders (label text, sprite name, slider value, colour and alpha); tweens move their value from
-// `from` to `to` over `duration` in game time and tell onFinished when done.
+// `from` to `to` over `duration` in game time and tell onFinished when done; a checkbox tells its
+// receiver when it changes.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
