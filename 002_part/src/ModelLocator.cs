@@ -48,4 +48,6 @@ public class ModelLocator
 	{
 		return "woman_daiji_" + index.ToString ().PadLeft (2, '0');
 	}
+	/// <summary>The shop's kind; 1 lays out its buy buttons without send and other.</summary>
+	public int ShopType;
 }

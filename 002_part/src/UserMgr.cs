@@ -296,4 +296,14 @@ public class UserMgr
 	public int Gender;
 	public int GCash;
 	public int MCash;
+	// VIP and wallet
+	public string UserName = string.Empty;
+	public int Level;
+	public int RCash;
+	public byte byVIP;
+	public byte byPlatformVIP;
+	public byte byVIPSelect;
+	public int rechargeMoney;
+	public string testAddress = string.Empty;
+	public bool isShieldSystem;
 }
