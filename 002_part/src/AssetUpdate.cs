@@ -36,7 +36,7 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 
 	/// <summary>
 	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
-	/// avatars and the achievements.
+	/// avatars, the achievements and the VIP tables.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -48,6 +48,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Achieve", OnAchieveLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIP", OnVIPLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
 	}
 
 	private void OnAchieveLoadFinish (TextAsset asset, params object[] args)
@@ -111,4 +113,19 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	/// The UI atlases loaded so far, by name.
 	/// </summary>
 	public System.Collections.Generic.Dictionary<string, UIAtlas> atlases = new System.Collections.Generic.Dictionary<string, UIAtlas> ();
+
+	/// <summary>
+	/// The VIP tier table (Data/VIP) and the VIP level table (Data/VIPNew).
+	/// </summary>
+	private void OnVIPLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<VIPManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIP", OnVIPLoadFinish);
+	}
+
+	private void OnVIPNewLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<VIPNewManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
+	}
 }

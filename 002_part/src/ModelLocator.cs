@@ -48,6 +48,8 @@ public class ModelLocator
 	{
 		return "woman_daiji_" + index.ToString ().PadLeft (2, '0');
 	}
+	/// <summary>The shop's kind; 1 lays out its buy buttons without send and other.</summary>
+	public int ShopType;
 
 	/// <summary>
 	/// The ranking list shown on the talent screens (0 the first).

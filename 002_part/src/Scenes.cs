@@ -37,6 +37,9 @@ public static partial class Scenes
 		case "StateTalent":
 			BuildTalent ();
 			break;
+		case "Shopping Mall":
+			BuildShop ();
+			break;
 		}
 	}
 

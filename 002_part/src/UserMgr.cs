@@ -296,14 +296,22 @@ public class UserMgr
 	public int Gender;
 	public int GCash;
 	public int MCash;
+	// VIP and wallet
+	public string UserName = string.Empty;
+	public int Level;
+	public int RCash;
+	public byte byVIP;
+	public byte byPlatformVIP;
+	public byte byVIPSelect;
+	public int rechargeMoney;
+	public string testAddress = string.Empty;
+	public bool isShieldSystem;
 
 	/// <summary>
-	/// The profile screens: the local player's name, level, couple and city; whose profile is open
+	/// The profile screens: the local player's couple and city; whose profile is open
 	/// (TargetName), how it opened (byStatePlayerInfo) and whether the next detail is the partner's
 	/// (byUserCoupleState 2).
 	/// </summary>
-	public string UserName = string.Empty;
-	public ushort Level;
 	public byte byCoupleState;
 	public string strCoupleNick = string.Empty;
 	public string TargetName = string.Empty;

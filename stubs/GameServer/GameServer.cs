@@ -54,6 +54,7 @@ public partial class GameServer
 		ServeLogin ();
 		ServeNewPlayer ();
 		ServeAchieve ();
+		ServeVIP ();
 		ServeTalent ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();

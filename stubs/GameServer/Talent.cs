@@ -9,7 +9,6 @@ public partial class Account
 	public int[] outfit = { 10001, 10101, 10201, 10301, 0 };
 	/// <summary>Items worn over the base outfit (code, effect quality).</summary>
 	public readonly List<int[]> worn = new List<int[]> ();
-	public byte vip;
 	public Account couple;
 	/// <summary>0 single, 1 engaged, 2 married.</summary>
 	public byte coupleState;

@@ -1,7 +1,8 @@
 // Stand-in for the NGUI widget kit (global namespace, as the game calls it): widgets are data
 // holders (label text, sprite name, slider value, colour and alpha); tweens move their value from
-// `from` to `to` over `duration` in game time and tell onFinished when done. A widget covers its
-// size times its scale, which gives the bounds the chat log lays out by; a spring scrolls a panel.
+// `from` to `to` over `duration` in game time and tell onFinished when done; a checkbox tells its
+// receiver when it changes. A widget covers its size times its scale, which gives the bounds the
+// chat log lays out by; a spring scrolls a panel.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -101,6 +102,14 @@ public class UICheckbox : MonoBehaviour
 		}
 		if (eventReceiver != null && !string.IsNullOrEmpty (functionName)) {
 			eventReceiver.SendMessage (functionName, mChecked);
+		}
+	}
+
+	/// <summary>A click toggles; a checked radio button stays on.</summary>
+	void OnClick ()
+	{
+		if (radioButtonRoot == null || !mChecked) {
+			isChecked = !mChecked;
 		}
 	}
 }
@@ -260,10 +269,31 @@ public class UIDragPanelContents : MonoBehaviour
 {
 }
 
+/// <summary>A click sets the target active (state).</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick ()
+	{
+		if (target != null) {
+			target.SetActive (state);
+		}
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public void ResetPosition ()
+	{
+	}
+}
+
 public class UISpriteAnimation : MonoBehaviour
 {
 	public int framesPerSecond;
-	public string namePrefix;
+	public string namePrefix = "";
 }
 
 /// <summary>Moves a panel to a position in game time, shifting its clip range the other way.</summary>
