@@ -693,10 +693,7 @@ public class PlayerInfoTalent : EventBehaviour
             // default idle for the sex.
             dfMotion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(tfMotion) ? dfMotion : tfMotion : doubleMotion;
             SetPlayerMotion(1, user.bySex, dfMotion);
-            // A leading slash makes Find search root objects only, so Create must leave a root
-            // object named nick + "back" before this line. Otherwise Find returns null and
-            // SetActive throws.
-            GameObject tempChild = GameObject.Find("/" + user.strNick + "back"); tempChild.SetActive(true);
+            GameObject tempChild = playerControl.GetComponent<PlayerControl>().Player; tempChild.SetActive(true); // 舞者挂在playerControl下，不是根物体，"/"查找不到
             avtShow.avatar = GameObject.Find("/" + user.strNick + "back");
             CanPlayMotin = true;
             playTimes++;

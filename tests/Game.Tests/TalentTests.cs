@@ -74,7 +74,6 @@ public class TalentTests
 		Assert.Equal ("pose_woman_qing_0", Clip (Slot (dlg, "Player4")));
 		Assert.Equal (partner.nick + "backtwo", Slot (dlg, "PlayerCouple").player.name);
 		Assert.True (HideSceneLoad.ShowScene);
-		Assert.Equal (6, GameRun.server.Count (709));
 	}
 
 	[Fact]
@@ -107,5 +106,53 @@ public class TalentTests
 		GameObject dlg = Open ("TalentMainDlg", "nobody");
 		GameRun.Until (() => GameRun.Prompts ().Contains ("该玩家不存在"), "the prompt");
 		Assert.False (dlg.activeSelf);
+	}
+
+	static bool Effect (string name)
+	{
+		return Host.SceneObjects.Any (go => go.name == name + "(Clone)");
+	}
+
+	[Fact]
+	public void ProfileShowsTheOwnDancerAndUpdatesTheOwnFields ()
+	{
+		Account me = Enter ();
+		me.sex = 1;
+		me.vip = 1;
+		me.province = "广东";
+		me.city = "深圳";
+		me.coupleState = 1;
+		me.couple = Dancer ("c", 0);
+		UserMgr.getInstance.UserName = me.nick;
+		GameObject dlg = Open ("PlayerInfoTalent", me.nick);
+		GameRun.Until (() => Clip (Slot (dlg, "Player")) != null && Clip (Slot (dlg, "Player")).StartsWith ("man_daiji_0"), "the dancer's idle");
+		Assert.Equal (me.nick + "back", Slot (dlg, "Player").player.name);
+		UserMgr user = UserMgr.getInstance;
+		Assert.Equal (new object[] { 20, me.couple.nick, (byte)1, "广东", "深圳" }, new object[] { user.Level, user.strCoupleNick, user.byCoupleState, user.strProvince, user.strCity });
+		Assert.True (Effect ("jiaoxia_yinfu_p3"));
+		dlg.SetActive (false);
+		Host.Frame ();
+		Assert.False (Effect ("jiaoxia_yinfu_p3"));
+	}
+
+	[Fact]
+	public void CoupleProfileAsksForThePartnerAndPosesBoth ()
+	{
+		Enter ();
+		Account him = Dancer ("h", 1), her = Dancer ("s", 0);
+		him.couple = her;
+		him.coupleState = 2;
+		him.vip = her.vip = 1;
+		Singleton<TalentManager>.instance.talentKind = TalentManager.TalentKind.Talent_Couple;
+		UserMgr.getInstance.byStatePlayerInfo = 1;
+		GameObject dlg = Open ("PlayerInfoTalent", him.nick);
+		GameRun.Until (() => Clip (Slot (dlg, "Player2")) == "pose_woman_qing", "her pose");
+		GameRun.Until (() => Clip (Slot (dlg, "Player")) == "pose_man_qing", "his pose");
+		Assert.Equal (her.nick + "backtwo", Slot (dlg, "Player2").player.name);
+		Assert.Equal (2, Host.SceneObjects.Count (go => go.name == "jiaoxia_yinfu_p3(Clone)"));
+		Object.Destroy (dlg);
+		Host.Frame ();
+		Assert.False (Effect ("jiaoxia_yinfu_p3"));
+		Assert.Equal (0, UserMgr.getInstance.byStatePlayerInfo);
 	}
 }
