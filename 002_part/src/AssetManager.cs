@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class AssetManager<T> : Singleton<AssetManager<T>> where T : Object
 {
-	public delegate void LoadFinish (T asset, params object[] args);
+	public delegate void OnLoadFinish (T asset, params object[] args);
 
 	public string folder = string.Empty;
 	public AnimationClip[,] girlSingleAndDanceAnimations = new AnimationClip[6, 7];
@@ -16,12 +16,12 @@ public class AssetManager<T> : Singleton<AssetManager<T>> where T : Object
 	private Dictionary<string, T> assets = new Dictionary<string, T> ();
 	private Dictionary<string, int> counts = new Dictionary<string, int> ();
 
-	public void LoadAsset (MonoBehaviour behaviour, string name, LoadFinish callback, params object[] args)
+	public void LoadAsset (MonoBehaviour behaviour, string name, OnLoadFinish callback, params object[] args)
 	{
 		LoadAsset (behaviour, name, name, callback, args);
 	}
 
-	public void LoadAsset (MonoBehaviour behaviour, string path, string name, LoadFinish callback, params object[] args)
+	public void LoadAsset (MonoBehaviour behaviour, string path, string name, OnLoadFinish callback, params object[] args)
 	{
 		string key = folder + "/" + path;
 		T asset;
@@ -49,12 +49,12 @@ public class AssetManager<T> : Singleton<AssetManager<T>> where T : Object
 		state.layer = 1;
 	}
 
-	public void Unload (string name, LoadFinish callback)
+	public void Unload (string name, OnLoadFinish callback)
 	{
 		Unload (name, name, callback);
 	}
 
-	public void Unload (string path, string name, LoadFinish callback)
+	public void Unload (string path, string name, OnLoadFinish callback)
 	{
 		foreach (string key in new List<string> (counts.Keys)) {
 			if (key.EndsWith ("/" + path) && --counts [key] <= 0) {

@@ -12,4 +12,8 @@ public class Config
 	public string assetRoot = Application.persistentDataPath + "/";
 	public string assetRootStreaming = "file://" + Application.streamingAssetsPath + "/";
 	public string platformName = "Local";
+	/// <summary>
+	/// Where the players' head pictures are fetched ("userIndex_headTime.png").
+	/// </summary>
+	public string headPicUrl = "http://127.0.0.1:16080/HeadPic/";
 }

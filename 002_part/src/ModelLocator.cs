@@ -35,4 +35,9 @@ public class ModelLocator
 		strIpPort = string.Empty;
 		refreshToken = string.Empty;
 	}
+
+	// 婚礼房间：是否自己创建、房间名、房间类型
+	public bool MyCreateRoom;
+	public string MyRoomName = string.Empty;
+	public byte byRoomType;
 }

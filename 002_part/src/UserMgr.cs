@@ -289,4 +289,35 @@ public class UserMgr
 		ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance [itemCode];
 		return item == null ? -1 : item.smallType;
 	}
+
+	// 情侣、钱包与房间（结婚界面用）
+	public string UserName = string.Empty;
+	public int UserIndex;
+	public string StrHeadTime = string.Empty;
+	public byte Gender;
+	public ushort Level;
+	public int Experience;
+	public int MCash;
+	public int GCash;
+	public int PCash;
+	public int nVIPNew;
+	public byte _byCharmLevel;
+	public byte byCoupleState;
+	public byte byCoupleFreeState;
+	public string strCoupleNick = string.Empty;
+	public string strCoupleHeadTime = string.Empty;
+	public int nCoupleValue;
+	public byte nRingLevel;
+	public ushort wCoupleRank;
+	public byte byRoomCost;
+	public string strRoomName = string.Empty;
+	public string strRoomNum = string.Empty;
+	public int dwDJItemcode;
+	public string TargetName = string.Empty;
+	public ushort wPlanetID;
+	public ushort wChannelID;
+	/// <summary>
+	/// The Global table's text, read where the shared tables load.
+	/// </summary>
+	public string globalTxt = string.Empty;
 }

@@ -29,6 +29,11 @@ namespace UnityEngine
 		{
 			playedAt = -1;
 		}
+
+		public void Pause ()
+		{
+			playedAt = -1;
+		}
 	}
 
 	public class Animation : Behaviour, IEnumerable

@@ -39,6 +39,10 @@ public class UISprite : UIWidget
 {
 	public UIAtlas atlas;
 	public string spriteName;
+
+	public void MakePixelPerfect ()
+	{
+	}
 }
 
 public class UISlicedSprite : UISprite
@@ -120,4 +124,9 @@ public class TweenAlpha : UITweener
 			widget.alpha = Mathf.Lerp (from, to, factor);
 		}
 	}
+}
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
 }

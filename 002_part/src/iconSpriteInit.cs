@@ -1,0 +1,30 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Head pictures: fetches a player's picture from Config.headPicUrl and shows it on the target's
+/// UITexture.
+/// </summary>
+public class iconSpriteInit : MonoBehaviour
+{
+	/// <summary>
+	/// Shows the picture the player userIndex saved at headTime; without one (empty headTime) the
+	/// target keeps its default picture.
+	/// </summary>
+	public static void checkAndDownImage (string headTime, int userIndex, GameObject target)
+	{
+		if (!string.IsNullOrEmpty (headTime)) {
+			UITexture texture = target.GetComponent<UITexture> ();
+			texture.StartCoroutine (Download (texture, Singleton<Config>.instance.headPicUrl + userIndex + "_" + headTime + ".png"));
+		}
+	}
+
+	static IEnumerator Download (UITexture texture, string url)
+	{
+		WWW www = new WWW (url);
+		yield return www;
+		if (www.error == null) {
+			texture.mainTexture = www.texture;
+		}
+	}
+}
