@@ -35,8 +35,8 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	}
 
 	/// <summary>
-	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items and the
-	/// avatars.
+	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
+	/// avatars, the Global settings and the VIP levels.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -47,6 +47,26 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Global", OnGlobalLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
+	}
+
+	/// <summary>
+	/// The Global table's text (settings and ring prices), which RingPriceText splits.
+	/// </summary>
+	private void OnGlobalLoadFinish (TextAsset asset, params object[] args)
+	{
+		UserMgr.getInstance.globalTxt = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Global", OnGlobalLoadFinish);
+	}
+
+	/// <summary>
+	/// The VIP level table: a header line, then one row per level (level, cost, then its rights).
+	/// </summary>
+	private void OnVIPNewLoadFinish (TextAsset asset, params object[] args)
+	{
+		Singleton<VIPNewManager>.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
 	}
 
 	private void OnItemLoadFinish (TextAsset asset, params object[] args)

@@ -24,6 +24,12 @@ public static partial class Scenes
 		case "StateLogin":
 			BuildLogin ();
 			break;
+		case "StateMarry":
+			BuildMarry ();
+			break;
+		case "StateRoom":
+			BuildRoom ();
+			break;
 		}
 	}
 

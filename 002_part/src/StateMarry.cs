@@ -869,11 +869,11 @@ public class StateMarry : EventBehaviour
 
             if (UserMgr.getInstance.Gender == 0)
             {
-                iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, picIcon);
+                iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, coupuPicIcon);   // 自己的头像放在自己的位置，与开始界面一致
             }
             else
             {
-                iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, coupuPicIcon);
+                iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, picIcon);
             }
             m_ndefaultPants = nPants;
             m_ndefaultCoats = nCoat;
@@ -1005,11 +1005,7 @@ public class StateMarry : EventBehaviour
             msg.Pop(ref nUserIndex).Pop(ref strHeadTime).Pop(ref strNick).Pop(ref nVIP).Pop(ref byPlatformVIP).Pop(ref byCharmLevel).Pop(ref dwDJItemcode).Pop(ref strPicURL).Pop(ref strCouplePicURL).Pop(ref strCoupleMotto).Pop(ref strGuildName).Pop(ref strSignature).Pop(ref nGender).Pop(ref nLevel).Pop(ref nCurEXP).Pop(ref nGCash).Pop(ref nMCash).Pop(ref nSums).Pop(ref nPCash).Pop(ref nCurdays).Pop(ref nFriendID).Pop(ref nFriendState).Pop(ref nCoupleState).Pop(ref strCoupleNick).Pop(ref wCoupleRank).Pop(ref wLover_Item).Pop(ref wWedding_Item).Pop(ref wLevelUpLimit).Pop(ref wVIPExp).Pop(ref wLevel).Pop(ref nSum7106).Pop(ref nSum7010).Pop(ref nRingLevel).Pop(ref nCoupleValue).Pop(ref nhair).Pop(ref nFace).Pop(ref nCoat).Pop(ref nPants).Pop(ref nWeapon).Pop(ref nPartNum);
             m_ndefaultPants = nPants;
             m_ndefaultCoats = nCoat;
-            UserMgr.getInstance.PCash = nPCash;
-            UserMgr.getInstance.Experience = nCurEXP;
-            UserMgr.getInstance.Level = nLevel;
-            UserMgr.getInstance.UserIndex = nUserIndex;
-            UserMgr.getInstance.strCoupleHeadTime = strHeadTime;
+            UserMgr.getInstance.strCoupleHeadTime = strHeadTime;     // 伴侣的详情不覆盖自己的金钱、经验、等级和编号
             if (UserMgr.getInstance.Gender == 0)
             {
                 iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, picIcon);

@@ -1,0 +1,251 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MarriageTests
+{
+	static StateMarry marry;
+
+	static string Text (LanguageKey key)
+	{
+		return UserMgr.getInstance.languageReader [key];
+	}
+
+	/// <summary>A woman and a man (in a coat of his own); with a state above 0 a couple of value 200 and ring 3.</summary>
+	static Account[] Couple (byte state)
+	{
+		Account a = GameRun.Player ("bride"), b = GameRun.Player ("groom");
+		a.sex = 0;
+		a.headTime = "1";
+		b.headTime = "2";
+		b.outfit = new[] { 10002, 10101, 10202, 10301, 0 };
+		if (state > 0) {
+			a.couple = b;
+			b.couple = a;
+			a.coupleState = b.coupleState = state;
+			a.coupleValue = b.coupleValue = 200;
+			a.ringLevel = b.ringLevel = 3;
+		}
+		return new[] { a, b };
+	}
+
+	/// <summary>The player logs in, takes what the server knows of the couple and opens the marriage level.</summary>
+	static void Enter (Account me)
+	{
+		GameRun.Start ("StateLogin");
+		Host.Frame ();
+		GameRun.Type ("UserNameLogin", me.name);
+		GameRun.Type ("PasswordLogin", me.password);
+		StateLogin.instance.SendMessage ("LoginOK");
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		UserMgr u = UserMgr.getInstance;
+		u.UserName = me.nick;
+		u.UserIndex = me.charID;
+		u.Gender = me.sex;
+		u.StrHeadTime = me.headTime;
+		u.byCoupleState = me.coupleState;
+		u.strCoupleNick = me.couple == null ? "" : me.couple.nick;
+		u.nCoupleValue = me.coupleValue;
+		u.nRingLevel = me.ringLevel;
+		u.byRoomCost = me.roomCost;
+		u.byCoupleFreeState = me.freeState;
+		ModelLocator.getInstance.CurState = State.StateMarry;
+		ModelLocator.getInstance.LoadName = "StateMarry";
+		SingletonBehaviour<AssetUpdate>.instance.StartCoroutine (Preload.PreloadScene ());
+		GameRun.Until (() => Application.loadedLevelName == "StateMarry", "the marriage level");
+		Host.Frame ();
+		marry = GameRun.Find<StateMarry> ("StateMarry");
+	}
+
+	static string Pic (GameObject icon)
+	{
+		Texture texture = icon.GetComponent<UITexture> ().mainTexture;
+		return texture == null ? null : texture.name;
+	}
+
+	static void Prompted (params string[] texts)
+	{
+		GameRun.Until (() => GameRun.Prompts ().Length >= texts.Length, "the prompts");
+		Assert.Equal (texts, GameRun.Prompts ());
+	}
+
+	[Fact]
+	public void EngagedShowsBothNamesHeadPicturesAndTheStartButton ()
+	{
+		Account[] c = Couple (1);
+		Enter (c [0]);
+		Assert.True (marry.PanelMyMarry.activeSelf && marry.StartBtn.activeSelf && !marry.PanelMarry.activeSelf);
+		Assert.Equal (new[] { c [1].nick, c [0].nick, c [1].nick }, new[] { marry.coupleName.text, marry.womanName.text, marry.manName.text });
+		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
+		GameRun.Until (() => GameRun.server.Count (3012) == 1, "the room check");
+		Assert.False (marry.EnterBtn.activeSelf);
+	}
+
+	[Fact]
+	public void MarriedShowsLevelRingAndBothDancersAndKeepsTheOwnRecord ()
+	{
+		Account[] c = Couple (2);
+		Enter (c [0]);
+		Assert.True (marry.PanelDouble.activeSelf);
+		Assert.Equal (new[] { "Lv.4", "200/238", Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_4), "03" }, new[] { marry.RankCouple.text, marry.Percentage.text, marry.RingName.text, marry.RingLevel.spriteName });
+		Assert.Equal (200f / 238, marry.ProgressBar.sliderValue, 3);
+		GameRun.Until (() => new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n)).All (d => d != null && d.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode > 0), "both dancers dressed");
+		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode));
+		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
+		Assert.Equal (new[] { c [0].charID, 0 }, new[] { UserMgr.getInstance.UserIndex, UserMgr.getInstance.Level }); // not the partner's 20
+	}
+
+	[Fact]
+	public void ProposalNeedsANameAndEachReplyPrompts ()
+	{
+		Account[] c = Couple (0);
+		c [1].proposedTo = c [0];
+		Enter (c [0]);
+		Assert.True (marry.PanelMarry.activeSelf);
+		marry.SendMessage ("MG_MRGAPP_REQ");
+		marry.SendMessage ("OpenPlayerList");
+		Assert.True (marry.PanelPlayerList.activeSelf);
+		foreach (string name in new[] { "nobody", c [1].nick }) {
+			UserMgr.getInstance.TargetName = name;
+			marry.SendMessage ("SelectMarryName");
+			marry.SendMessage ("MG_MRGAPP_REQ");
+			GameRun.Until (() => GameRun.Prompts ().Length == (name == "nobody" ? 2 : 3), "the reply");
+		}
+		Assert.Same (c [1], c [0].couple);
+		for (int err = 2; err < 6; err++) {
+			GameRun.Session ().Send (3000, 3, err, "x");
+		}
+		Prompted (new[] { LanguageKey.LANGUUAGE_KEY_441, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP1, LanguageKey.LANGUUAGE_KEY_442, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP2, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP3, LanguageKey.LANGUUAGE_KEY_446, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP4 }.Select (Text).ToArray ());
+	}
+
+	[Fact]
+	public void QuickDivorceShowsItsCostThenLeavesForTheHall ()
+	{
+		Account[] c = Couple (2);
+		c [0].MCash = 10;
+		Enter (c [0]);
+		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemove"));
+		Assert.Equal (Text (LanguageKey.STATE_MARRY_DIV_MARRY_TIP_2), marry.NoticeText.text);
+		Assert.False (marry.zuanshiIcon.activeSelf);
+		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemoveQuick"));
+		Assert.Equal (string.Format (Text (LanguageKey.STATE_MARRY_DIV_MARRY_TIP), 50), marry.NoticeText.text);
+		Assert.True (marry.zuanshiIcon.activeSelf);
+		NoticeDlg.instance.SendMessage ("OnOK");
+		Prompted (Text (LanguageKey.LANGUUAGE_KEY_449));
+		c [0].MCash = 60;
+		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemoveQuick"));
+		NoticeDlg.instance.SendMessage ("OnOK");
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		Assert.Equal (new[] { 0, 10 }, new[] { UserMgr.getInstance.byCoupleState, c [0].MCash });
+		Assert.Null (c [1].couple);
+	}
+
+	[Fact]
+	public void RingUpgradeShowsBothRingsAndThePriceThenUpgrades ()
+	{
+		Enter (Couple (2) [0]);
+		marry.SendMessage ("MG_CHANGERING_REQ");
+		Assert.True (marry.PanelRingUp.activeSelf);
+		string ring4 = Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_4), ring5 = Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_5);
+		Assert.Equal (new[] { "2000", "1", "03", "04", ring4, ring5 }, new[] { marry.RingCash.text, marry.RingPrice.spriteName, marry.RingPic1.spriteName, marry.RingPic2.spriteName, marry.RingNameBefore.text, marry.RingNameAfter.text });
+		marry.SendMessage ("CloseRingUpDlg");
+		Assert.False (marry.PanelRingUp.activeSelf);
+		marry.SendMessage ("MG_CHANGERING_REQ");
+		marry.SendMessage ("ComfirmRingUp");
+		Prompted (Text (LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5);
+		Assert.Equal (new[] { "04", ring5, "4", "8000" }, new[] { marry.RingLevel.spriteName, marry.RingName.text, UserMgr.getInstance.nRingLevel + "", UserMgr.getInstance.GCash + "" });
+		UserMgr.getInstance.nRingLevel = 14;
+		marry.SendMessage ("MG_CHANGERING_REQ");
+		Assert.Contains (Text (LanguageKey.STATE_MARRY_CHANGERING_REQ_TIP), GameRun.Prompts ());
+		Assert.False (marry.PanelRingUp.activeSelf);
+	}
+
+	[Fact]
+	public void EscapeAsksThenReturnsToTheHallAfterTwoSeconds ()
+	{
+		Account[] c = Couple (1);
+		Enter (c [0]);
+		marry.SendMessage ("EscapeMarry");
+		Assert.Equal (Text (LanguageKey.LANGUUAGE_KEY_458), marry.NoticeText.text);
+		NoticeDlg.instance.SendMessage ("OnOK");
+		Prompted (Text (LanguageKey.STATE_MARRY_MG_ESCAPE_ACK_TIP));
+		Host.Wait (1.5f);
+		Assert.Equal ("StateMarry", Application.loadedLevelName);
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		Assert.Equal (0, c [1].coupleState);
+	}
+
+	[Fact]
+	public void WeddingRoomAsksToPayThenIsCreated ()
+	{
+		Account[] c = Couple (1);
+		c [0].MCash = 50;
+		Enter (c [0]);
+		marry.SendMessage ("ParaseMarryRoom");
+		Assert.Equal (string.Format (Text (LanguageKey.STATE_MARRY_PARASE_MARRY_ROOM_TIP), 99), marry.NoticeText.text);
+		NoticeDlg.instance.SendMessage ("OnOK");
+		Prompted (Text (LanguageKey.STATE_MARRY_ROOMCREATEOK_ACK_TIP2));
+		c [0].MCash = 100;
+		marry.SendMessage ("ParaseMarryRoom");
+		NoticeDlg.instance.SendMessage ("OnOK");
+		GameRun.Until (() => Application.loadedLevelName == "StateRoom", "the wedding room");
+		Assert.True (ModelLocator.getInstance.MyCreateRoom);
+		Assert.Equal (c [0].nick + Text (LanguageKey.STATE_MARRY_PAY_MARRY_FREE_TIP), c [1].room.name);
+		Assert.Equal (1, c [0].MCash);
+	}
+
+	[Fact]
+	public void RoomOnAnotherChannelIsEnteredAfterTheSwitch ()
+	{
+		Account[] c = Couple (1);
+		c [0].room = c [1].room = new GameServer.WeddingRoom { no = 7, planet = 1, channel = 2 };
+		Enter (c [1]);
+		GameRun.Until (() => marry.EnterBtn.activeSelf && !marry.StartBtn.activeSelf, "the enter button");
+		GameRun.Session ().Send (1000, 31, 1);
+		Prompted (Text (LanguageKey.LANGUUAGE_KEY_156));
+		marry.SendMessage ("ParaseMarryRoom");
+		GameRun.Until (() => Application.loadedLevelName == "StateRoom", "the wedding room");
+		Assert.Equal (2, c [1].channel);
+		Assert.False (ModelLocator.getInstance.MyCreateRoom);
+	}
+
+	[Fact]
+	public void BackToTheHallGoesThroughTheLoadingScreen ()
+	{
+		Enter (Couple (0) [0]);
+		marry.SendMessage ("BackToCommunityHall");
+		Assert.False (GameObject.Find ("BGMusic").audio.loop);
+		GameRun.Until (() => Application.loadedLevelName == "StatePreLoad", "the loading screen");
+		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+	}
+
+	[Fact]
+	public void RoomStoresTheSendColourAndTakesTheNoticeAfterAPause ()
+	{
+		GameRun.Start ("StateRoom");
+		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
+		GameRun.Until (() => GameRun.Session () != null, "the connection");
+		GameRun.Session ().Send (1000, 33, (byte)3);
+		GameRun.Until (() => UserMgr.getInstance.bySendColor == 3, "the colour");
+		StateRoom room = GameRun.Find<StateRoom> ("StateRoom");
+		NoticeDlg.instance = null;
+		room.SendMessage ("NoticeDlgInstanceReset");
+		Host.Wait (0.1f);
+		Assert.Null (NoticeDlg.instance);
+		Host.Wait (0.2f);
+		Assert.Same (room.PanelNotice.GetComponent<NoticeDlg> (), NoticeDlg.instance);
+	}
+
+	[Fact]
+	public void RingPriceTextReadsTheRingPricesAndSettings ()
+	{
+		GameRun.Start ("StateLogin");
+		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
+		new GameObject ("prices").AddComponent<RingPriceText> ();
+		Host.Frame ();
+		Assert.Equal (14, TaskMgr.getInstance._discreteRingPrice.Count);
+		Assert.Equal ("7000;1", TaskMgr.getInstance._discreteRingPrice [13] [1]);
+		Assert.Equal (new[] { 50, 99 }, new[] { Singleton<GlobalManager>.instance.divorce_cost, Singleton<GlobalManager>.instance.wedding_cost });
+	}
+}
