@@ -908,7 +908,7 @@ public class StateMarry : EventBehaviour
                 }
             }
             msg.Pop(ref byCoupleFlag);
-
+            nCoupleState = byCoupleFlag;     // 情侣标志即情侣状态，没有情侣时不读情侣数据
             UserMgr.getInstance.byCoupleState = nCoupleState;
             if (nCoupleState > 0)
             {

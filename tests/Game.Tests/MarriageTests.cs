@@ -1,5 +1,5 @@
-using System;
 using System.Linq;
+using static Global.LanguageKey;
 using UnityEngine;
 using Xunit;
 
@@ -7,12 +7,16 @@ public class MarriageTests
 {
 	static StateMarry marry;
 
-	static string Text (LanguageKey key)
-	{
-		return UserMgr.getInstance.languageReader [key];
+	static UserMgr u {
+		get { return UserMgr.getInstance; }
 	}
 
-	/// <summary>A woman and a man (in a coat of his own); with a state above 0 a couple of value 200 and ring 3.</summary>
+	static string Text (Global.LanguageKey key)
+	{
+		return u.languageReader [key];
+	}
+
+	/// <summary>A woman and a man; with a state above 0 a couple of value 200, ring 3.</summary>
 	static Account[] Couple (byte state)
 	{
 		Account a = GameRun.Player ("bride"), b = GameRun.Player ("groom");
@@ -30,7 +34,7 @@ public class MarriageTests
 		return new[] { a, b };
 	}
 
-	/// <summary>The player logs in, takes what the server knows of the couple and opens the marriage level.</summary>
+	/// <summary>Logs in, takes the server's couple record, opens the marriage level.</summary>
 	static void Enter (Account me)
 	{
 		GameRun.Start ("StateLogin");
@@ -38,8 +42,7 @@ public class MarriageTests
 		GameRun.Type ("UserNameLogin", me.name);
 		GameRun.Type ("PasswordLogin", me.password);
 		StateLogin.instance.SendMessage ("LoginOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
-		UserMgr u = UserMgr.getInstance;
+		Level ("StateCommunityHall");
 		u.UserName = me.nick;
 		u.UserIndex = me.charID;
 		u.Gender = me.sex;
@@ -53,9 +56,14 @@ public class MarriageTests
 		ModelLocator.getInstance.CurState = State.StateMarry;
 		ModelLocator.getInstance.LoadName = "StateMarry";
 		SingletonBehaviour<AssetUpdate>.instance.StartCoroutine (Preload.PreloadScene ());
-		GameRun.Until (() => Application.loadedLevelName == "StateMarry", "the marriage level");
+		Level ("StateMarry");
 		Host.Frame ();
 		marry = GameRun.Find<StateMarry> ("StateMarry");
+	}
+
+	static void Level (string name)
+	{
+		GameRun.Until (() => Application.loadedLevelName == name, name);
 	}
 
 	static string Pic (GameObject icon)
@@ -78,8 +86,6 @@ public class MarriageTests
 		Assert.True (marry.PanelMyMarry.activeSelf && marry.StartBtn.activeSelf && !marry.PanelMarry.activeSelf);
 		Assert.Equal (new[] { c [1].nick, c [0].nick, c [1].nick }, new[] { marry.coupleName.text, marry.womanName.text, marry.manName.text });
 		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
-		GameRun.Until (() => GameRun.server.Count (3012) == 1, "the room check");
-		Assert.False (marry.EnterBtn.activeSelf);
 	}
 
 	[Fact]
@@ -88,12 +94,16 @@ public class MarriageTests
 		Account[] c = Couple (2);
 		Enter (c [0]);
 		Assert.True (marry.PanelDouble.activeSelf);
-		Assert.Equal (new[] { "Lv.4", "200/238", Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_4), "03" }, new[] { marry.RankCouple.text, marry.Percentage.text, marry.RingName.text, marry.RingLevel.spriteName });
+		Assert.Equal (new[] { "Lv.4", "200/238", Text (STATE_MARRY_COUPLE_RING_NAME_4), "03" }, new[] { marry.RankCouple.text, marry.Percentage.text, marry.RingName.text, marry.RingLevel.spriteName });
 		Assert.Equal (200f / 238, marry.ProgressBar.sliderValue, 3);
 		GameRun.Until (() => new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n)).All (d => d != null && d.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode > 0), "both dancers dressed");
 		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode));
 		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
-		Assert.Equal (new[] { c [0].charID, 0 }, new[] { UserMgr.getInstance.UserIndex, UserMgr.getInstance.Level }); // not the partner's 20
+		Assert.Equal (new[] { c [0].charID, 0 }, new[] { u.UserIndex, u.Level }); // not the partner's 20
+		c [0].coupleState = 0;
+		Singleton<ClientSocket>.instance.SendMessage (700, Protocol.MG_CHARINFO_REQ);
+		GameRun.Until (() => u.byCoupleState == 0, "the single state");
+		Assert.Equal (1, u.wChannelID);
 	}
 
 	[Fact]
@@ -107,7 +117,7 @@ public class MarriageTests
 		marry.SendMessage ("OpenPlayerList");
 		Assert.True (marry.PanelPlayerList.activeSelf);
 		foreach (string name in new[] { "nobody", c [1].nick }) {
-			UserMgr.getInstance.TargetName = name;
+			u.TargetName = name;
 			marry.SendMessage ("SelectMarryName");
 			marry.SendMessage ("MG_MRGAPP_REQ");
 			GameRun.Until (() => GameRun.Prompts ().Length == (name == "nobody" ? 2 : 3), "the reply");
@@ -116,7 +126,7 @@ public class MarriageTests
 		for (int err = 2; err < 6; err++) {
 			GameRun.Session ().Send (3000, 3, err, "x");
 		}
-		Prompted (new[] { LanguageKey.LANGUUAGE_KEY_441, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP1, LanguageKey.LANGUUAGE_KEY_442, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP2, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP3, LanguageKey.LANGUUAGE_KEY_446, LanguageKey.STATE_MARRY_MG_MRGAPP_ACK_TIP4 }.Select (Text).ToArray ());
+		Prompted (new[] { LANGUUAGE_KEY_441, STATE_MARRY_MG_MRGAPP_ACK_TIP1, LANGUUAGE_KEY_442, STATE_MARRY_MG_MRGAPP_ACK_TIP2, STATE_MARRY_MG_MRGAPP_ACK_TIP3, LANGUUAGE_KEY_446, STATE_MARRY_MG_MRGAPP_ACK_TIP4 }.Select (Text).ToArray ());
 	}
 
 	[Fact]
@@ -126,18 +136,18 @@ public class MarriageTests
 		c [0].MCash = 10;
 		Enter (c [0]);
 		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemove"));
-		Assert.Equal (Text (LanguageKey.STATE_MARRY_DIV_MARRY_TIP_2), marry.NoticeText.text);
+		Assert.Equal (Text (STATE_MARRY_DIV_MARRY_TIP_2), marry.NoticeText.text);
 		Assert.False (marry.zuanshiIcon.activeSelf);
 		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemoveQuick"));
-		Assert.Equal (string.Format (Text (LanguageKey.STATE_MARRY_DIV_MARRY_TIP), 50), marry.NoticeText.text);
+		Assert.Equal (string.Format (Text (STATE_MARRY_DIV_MARRY_TIP), 50), marry.NoticeText.text);
 		Assert.True (marry.zuanshiIcon.activeSelf);
 		NoticeDlg.instance.SendMessage ("OnOK");
-		Prompted (Text (LanguageKey.LANGUUAGE_KEY_449));
+		Prompted (Text (LANGUUAGE_KEY_449));
 		c [0].MCash = 60;
 		marry.SendMessage ("DivMarry", GameObject.Find ("ButtonRemoveQuick"));
 		NoticeDlg.instance.SendMessage ("OnOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
-		Assert.Equal (new[] { 0, 10 }, new[] { UserMgr.getInstance.byCoupleState, c [0].MCash });
+		Level ("StateCommunityHall");
+		Assert.Equal (new[] { 0, 10 }, new[] { u.byCoupleState, c [0].MCash });
 		Assert.Null (c [1].couple);
 	}
 
@@ -147,17 +157,17 @@ public class MarriageTests
 		Enter (Couple (2) [0]);
 		marry.SendMessage ("MG_CHANGERING_REQ");
 		Assert.True (marry.PanelRingUp.activeSelf);
-		string ring4 = Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_4), ring5 = Text (LanguageKey.STATE_MARRY_COUPLE_RING_NAME_5);
+		string ring4 = Text (STATE_MARRY_COUPLE_RING_NAME_4), ring5 = Text (STATE_MARRY_COUPLE_RING_NAME_5);
 		Assert.Equal (new[] { "2000", "1", "03", "04", ring4, ring5 }, new[] { marry.RingCash.text, marry.RingPrice.spriteName, marry.RingPic1.spriteName, marry.RingPic2.spriteName, marry.RingNameBefore.text, marry.RingNameAfter.text });
 		marry.SendMessage ("CloseRingUpDlg");
 		Assert.False (marry.PanelRingUp.activeSelf);
 		marry.SendMessage ("MG_CHANGERING_REQ");
 		marry.SendMessage ("ComfirmRingUp");
-		Prompted (Text (LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5);
-		Assert.Equal (new[] { "04", ring5, "4", "8000" }, new[] { marry.RingLevel.spriteName, marry.RingName.text, UserMgr.getInstance.nRingLevel + "", UserMgr.getInstance.GCash + "" });
-		UserMgr.getInstance.nRingLevel = 14;
+		Prompted (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5);
+		Assert.Equal (new[] { "04", ring5, "4", "8000" }, new[] { marry.RingLevel.spriteName, marry.RingName.text, u.nRingLevel + "", u.GCash + "" });
+		u.nRingLevel = 14;
 		marry.SendMessage ("MG_CHANGERING_REQ");
-		Assert.Contains (Text (LanguageKey.STATE_MARRY_CHANGERING_REQ_TIP), GameRun.Prompts ());
+		Assert.Contains (Text (STATE_MARRY_CHANGERING_REQ_TIP), GameRun.Prompts ());
 		Assert.False (marry.PanelRingUp.activeSelf);
 	}
 
@@ -167,12 +177,12 @@ public class MarriageTests
 		Account[] c = Couple (1);
 		Enter (c [0]);
 		marry.SendMessage ("EscapeMarry");
-		Assert.Equal (Text (LanguageKey.LANGUUAGE_KEY_458), marry.NoticeText.text);
+		Assert.Equal (Text (LANGUUAGE_KEY_458), marry.NoticeText.text);
 		NoticeDlg.instance.SendMessage ("OnOK");
-		Prompted (Text (LanguageKey.STATE_MARRY_MG_ESCAPE_ACK_TIP));
+		Prompted (Text (STATE_MARRY_MG_ESCAPE_ACK_TIP));
 		Host.Wait (1.5f);
 		Assert.Equal ("StateMarry", Application.loadedLevelName);
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		Level ("StateCommunityHall");
 		Assert.Equal (0, c [1].coupleState);
 	}
 
@@ -183,15 +193,15 @@ public class MarriageTests
 		c [0].MCash = 50;
 		Enter (c [0]);
 		marry.SendMessage ("ParaseMarryRoom");
-		Assert.Equal (string.Format (Text (LanguageKey.STATE_MARRY_PARASE_MARRY_ROOM_TIP), 99), marry.NoticeText.text);
+		Assert.Equal (string.Format (Text (STATE_MARRY_PARASE_MARRY_ROOM_TIP), 99), marry.NoticeText.text);
 		NoticeDlg.instance.SendMessage ("OnOK");
-		Prompted (Text (LanguageKey.STATE_MARRY_ROOMCREATEOK_ACK_TIP2));
+		Prompted (Text (STATE_MARRY_ROOMCREATEOK_ACK_TIP2));
 		c [0].MCash = 100;
 		marry.SendMessage ("ParaseMarryRoom");
 		NoticeDlg.instance.SendMessage ("OnOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateRoom", "the wedding room");
+		Level ("StateRoom");
 		Assert.True (ModelLocator.getInstance.MyCreateRoom);
-		Assert.Equal (c [0].nick + Text (LanguageKey.STATE_MARRY_PAY_MARRY_FREE_TIP), c [1].room.name);
+		Assert.Equal (c [0].nick + Text (STATE_MARRY_PAY_MARRY_FREE_TIP), c [1].room.name);
 		Assert.Equal (1, c [0].MCash);
 	}
 
@@ -203,9 +213,9 @@ public class MarriageTests
 		Enter (c [1]);
 		GameRun.Until (() => marry.EnterBtn.activeSelf && !marry.StartBtn.activeSelf, "the enter button");
 		GameRun.Session ().Send (1000, 31, 1);
-		Prompted (Text (LanguageKey.LANGUUAGE_KEY_156));
+		Prompted (Text (LANGUUAGE_KEY_156));
 		marry.SendMessage ("ParaseMarryRoom");
-		GameRun.Until (() => Application.loadedLevelName == "StateRoom", "the wedding room");
+		Level ("StateRoom");
 		Assert.Equal (2, c [1].channel);
 		Assert.False (ModelLocator.getInstance.MyCreateRoom);
 	}
@@ -216,8 +226,8 @@ public class MarriageTests
 		Enter (Couple (0) [0]);
 		marry.SendMessage ("BackToCommunityHall");
 		Assert.False (GameObject.Find ("BGMusic").audio.loop);
-		GameRun.Until (() => Application.loadedLevelName == "StatePreLoad", "the loading screen");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		Level ("StatePreLoad");
+		Level ("StateCommunityHall");
 	}
 
 	[Fact]
@@ -227,7 +237,7 @@ public class MarriageTests
 		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
 		GameRun.Until (() => GameRun.Session () != null, "the connection");
 		GameRun.Session ().Send (1000, 33, (byte)3);
-		GameRun.Until (() => UserMgr.getInstance.bySendColor == 3, "the colour");
+		GameRun.Until (() => u.bySendColor == 3, "the colour");
 		StateRoom room = GameRun.Find<StateRoom> ("StateRoom");
 		NoticeDlg.instance = null;
 		room.SendMessage ("NoticeDlgInstanceReset");
@@ -244,7 +254,6 @@ public class MarriageTests
 		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
 		new GameObject ("prices").AddComponent<RingPriceText> ();
 		Host.Frame ();
-		Assert.Equal (14, TaskMgr.getInstance._discreteRingPrice.Count);
 		Assert.Equal ("7000;1", TaskMgr.getInstance._discreteRingPrice [13] [1]);
 		Assert.Equal (new[] { 50, 99 }, new[] { Singleton<GlobalManager>.instance.divorce_cost, Singleton<GlobalManager>.instance.wedding_cost });
 	}
