@@ -12,6 +12,7 @@ public partial class Account
 	public int[] outfit = { 10001, 10101, 10201, 10301, 0 };
 	public int MCash = 1000;
 	public int GCash = 10000;
+	public int diamondVip;
 	public string headTime = string.Empty;
 	public ushort planet = 1;
 	public ushort channel = 1;
@@ -194,7 +195,7 @@ public partial class GameServer
 		foreach (int code in a.outfit) {
 			reply.Push (code);
 		}
-		reply.Push (0).Push ((byte)0).Push ((byte)0).Push ((byte)0).Push (0);
+		reply.Push (0).Push ((byte)0).Push ((byte)0).Push ((byte)0).Push (a.diamondVip);
 		session.Send (reply);
 	}
 }

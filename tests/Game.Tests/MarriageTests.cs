@@ -92,6 +92,7 @@ public class MarriageTests
 	public void MarriedShowsLevelRingAndBothDancersAndKeepsTheOwnRecord ()
 	{
 		Account[] c = Couple (2);
+		c [1].diamondVip = 600;
 		Enter (c [0]);
 		Assert.True (marry.PanelDouble.activeSelf);
 		Assert.Equal (new[] { "Lv.4", "200/238", Text (STATE_MARRY_COUPLE_RING_NAME_4), "03" }, new[] { marry.RankCouple.text, marry.Percentage.text, marry.RingName.text, marry.RingLevel.spriteName });
@@ -99,6 +100,7 @@ public class MarriageTests
 		GameRun.Until (() => new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n)).All (d => d != null && d.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode > 0), "both dancers dressed");
 		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode));
 		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
+		Assert.Equal ("vip2", GameObject.Find (c [1].nick + "back").transform.Find ("vip_round(Clone)/ring").renderer.materials [0].GetTexture ("_MainTex").name);
 		Assert.Equal (new[] { c [0].charID, 0 }, new[] { u.UserIndex, u.Level }); // not the partner's 20
 		c [0].coupleState = 0;
 		Singleton<ClientSocket>.instance.SendMessage (700, Protocol.MG_CHARINFO_REQ);
