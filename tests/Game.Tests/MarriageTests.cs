@@ -53,9 +53,7 @@ public class MarriageTests
 		u.nRingLevel = me.ringLevel;
 		u.byRoomCost = me.roomCost;
 		u.byCoupleFreeState = me.freeState;
-		ModelLocator.getInstance.CurState = State.StateMarry;
-		ModelLocator.getInstance.LoadName = "StateMarry";
-		SingletonBehaviour<AssetUpdate>.instance.StartCoroutine (Preload.PreloadScene ());
+		Preload.PreloadScene ("StateMarry");
 		Level ("StateMarry");
 		Host.Frame ();
 		marry = GameRun.Find<StateMarry> ("StateMarry");
