@@ -21,20 +21,20 @@ public static partial class Scenes
 		marry.PanelNotice = BuildNotice (panel).gameObject;
 		marry.NoticeText = marry.PanelNotice.GetComponent<NoticeDlg> ().text;
 		marry.zuanshiIcon = Child<UISprite> ("zuanshiIcon", marry.PanelNotice).gameObject;
-		marry.PanelWaiting = Hidden ("PanelWaiting", panel);
-		marry.Picture = Hidden ("Picture", panel);
+		marry.PanelWaiting = MarryPanel ("PanelWaiting", panel);
+		marry.Picture = MarryPanel ("Picture", panel);
 		marry.picIcon = Child<UITexture> ("picIcon", panel).gameObject;
 		marry.coupuPicIcon = Child<UITexture> ("coupuPicIcon", panel).gameObject;
-		marry.PanelMarry = Hidden ("PanelMarry", panel);
+		marry.PanelMarry = MarryPanel ("PanelMarry", panel);
 		marry.SelectName = Child<UIInput> ("SelectName", marry.PanelMarry);
-		marry.PanelPlayerList = Hidden ("PanelPlayerList", panel);
-		marry.PanelMyMarry = Hidden ("PanelMyMarry", panel);
+		marry.PanelPlayerList = MarryPanel ("PanelPlayerList", panel);
+		marry.PanelMyMarry = MarryPanel ("PanelMyMarry", panel);
 		marry.coupleName = Child<UILabel> ("coupleName", marry.PanelMyMarry);
 		marry.manName = Child<UILabel> ("manName", marry.PanelMyMarry);
 		marry.womanName = Child<UILabel> ("womanName", marry.PanelMyMarry);
 		marry.StartBtn = Button ("StartBtn", marry.PanelMyMarry, "开始婚礼");
 		marry.EnterBtn = Button ("EnterBtn", marry.PanelMyMarry, "进入婚礼");
-		marry.PanelDouble = Hidden ("PanelDouble", panel);
+		marry.PanelDouble = MarryPanel ("PanelDouble", panel);
 		marry.ProgressBar = Child<UISlider> ("ProgressBar", marry.PanelDouble);
 		marry.Percentage = Child<UILabel> ("Percentage", marry.PanelDouble);
 		marry.RingName = Child<UILabel> ("RingName", marry.PanelDouble);
@@ -44,9 +44,9 @@ public static partial class Scenes
 		Button ("ButtonRemoveQuick", marry.PanelDouble, "快速离婚");
 		marry.player1 = Child<UIAvatarShow> ("player1", marry.PanelDouble).gameObject;
 		marry.player2 = Child<UIAvatarShow> ("player2", marry.PanelDouble).gameObject;
-		marry.playerControl1 = Dancers ("playerControl1", marry.player1);
-		marry.playerControl2 = Dancers ("playerControl2", marry.player2);
-		marry.PanelRingUp = Hidden ("PanelRingUp", panel);
+		marry.playerControl1 = MarryDancer ("playerControl1", marry.player1);
+		marry.playerControl2 = MarryDancer ("playerControl2", marry.player2);
+		marry.PanelRingUp = MarryPanel ("PanelRingUp", panel);
 		marry.RingCash = Child<UILabel> ("RingCash", marry.PanelRingUp);
 		marry.RingPrice = Child<UISprite> ("RingPrice", marry.PanelRingUp);
 		marry.RingPic1 = Child<UISprite> ("RingPic1", marry.PanelRingUp);
@@ -83,7 +83,7 @@ public static partial class Scenes
 		Bind (state.AddComponent<ClientBehaviour> (), SocketHeadInfo.CliGame_MessagePack, 33, room, "IN_TOP_FAMILY_ACK");
 	}
 
-	static GameObject Hidden (string name, GameObject parent)
+	static GameObject MarryPanel (string name, GameObject parent)
 	{
 		GameObject child = Child (name, parent);
 		child.SetActive (false);
@@ -93,7 +93,7 @@ public static partial class Scenes
 	/// <summary>
 	/// A dancer's holder with the male and female dancer prefabs.
 	/// </summary>
-	static GameObject Dancers (string name, GameObject parent)
+	static GameObject MarryDancer (string name, GameObject parent)
 	{
 		PlayerControl control = Child<PlayerControl> (name, parent);
 		control.malePrefab = (GameObject)Resources.Load ("Data/Prefabs/DancerMale", typeof(GameObject));
