@@ -50,4 +50,8 @@ public class ModelLocator
 	}
 	/// <summary>The shop's kind; 1 lays out its buy buttons without send and other.</summary>
 	public int ShopType;
+	// 婚礼房间：是否自己创建、房间名、房间类型
+	public bool MyCreateRoom;
+	public string MyRoomName = string.Empty;
+	public byte byRoomType;
 }

@@ -37,6 +37,12 @@ public static partial class Scenes
 		case "Shopping Mall":
 			BuildShop ();
 			break;
+		case "StateMarry":
+			BuildMarry ();
+			break;
+		case "StateRoom":
+			BuildRoom ();
+			break;
 		}
 	}
 

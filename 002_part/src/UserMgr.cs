@@ -290,15 +290,7 @@ public class UserMgr
 		return item == null ? -1 : item.smallType;
 	}
 
-	/// <summary>
-	/// The player's gender (1 male, see Gender) and wallet: gold coins and diamonds.
-	/// </summary>
-	public int Gender;
-	public int GCash;
-	public int MCash;
 	// VIP and wallet
-	public string UserName = string.Empty;
-	public int Level;
 	public int RCash;
 	public byte byVIP;
 	public byte byPlatformVIP;
@@ -306,4 +298,34 @@ public class UserMgr
 	public int rechargeMoney;
 	public string testAddress = string.Empty;
 	public bool isShieldSystem;
+	// 情侣、钱包与房间（结婚界面用）
+	public string UserName = string.Empty;
+	public int UserIndex;
+	public string StrHeadTime = string.Empty;
+	public byte Gender;
+	public ushort Level;
+	public int Experience;
+	public int MCash;
+	public int GCash;
+	public int PCash;
+	public int nVIPNew;
+	public byte _byCharmLevel;
+	public byte byCoupleState;
+	public byte byCoupleFreeState;
+	public string strCoupleNick = string.Empty;
+	public string strCoupleHeadTime = string.Empty;
+	public int nCoupleValue;
+	public byte nRingLevel;
+	public ushort wCoupleRank;
+	public byte byRoomCost;
+	public string strRoomName = string.Empty;
+	public string strRoomNum = string.Empty;
+	public int dwDJItemcode;
+	public string TargetName = string.Empty;
+	public ushort wPlanetID;
+	public ushort wChannelID;
+	/// <summary>
+	/// The Global table's text, read where the shared tables load.
+	/// </summary>
+	public string globalTxt = string.Empty;
 }

@@ -55,6 +55,7 @@ public partial class GameServer
 		ServeNewPlayer ();
 		ServeAchieve ();
 		ServeVIP ();
+		ServeMarriage ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 public partial class Account
 {
-	public byte sex;
 	public readonly List<string> friends = new List<string> ();
 }
 

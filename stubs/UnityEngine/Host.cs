@@ -165,7 +165,7 @@ namespace UnityEngine
 					return false;
 				}
 				Frame ();
-				System.Threading.Thread.Sleep (2);
+				System.Threading.Thread.Sleep (5);
 			}
 			return true;
 		}

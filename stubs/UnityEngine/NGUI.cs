@@ -376,3 +376,8 @@ public static class NGUIMath
 		return new Bounds ((min + max) * 0.5f, max - min);
 	}
 }
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
+}
