@@ -89,4 +89,7 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		source.clip = asset;
 		source.Play ();
 	}
+
+	/// <summary>Textures still waiting to be unloaded.</summary>
+	public int waitingUnload;
 }

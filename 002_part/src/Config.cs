@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Where the game finds its levels and asset bundles, and which platform it is built for
-/// ("Local": no SDK sign-in).
+/// ("Local": no SDK sign-in), and where photos and voice signs go.
 /// </summary>
 public class Config
 {
@@ -12,4 +12,8 @@ public class Config
 	public string assetRoot = Application.persistentDataPath + "/";
 	public string assetRootStreaming = "file://" + Application.streamingAssetsPath + "/";
 	public string platformName = "Local";
+	/// <summary>Where the platform's camera saves a taken photo (the game reads it with "_s.jpg" and ".jpg").</summary>
+	public string photoTempPath = Application.persistentDataPath + "/targetPhoto";
+	/// <summary>The file server of photos, voice signs and head pictures.</summary>
+	public string socialUrl = "http://127.0.0.1:16080";
 }

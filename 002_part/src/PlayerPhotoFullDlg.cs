@@ -66,10 +66,10 @@ public class PlayerPhotoFullDlg : EventBehaviour
 					}
 					else 
 					{
-						// Example: a 720x1280 shot on a 640-wide screen becomes 640 by 1137, which
+						// Example: a 720x1280 shot on a 640-wide screen becomes 360 by 640, which
 						// after rotation spans the full screen width.
 						photoH = Screen.width;
-						photoW = (int)(Screen.width*((float)www.texture.height/(float)www.texture.width));
+						photoW = (int)(Screen.width*((float)www.texture.width/(float)www.texture.height)); // 高对屏宽，宽按原宽高比缩放，免得变形
 					}
 				}
 				photo.transform.localScale = new Vector3(photoW,photoH,1);

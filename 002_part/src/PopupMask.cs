@@ -7,7 +7,7 @@ public class PopupMask : MonoBehaviour
 {
 	public static PopupMask instance;
 	public static int popupCount;
-	public GameObject selected;
+	public static GameObject selected;
 
 	void Awake ()
 	{

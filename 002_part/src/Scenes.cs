@@ -44,6 +44,10 @@ public static partial class Scenes
 			return BuildDancer ("DancerMale");
 		case "Data/Prefabs/DancerFemale":
 			return BuildDancer ("DancerFemale");
+		case "Data/Prefabs/PanelPhotoFull":
+			return BuildPhotoFull ();
+		case "Data/Prefabs/PlayerPhotoItem":
+			return BuildPhotoItem ();
 		case "EffectPrefab/vip_round":
 			return BuildVipRound ();
 		case string item when item.StartsWith ("Avatar/"):

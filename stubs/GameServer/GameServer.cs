@@ -52,6 +52,7 @@ public partial class GameServer
 	{
 		On (151, delegate { });
 		ServeLogin ();
+		ServeFiles ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static string resourcesPath = Path.Combine (AppContext.BaseDirectory, "Assets", "Resources");
 		public static readonly List<string> log = new List<string> ();
 		public static bool echoLog = Environment.GetEnvironmentVariable ("GAME_LOG") == "1";
+		/// <summary>Where the device is, for the location service; null: no position.</summary>
+		public static LocationInfo? location;
 
 		static string _persistentDataPath = Path.Combine (Path.GetTempPath (), "game-persistent");
 		internal static int buildingAsset;
@@ -114,6 +116,7 @@ namespace UnityEngine
 			quitRequested = false;
 			keysPressed.Clear ();
 			keysDown.Clear ();
+			location = null;
 		}
 
 		public static void Frame ()

@@ -121,3 +121,14 @@ public class TweenAlpha : UITweener
 		}
 	}
 }
+
+public class UITexture : UIWidget
+{
+	private Material _material;
+	public Texture mainTexture;
+
+	public virtual Material material {
+		get { return _material; }
+		set { _material = value; }
+	}
+}

@@ -86,6 +86,32 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
+		public int samples;
+		public int frequency;
+		private float[] data = new float[0];
+
+		public static AudioClip Create (string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			AudioClip clip = new AudioClip ();
+			clip.name = name;
+			clip.samples = lengthSamples;
+			clip.frequency = frequency;
+			clip.length = lengthSamples / (float)frequency;
+			clip.data = new float[lengthSamples];
+			return clip;
+		}
+
+		public bool GetData (float[] samples, int offsetSamples)
+		{
+			Array.Copy (data, offsetSamples, samples, 0, Math.Min (samples.Length, data.Length - offsetSamples));
+			return true;
+		}
+
+		public bool SetData (float[] samples, int offsetSamples)
+		{
+			Array.Copy (samples, 0, data, offsetSamples, Math.Min (samples.Length, data.Length - offsetSamples));
+			return true;
+		}
 	}
 
 	public class Texture : Object

@@ -1,6 +1,6 @@
-// Stand-in for Unity's WWW: file:// reads the file, http:// makes a real GET on a background thread
-// (through the standard proxy setting); the texture, audio clip and asset bundle are blank
-// placeholders when the download worked.
+// Stand-in for Unity's WWW: file:// reads the file, http:// makes a real GET (or POST) on a
+// background thread (through the standard proxy setting); the texture, audio clip and asset bundle are blank
+// placeholders when the download worked (a PNG texture gets its size).
 using System;
 using System.IO;
 using System.Net;
@@ -15,10 +15,17 @@ namespace UnityEngine
 		private volatile bool _done;
 		private byte[] _bytes;
 		private string _error;
+		private byte[] postData;
 
-		public WWW (string url)
+		public WWW (string url) : this (url, null)
+		{
+		}
+
+		/// <summary>With data, an HTTP POST of it.</summary>
+		public WWW (string url, byte[] postData)
 		{
 			this.url = url;
+			this.postData = postData;
 			if (url.StartsWith ("file://")) {
 				string path = url.Substring ("file://".Length);
 				try {
@@ -40,6 +47,12 @@ namespace UnityEngine
 #pragma warning disable SYSLIB0014
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create (url);
 #pragma warning restore SYSLIB0014
+				if (postData != null) {
+					request.Method = "POST";
+					using (Stream body = request.GetRequestStream ()) {
+						body.Write (postData, 0, postData.Length);
+					}
+				}
 				using (WebResponse response = request.GetResponse ())
 				using (MemoryStream memory = new MemoryStream ()) {
 					response.GetResponseStream ().CopyTo (memory);
@@ -71,8 +84,16 @@ namespace UnityEngine
 			get { return Encoding.UTF8.GetString (bytes); }
 		}
 
+		/// <summary>A blank texture; a PNG's size is read from its header.</summary>
 		public Texture2D texture {
-			get { return Placeholder<Texture2D> (); }
+			get {
+				Texture2D texture = Placeholder<Texture2D> ();
+				if (texture != null && _bytes.Length >= 24 && _bytes [1] == 'P' && _bytes [2] == 'N' && _bytes [3] == 'G') {
+					texture.width = _bytes [16] << 24 | _bytes [17] << 16 | _bytes [18] << 8 | _bytes [19];
+					texture.height = _bytes [20] << 24 | _bytes [21] << 16 | _bytes [22] << 8 | _bytes [23];
+				}
+				return texture;
+			}
 		}
 
 		public AudioClip audioClip {
