@@ -1,7 +1,10 @@
+using UnityEngine;
+
 /// <summary>
-/// What the platform's SDK reports back to the game, as events the screens listen to.
+/// What the platform's SDK reports back to the game, as events the screens listen to. It sits on
+/// NetControl, where the platform's messages arrive.
 /// </summary>
-public static class PlatformListener
+public class PlatformListener : MonoBehaviour
 {
 	public delegate void Handler (string json);
 
@@ -11,4 +14,12 @@ public static class PlatformListener
 	public static event Handler OnMemberCenterBackHandler;
 	public static event Handler OnErrorHandler;
 	public static event Handler OnLoginErrorHandler;
+	public static event Handler OnTakePhotoSuccessHandler;
+
+	/// <summary>The platform's camera saved a photo.</summary>
+	void takeGet (string json)
+	{
+		if (OnTakePhotoSuccessHandler != null)
+			OnTakePhotoSuccessHandler (json);
+	}
 }

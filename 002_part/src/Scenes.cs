@@ -65,6 +65,7 @@ public static partial class Scenes
 		GameObject net = new GameObject ("NetControl");
 		net.tag = "NetControl";
 		net.AddComponent<Msg> ();
+		net.AddComponent<PlatformListener> ();
 		NetControl netControl = net.AddComponent<NetControl> ();
 		ClientBehaviour replies = net.AddComponent<ClientBehaviour> ();
 		Bind (replies, 150, 0, netControl, "MSG_ALIVE_REQ");

@@ -101,9 +101,12 @@ namespace UnityEngine
 		/// <summary>Destroys every object and coroutine: a fresh engine for the next run.</summary>
 		public static void Reset ()
 		{
-			foreach (GameObject go in scene.ToArray ()) {
-				if (go.transform.parentTransform == null) {
-					DestroyNow (go);
+			for (int left = -1; scene.Count != left;) { // OnDestroy 可能新建物体（如 UIExTexture 取 AssetUpdate），再清一遍
+				left = scene.Count;
+				foreach (GameObject go in scene.ToArray ()) {
+					if (go.transform.parentTransform == null) {
+						DestroyNow (go);
+					}
 				}
 			}
 			scene.Clear ();

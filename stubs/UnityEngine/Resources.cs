@@ -122,5 +122,54 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		public Texture2D ()
+		{
+		}
+
+		public Texture2D (int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+
+		/// <summary>The blank texture as a PNG file (black, 8-bit grey).</summary>
+		public byte[] EncodeToPNG ()
+		{
+			MemoryStream pixels = new MemoryStream ();
+			using (System.IO.Compression.ZLibStream zlib = new System.IO.Compression.ZLibStream (pixels, System.IO.Compression.CompressionLevel.Optimal)) {
+				zlib.Write (new byte[(width + 1) * height], 0, (width + 1) * height);
+			}
+			MemoryStream png = new MemoryStream ();
+			png.Write (new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10 }, 0, 8);
+			Chunk (png, "IHDR", Int (width), Int (height), new byte[] { 8, 0, 0, 0, 0 });
+			Chunk (png, "IDAT", pixels.ToArray ());
+			Chunk (png, "IEND");
+			return png.ToArray ();
+		}
+
+		static byte[] Int (int value)
+		{
+			return new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+		}
+
+		static void Chunk (MemoryStream png, string type, params byte[][] parts)
+		{
+			MemoryStream chunk = new MemoryStream ();
+			chunk.Write (Encoding.ASCII.GetBytes (type), 0, 4);
+			foreach (byte[] part in parts) {
+				chunk.Write (part, 0, part.Length);
+			}
+			byte[] data = chunk.ToArray ();
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in data) {
+				crc ^= b;
+				for (int k = 0; k < 8; k++) {
+					crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
+				}
+			}
+			png.Write (Int (data.Length - 4), 0, 4);
+			png.Write (data, 0, data.Length);
+			png.Write (Int ((int)~crc), 0, 4);
+		}
 	}
 }

@@ -23,8 +23,27 @@ namespace UnityEngine
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
+		private string device;
+
 		public AndroidJavaClass (string className) : base (className)
 		{
+			device = className;
+		}
+
+		/// <summary>
+		/// The app's camera activity: TakePhoto(activity, callback, path, width, height) leaves a blank
+		/// photo at path + ".jpg" and its width by height thumbnail at path + "_s.jpg", and reports
+		/// the path to the game's platform listener (on NetControl) through the callback message.
+		/// </summary>
+		public new void CallStatic (string methodName, params object[] args)
+		{
+			base.CallStatic (methodName, args);
+			if (device == "com.unity3d.takephoto.TakePhotoActivity" && methodName == "TakePhoto") {
+				string path = (string)args [2];
+				System.IO.File.WriteAllBytes (path + ".jpg", new Texture2D (640, 640).EncodeToPNG ());
+				System.IO.File.WriteAllBytes (path + "_s.jpg", new Texture2D ((int)args [3], (int)args [4]).EncodeToPNG ());
+				GameObject.Find ("NetControl").SendMessage ((string)args [1], "{\"path\":\"" + path + "\"}");
+			}
 		}
 	}
 }

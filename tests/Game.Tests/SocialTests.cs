@@ -5,15 +5,9 @@ using Xunit;
 
 public class SocialTests
 {
-	/// <summary>A blank PNG's head: enough for its size.</summary>
 	static byte[] Png (int width, int height)
 	{
-		byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 0, 0, 0, 0, 0 };
-		BitConverter.GetBytes (width).CopyTo (png, 16);
-		BitConverter.GetBytes (height).CopyTo (png, 20);
-		Array.Reverse (png, 16, 4);
-		Array.Reverse (png, 20, 4);
-		return png;
+		return new Texture2D (width, height).EncodeToPNG ();
 	}
 
 	static SocialInfoManager Social ()
@@ -134,6 +128,19 @@ public class SocialTests
 		GameRun.Until (() => profile.failed == 2, "the failure");
 		social.DownloadFile (0, "u1_VoiceSign.txt", true);
 		GameRun.Until (() => social.GetRecordAudioState (0) == SocialInfoManager.RecordState.Error, "the failed voice download");
+	}
+
+	[Fact]
+	public void CameraPhotoIsReportedToTheListener ()
+	{
+		GameRun.Start ("StateLobby");
+		string taken = null;
+		PlatformListener.Handler handler = json => taken = json;
+		PlatformListener.OnTakePhotoSuccessHandler += handler;
+		new AndroidJavaClass ("com.unity3d.takephoto.TakePhotoActivity").CallStatic ("TakePhoto", null, "takeGet", Singleton<Config>.instance.photoTempPath, 256, 256);
+		PlatformListener.OnTakePhotoSuccessHandler -= handler;
+		Assert.Contains ("targetPhoto", taken);
+		Assert.Equal (256, new WWW ("file://" + Application.persistentDataPath + "/targetPhoto_s.jpg").texture.height);
 	}
 
 	[Fact]
