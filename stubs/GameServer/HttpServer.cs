@@ -1,6 +1,5 @@
 // Stand-in for the game's web server (part of the stand-in game server): answers plain and
-// proxy-form HTTP/1.1 requests on its own port: /2/ServerStatus, /2/BillboardText2 (and the files
-// of Files.cs).
+// proxy-form HTTP/1.1 requests on its own port: /2/ServerStatus, /2/BillboardText2.
 using System;
 using System.Collections.Generic;
 using System.IO;

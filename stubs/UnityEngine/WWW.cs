@@ -1,6 +1,6 @@
 // Stand-in for Unity's WWW: file:// reads the file, http:// makes a real GET (or POST) on a
-// background thread (through the standard proxy setting); the texture, audio clip and asset bundle are blank
-// placeholders when the download worked (a PNG texture gets its size).
+// background thread (through the standard proxy setting); the texture, audio clip and asset bundle
+// are blank placeholders when the download worked (a PNG texture gets its size).
 using System;
 using System.IO;
 using System.Net;
