@@ -138,4 +138,6 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<VIPNewManager>.instance.streamReader = asset.text;
 		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
 	}
+	/// <summary>Textures still waiting to be unloaded.</summary>
+	public int waitingUnload;
 }

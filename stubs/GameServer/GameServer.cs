@@ -56,6 +56,7 @@ public partial class GameServer
 		ServeAchieve ();
 		ServeVIP ();
 		ServeMarriage ();
+		ServeFiles ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

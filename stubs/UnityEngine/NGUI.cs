@@ -379,5 +379,11 @@ public static class NGUIMath
 
 public class UITexture : UIWidget
 {
+	private Material _material;
 	public Texture mainTexture;
+
+	public virtual Material material {
+		get { return _material; }
+		set { _material = value; }
+	}
 }
