@@ -40,6 +40,12 @@ public static partial class Scenes
 		case "Shopping Mall":
 			BuildShop ();
 			break;
+		case "StateMarry":
+			BuildMarry ();
+			break;
+		case "StateRoom":
+			BuildRoom ();
+			break;
 		}
 	}
 
@@ -60,6 +66,10 @@ public static partial class Scenes
 			return BuildDancer ("DancerMale");
 		case "Data/Prefabs/DancerFemale":
 			return BuildDancer ("DancerFemale");
+		case "Data/Prefabs/PanelPhotoFull":
+			return BuildPhotoFull ();
+		case "Data/Prefabs/PlayerPhotoItem":
+			return BuildPhotoItem ();
 		case "EffectPrefab/vip_round":
 			return BuildVipRound ();
 		case string item when item.StartsWith ("Avatar/"):
@@ -77,6 +87,7 @@ public static partial class Scenes
 		GameObject net = new GameObject ("NetControl");
 		net.tag = "NetControl";
 		net.AddComponent<Msg> ();
+		net.AddComponent<PlatformListener> ();
 		NetControl netControl = net.AddComponent<NetControl> ();
 		ClientBehaviour replies = net.AddComponent<ClientBehaviour> ();
 		Bind (replies, 150, 0, netControl, "MSG_ALIVE_REQ");

@@ -290,15 +290,7 @@ public class UserMgr
 		return item == null ? -1 : item.smallType;
 	}
 
-	/// <summary>
-	/// The player's gender (1 male, see Gender) and wallet: gold coins and diamonds.
-	/// </summary>
-	public int Gender;
-	public int GCash;
-	public int MCash;
 	// VIP and wallet
-	public string UserName = string.Empty;
-	public int Level;
 	public int RCash;
 	public byte byVIP;
 	public byte byPlatformVIP;
@@ -306,15 +298,41 @@ public class UserMgr
 	public int rechargeMoney;
 	public string testAddress = string.Empty;
 	public bool isShieldSystem;
+	// 情侣、钱包与房间（结婚界面用）
+	public string UserName = string.Empty;
+	public int UserIndex;
+	public string StrHeadTime = string.Empty;
+	public byte Gender;
+	public ushort Level;
+	public int Experience;
+	public int MCash;
+	public int GCash;
+	public int PCash;
+	public int nVIPNew;
+	public byte _byCharmLevel;
+	public byte byCoupleState;
+	public byte byCoupleFreeState;
+	public string strCoupleNick = string.Empty;
+	public string strCoupleHeadTime = string.Empty;
+	public int nCoupleValue;
+	public byte nRingLevel;
+	public ushort wCoupleRank;
+	public byte byRoomCost;
+	public string strRoomName = string.Empty;
+	public string strRoomNum = string.Empty;
+	public int dwDJItemcode;
+	public string TargetName = string.Empty;
+	public ushort wPlanetID;
+	public ushort wChannelID;
+	/// <summary>
+	/// The Global table's text, read where the shared tables load.
+	/// </summary>
+	public string globalTxt = string.Empty;
 
 	/// <summary>
-	/// The profile screens: the local player's couple and city; whose profile is open
-	/// (TargetName), how it opened (byStatePlayerInfo) and whether the next detail is the partner's
-	/// (byUserCoupleState 2).
+	/// The profile screens: the local player's city, how a profile opened (byStatePlayerInfo) and
+	/// whether the next detail is the partner's (byUserCoupleState 2).
 	/// </summary>
-	public byte byCoupleState;
-	public string strCoupleNick = string.Empty;
-	public string TargetName = string.Empty;
 	public byte byStatePlayerInfo;
 	public byte byUserCoupleState;
 	public string strProvince = string.Empty;

@@ -55,6 +55,8 @@ public partial class GameServer
 		ServeNewPlayer ();
 		ServeAchieve ();
 		ServeVIP ();
+		ServeMarriage ();
+		ServeFiles ();
 		ServeTalent ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();

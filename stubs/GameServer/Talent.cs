@@ -5,13 +5,8 @@ using System.Collections.Generic;
 
 public partial class Account
 {
-	/// <summary>Base outfit: hair, face, coat, pants, weapon.</summary>
-	public int[] outfit = { 10001, 10101, 10201, 10301, 0 };
 	/// <summary>Items worn over the base outfit (code, effect quality).</summary>
 	public readonly List<int[]> worn = new List<int[]> ();
-	public Account couple;
-	/// <summary>0 single, 1 engaged, 2 married.</summary>
-	public byte coupleState;
 	public string province = string.Empty;
 	public string city = string.Empty;
 }
@@ -45,7 +40,7 @@ public partial class GameServer
 			foreach (int[] item in a.worn) {
 				reply.Push (item [0]).Push (item [1]);
 			}
-			session.Send (reply.Push ((byte)0).Push ((byte)0).Push ((byte)0).Push ((ushort)1).Push ((ushort)1).Push (0));
+			session.Send (reply.Push ((byte)0).Push ((byte)0).Push ((byte)0).Push (a.planet).Push (a.channel).Push (a.diamondVip));
 		});
 	}
 }

@@ -376,3 +376,14 @@ public static class NGUIMath
 		return new Bounds ((min + max) * 0.5f, max - min);
 	}
 }
+
+public class UITexture : UIWidget
+{
+	private Material _material;
+	public Texture mainTexture;
+
+	public virtual Material material {
+		get { return _material; }
+		set { _material = value; }
+	}
+}

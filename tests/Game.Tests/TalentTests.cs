@@ -128,7 +128,7 @@ public class TalentTests
 		GameRun.Until (() => Clip (Slot (dlg, "Player")) != null && Clip (Slot (dlg, "Player")).StartsWith ("man_daiji_0"), "the dancer's idle");
 		Assert.Equal (me.nick + "back", Slot (dlg, "Player").player.name);
 		UserMgr user = UserMgr.getInstance;
-		Assert.Equal (new object[] { 20, me.couple.nick, (byte)1, "广东", "深圳" }, new object[] { user.Level, user.strCoupleNick, user.byCoupleState, user.strProvince, user.strCity });
+		Assert.Equal (new object[] { (ushort)20, me.couple.nick, (byte)1, "广东", "深圳" }, new object[] { user.Level, user.strCoupleNick, user.byCoupleState, user.strProvince, user.strCity });
 		Assert.True (Effect ("jiaoxia_yinfu_p3"));
 		dlg.SetActive (false);
 		Host.Frame ();

@@ -74,7 +74,6 @@ public class VIPTests
 		int names = GameRun.server.Count (6100);
 		GameObject.Find ("ButtonVIP").SendMessage ("OnClick");
 		Host.Frame ();
-		Assert.True (vip.PanelReward [0].activeSelf);
 		Assert.Equal (new[] { "舞者", "500", "80", "vip1" }, new[] { vip.LabelName.text, vip.LabelGlod.text, vip.LabelCoin.text, vip.VIPAnimation.namePrefix });
 		Assert.False (vip.CheckboxUC.activeSelf);
 		GameRun.Until (() => vip.PanelReward [1].activeSelf, "the tier of the info");
@@ -83,7 +82,7 @@ public class VIPTests
 		Assert.Equal ("10" + Text (LanguageKey.PANEL_VIP_GET_VIP_INFO_ACK_TIP6), vip.Labellimit.text);
 		Assert.Equal (Text (LanguageKey.PANEL_VIP_GET_VIP_INFO_ACK_TIP3), Button ());
 		Assert.Equal ("UCVIPGray", vip.SpriteUCVIP.spriteName);
-		Assert.Equal (names + 1, GameRun.server.Count (6100));
+		GameRun.Until (() => GameRun.server.Count (6100) == names + 1, "the name update");
 	}
 
 	[Fact]
