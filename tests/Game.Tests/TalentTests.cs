@@ -46,11 +46,6 @@ public class TalentTests
 		return dlg.transform.Find (holder).GetComponent<PlayerControl> ();
 	}
 
-	static string Clip (PlayerControl control)
-	{
-		return control.player == null ? null : control.motionName;
-	}
-
 	[Fact]
 	public void PodiumFillsFourSlotsThenTheCoupleInSlotFour ()
 	{
@@ -60,18 +55,18 @@ public class TalentTests
 		TalentManager talent = Singleton<TalentManager>.instance;
 		talent.strTalentName = five.Select (a => a.nick).Concat (new[] { partner.nick }).ToArray ();
 		GameObject dlg = Open ("TalentMainDlg", talent.strTalentName.Take (5).ToArray ());
-		GameRun.Until (() => Clip (Slot (dlg, "PlayerCouple")) == "pose_man_qing_0", "the couple pose");
+		GameRun.Until (() => Slot (dlg, "PlayerCouple").motionName == "pose_man_qing_0", "the couple pose");
 		string[] clips = { "man_jiewu_00", "woman_talent_00", "man_talent_00", "woman_talent_00" };
 		for (int i = 0; i < 4; i++) {
 			PlayerControl slot = Slot (dlg, "Player" + i);
 			Assert.Equal (five [i].nick, dlg.transform.Find ("Name" + i).GetComponent<UILabel> ().text);
 			Assert.Equal (five [i].nick + "back", slot.player.name);
-			Assert.Equal (clips [i], Clip (slot));
+			Assert.Equal (clips [i], slot.motionName);
 		}
 		Assert.Equal (10202, Slot (dlg, "Player0").player.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode);
 		Assert.Equal (partner.nick, dlg.transform.Find ("Name5").GetComponent<UILabel> ().text);
 		Assert.Equal (five [4].nick + "back", Slot (dlg, "Player4").player.name);
-		Assert.Equal ("pose_woman_qing_0", Clip (Slot (dlg, "Player4")));
+		Assert.Equal ("pose_woman_qing_0", Slot (dlg, "Player4").motionName);
 		Assert.Equal (partner.nick + "backtwo", Slot (dlg, "PlayerCouple").player.name);
 		Assert.True (HideSceneLoad.ShowScene);
 	}
@@ -85,8 +80,8 @@ public class TalentTests
 		Account partner = Dancer ("f", 1);
 		Singleton<TalentManager>.instance.strTalentName = five.Select (a => a.nick).Concat (new[] { partner.nick }).ToArray ();
 		GameObject dlg = Open ("TalentMainDlg", five.Select (a => a.nick).ToArray ());
-		GameRun.Until (() => Clip (Slot (dlg, "Player4")) == "couple_a_w_00", "the woman's half in slot 4");
-		GameRun.Until (() => Clip (Slot (dlg, "PlayerCouple")) == "couple_a_m_00", "the man's half for the partner");
+		GameRun.Until (() => Slot (dlg, "Player4").motionName == "couple_a_w_00", "the woman's half in slot 4");
+		GameRun.Until (() => Slot (dlg, "PlayerCouple").motionName == "couple_a_m_00", "the man's half for the partner");
 	}
 
 	[Fact]
@@ -94,7 +89,7 @@ public class TalentTests
 	{
 		Enter ();
 		GameObject dlg = Open ("TalentMainDlg", Dancer ("u", 1, 99999, 10502).nick);
-		GameRun.Until (() => Clip (Slot (dlg, "Player0")) == "man_kuwu_00", "the cap's motion");
+		GameRun.Until (() => Slot (dlg, "Player0").motionName == "man_kuwu_00", "the cap's motion");
 		Assert.Equal (10502, Slot (dlg, "Player0").player.transform.Find ("Slot5").GetComponent<AttachmentField> ().itemCode);
 		Assert.Null (Slot (dlg, "Player0").player.transform.Find ("vip_round(Clone)"));
 	}
@@ -125,7 +120,7 @@ public class TalentTests
 		me.couple = Dancer ("c", 0);
 		UserMgr.getInstance.UserName = me.nick;
 		GameObject dlg = Open ("PlayerInfoTalent", me.nick);
-		GameRun.Until (() => Clip (Slot (dlg, "Player")) != null && Clip (Slot (dlg, "Player")).StartsWith ("man_daiji_0"), "the dancer's idle");
+		GameRun.Until (() => Slot (dlg, "Player").motionName.StartsWith ("man_daiji_0"), "the dancer's idle");
 		Assert.Equal (me.nick + "back", Slot (dlg, "Player").player.name);
 		UserMgr user = UserMgr.getInstance;
 		Assert.Equal (new object[] { (ushort)20, me.couple.nick, (byte)1, "广东", "深圳" }, new object[] { user.Level, user.strCoupleNick, user.byCoupleState, user.strProvince, user.strCity });
@@ -146,13 +141,26 @@ public class TalentTests
 		Singleton<TalentManager>.instance.talentKind = TalentManager.TalentKind.Talent_Couple;
 		UserMgr.getInstance.byStatePlayerInfo = 1;
 		GameObject dlg = Open ("PlayerInfoTalent", him.nick);
-		GameRun.Until (() => Clip (Slot (dlg, "Player2")) == "pose_woman_qing", "her pose");
-		GameRun.Until (() => Clip (Slot (dlg, "Player")) == "pose_man_qing", "his pose");
+		GameRun.Until (() => Slot (dlg, "Player2").motionName == "pose_woman_qing", "her pose");
+		GameRun.Until (() => Slot (dlg, "Player").motionName == "pose_man_qing", "his pose");
 		Assert.Equal (her.nick + "backtwo", Slot (dlg, "Player2").player.name);
 		Assert.Equal (2, Host.SceneObjects.Count (go => go.name == "jiaoxia_yinfu_p3(Clone)"));
 		Object.Destroy (dlg);
 		Host.Frame ();
 		Assert.False (Effect ("jiaoxia_yinfu_p3"));
 		Assert.Equal (0, UserMgr.getInstance.byStatePlayerInfo);
+	}
+
+	[Fact]
+	public void CoupleItemGivesTheProfilesPairTheirHalves ()
+	{
+		Enter ();
+		Account him = Dancer ("h", 1, 100021);
+		him.couple = Dancer ("s", 0);
+		him.coupleState = 2;
+		Singleton<TalentManager>.instance.talentKind = TalentManager.TalentKind.Talent_Couple;
+		GameObject dlg = Open ("PlayerInfoTalent", him.nick);
+		GameRun.Until (() => Slot (dlg, "Player2").motionName.StartsWith ("couple_a_w_0"), "her half");
+		GameRun.Until (() => Slot (dlg, "Player").motionName.StartsWith ("couple_a_m_0"), "his half");
 	}
 }
