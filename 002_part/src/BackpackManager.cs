@@ -23,4 +23,16 @@ public class BackpackManager : Singleton<BackpackManager>
 			return items.TryGetValue (itemCode, out item) ? item : null;
 		}
 	}
+
+	/// <summary>The rose of the item table, the flower the profile sends.</summary>
+	public const int FlowerCode = 70001;
+
+	/// <summary>
+	/// Sends one flower from the backpack to UserMgr.PlayerInfoName; the server answers whether the
+	/// backpack had it.
+	/// </summary>
+	public void OnHoWardrobeItemReq ()
+	{
+		Singleton<ClientSocket>.instance.SendMessage ((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SEND_FLOWER_REQ, UserMgr.getInstance.PlayerInfoName, FlowerCode, 1);
+	}
 }

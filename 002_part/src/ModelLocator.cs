@@ -48,4 +48,21 @@ public class ModelLocator
 	{
 		return "woman_daiji_" + index.ToString ().PadLeft (2, '0');
 	}
+
+	// 个人资料：新手指引、经验、邮件收件人
+	/// <summary>The guide steps done, bit n for step n.</summary>
+	public int guideState;
+	public string MailSender = string.Empty;
+
+	/// <summary>1 when guide step is done, else 0.</summary>
+	public int GetByState (int step)
+	{
+		return (guideState >> step) & 1;
+	}
+
+	/// <summary>The experience at which level ends: 100 for level 1, 300 for level 2, ...</summary>
+	public int GetExp (int level)
+	{
+		return 50 * level * (level + 1);
+	}
 }

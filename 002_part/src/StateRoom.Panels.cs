@@ -6,4 +6,5 @@ using UnityEngine;
 public partial class StateRoom
 {
 	public GameObject PanelNotice;
+	public RoomChatDlg PanelChat;
 }

@@ -296,4 +296,76 @@ public class UserMgr
 	public int Gender;
 	public int GCash;
 	public int MCash;
+
+	// 个人资料
+	/// <summary>
+	/// One channel of a planet (server) of the channel table.
+	/// </summary>
+	public class ChannelInfo
+	{
+		public string strChannelName;
+	}
+
+	/// <summary>How the profile panel opens (PlayerInformationManager.PlayerType), 0 by a nick.</summary>
+	public byte byStatePlayerInfo;
+	/// <summary>2 while the profile waits for the partner's detail.</summary>
+	public byte byUserCoupleState;
+	/// <summary>The player the flower goes to.</summary>
+	public string PlayerInfoName = string.Empty;
+	public string strProvince = string.Empty;
+	public string strCity = string.Empty;
+	/// <summary>The channels of each planet, by planet and channel number less one.</summary>
+	public Dictionary<int, List<ChannelInfo>> DiServer = new Dictionary<int, List<ChannelInfo>> ();
+
+	/// <summary>
+	/// Takes the channel table: a header line, then "planet,channel,name" rows in channel order.
+	/// </summary>
+	public void ReadChannels (string text)
+	{
+		DiServer.Clear ();
+		foreach (string line in text.Split ('\n')) {
+			string[] row = line.Trim ().Split (',');
+			int planet;
+			if (row.Length == 3 && int.TryParse (row [0], out planet)) {
+				if (!DiServer.ContainsKey (planet)) {
+					DiServer [planet] = new List<ChannelInfo> ();
+				}
+				DiServer [planet].Add (new ChannelInfo { strChannelName = row [2] });
+			}
+		}
+	}
+
+	/// <summary>
+	/// The charm each charm level starts at (level 1 first), from the charm table.
+	/// </summary>
+	public int[] CharmLv {
+		get {
+			List<int> charm = new List<int> ();
+			foreach (string line in TitleInfoManager.instance.streamReader.Split ('\n')) {
+				string[] row = line.Trim ().Split (',');
+				int value;
+				if (row.Length == 3 && int.TryParse (row [2], out value)) {
+					charm.Add (value);
+				}
+			}
+			return charm.ToArray ();
+		}
+	}
+
+	public static int maxCharmLv {
+		get { return getInstance.CharmLv.Length; }
+	}
+
+	/// <summary>
+	/// Whether the outfit wears an item of its own foot effect (an effect named "jiaoxia...").
+	/// </summary>
+	public bool isEquipFootHalo (StateRoom.User user)
+	{
+		for (int i = 0; i < user.defaultavatar.Length; i++) {
+			if (Singleton<ItemInformationManager>.instance.Eft (user.defaultavatar [i], user.defaultavatarEft [i]).StartsWith ("jiaoxia")) {
+				return true;
+			}
+		}
+		return false;
+	}
 }

@@ -56,6 +56,7 @@ public class UILabel : UIWidget
 public class UIInput : MonoBehaviour
 {
 	public string text = "";
+	public int maxChars;
 }
 
 /// <summary>
@@ -204,6 +205,16 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	protected abstract void Sample (float factor);
+
+	public enum Method
+	{
+		Linear,
+		EaseIn,
+		EaseOut,
+	}
+
+	/// <summary>The easing; the stand-in moves linearly whatever it is.</summary>
+	public Method method;
 }
 
 public class TweenPosition : UITweener
@@ -228,6 +239,19 @@ public class TweenAlpha : UITweener
 		if (widget != null) {
 			widget.alpha = Mathf.Lerp (from, to, factor);
 		}
+	}
+
+	/// <summary>Fades the object's widget from its alpha now to alpha over duration.</summary>
+	public static TweenAlpha Begin (GameObject go, float duration, float alpha)
+	{
+		TweenAlpha tween = go.GetComponent<TweenAlpha> () ?? go.AddComponent<TweenAlpha> ();
+		UIWidget widget = go.GetComponent<UIWidget> ();
+		tween.from = widget != null ? widget.alpha : 1f;
+		tween.to = alpha;
+		tween.duration = duration;
+		tween.factor = 0f;
+		tween.Play (true);
+		return tween;
 	}
 }
 
@@ -316,6 +340,18 @@ public static class NGUITools
 	{
 		return go.GetComponent<BoxCollider> () ?? go.AddComponent<BoxCollider> ();
 	}
+
+	/// <summary>The nearest T on the object or above it, or null.</summary>
+	public static T FindInParents<T> (GameObject go) where T : Component
+	{
+		for (Transform t = go.transform; t != null; t = t.parent) {
+			T found = t.GetComponent<T> ();
+			if (found != null) {
+				return found;
+			}
+		}
+		return null;
+	}
 }
 
 public static class NGUIMath
@@ -345,4 +381,26 @@ public static class NGUIMath
 		}
 		return new Bounds ((min + max) * 0.5f, max - min);
 	}
+}
+
+/// <summary>The root of a level's UI.</summary>
+public class UIRoot : MonoBehaviour
+{
+}
+
+/// <summary>What an input accepts; the stand-in keeps the setting only.</summary>
+public class UIInputValidator : MonoBehaviour
+{
+	public enum Validation
+	{
+		None,
+		Integer,
+	}
+
+	public Validation logic;
+}
+
+/// <summary>The alpha of a panel's widgets; a TweenAlpha fades it as it fades a widget.</summary>
+public class UIPanelAlpha : UIWidget
+{
 }

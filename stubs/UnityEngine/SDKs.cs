@@ -19,6 +19,11 @@ namespace UnityEngine
 		{
 			return default(T);
 		}
+
+		public T GetStatic<T> (string fieldName)
+		{
+			return default(T);
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
