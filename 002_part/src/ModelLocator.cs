@@ -65,4 +65,7 @@ public class ModelLocator
 	{
 		return 50 * level * (level + 1);
 	}
+
+	/// <summary>The shop's kind; 1 lays out its buy buttons without send and other.</summary>
+	public int ShopType;
 }

@@ -368,4 +368,15 @@ public class UserMgr
 		}
 		return false;
 	}
+
+	// VIP and wallet
+	public string UserName = string.Empty;
+	public int Level;
+	public int RCash;
+	public byte byVIP;
+	public byte byPlatformVIP;
+	public byte byVIPSelect;
+	public int rechargeMoney;
+	public string testAddress = string.Empty;
+	public bool isShieldSystem;
 }
