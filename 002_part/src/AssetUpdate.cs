@@ -36,7 +36,7 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 
 	/// <summary>
 	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
-	/// avatars, the achievements and the VIP tables.
+	/// avatars, the achievements, the VIP tables and the Global settings.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -50,12 +50,22 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Achieve", OnAchieveLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIP", OnVIPLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Global", OnGlobalLoadFinish);
 	}
 
 	private void OnAchieveLoadFinish (TextAsset asset, params object[] args)
 	{
 		AchieveInformationManager.instance.streamReader = asset.text;
 		Singleton<AssetManager<TextAsset>>.instance.Unload ("Achieve", OnAchieveLoadFinish);
+	}
+
+	/// <summary>
+	/// The Global table's text (settings and ring prices), which RingPriceText splits.
+	/// </summary>
+	private void OnGlobalLoadFinish (TextAsset asset, params object[] args)
+	{
+		UserMgr.getInstance.globalTxt = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Global", OnGlobalLoadFinish);
 	}
 
 	private void OnItemLoadFinish (TextAsset asset, params object[] args)
@@ -128,4 +138,6 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<VIPNewManager>.instance.streamReader = asset.text;
 		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
 	}
+	/// <summary>Textures still waiting to be unloaded.</summary>
+	public int waitingUnload;
 }

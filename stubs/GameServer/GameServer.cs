@@ -55,6 +55,8 @@ public partial class GameServer
 		ServeNewPlayer ();
 		ServeAchieve ();
 		ServeVIP ();
+		ServeMarriage ();
+		ServeFiles ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

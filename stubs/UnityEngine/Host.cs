@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static string resourcesPath = Path.Combine (AppContext.BaseDirectory, "Assets", "Resources");
 		public static readonly List<string> log = new List<string> ();
 		public static bool echoLog = Environment.GetEnvironmentVariable ("GAME_LOG") == "1";
+		/// <summary>Where the device is, for the location service; null: no position.</summary>
+		public static LocationInfo? location;
 
 		static string _persistentDataPath = Path.Combine (Path.GetTempPath (), "game-persistent");
 		internal static int buildingAsset;
@@ -99,9 +101,12 @@ namespace UnityEngine
 		/// <summary>Destroys every object and coroutine: a fresh engine for the next run.</summary>
 		public static void Reset ()
 		{
-			foreach (GameObject go in scene.ToArray ()) {
-				if (go.transform.parentTransform == null) {
-					DestroyNow (go);
+			for (int left = -1; scene.Count != left;) { // OnDestroy 可能新建物体（如 UIExTexture 取 AssetUpdate），再清一遍
+				left = scene.Count;
+				foreach (GameObject go in scene.ToArray ()) {
+					if (go.transform.parentTransform == null) {
+						DestroyNow (go);
+					}
 				}
 			}
 			scene.Clear ();
@@ -114,6 +119,7 @@ namespace UnityEngine
 			quitRequested = false;
 			keysPressed.Clear ();
 			keysDown.Clear ();
+			location = null;
 		}
 
 		public static void Frame ()
@@ -165,7 +171,7 @@ namespace UnityEngine
 					return false;
 				}
 				Frame ();
-				System.Threading.Thread.Sleep (2);
+				System.Threading.Thread.Sleep (5);
 			}
 			return true;
 		}

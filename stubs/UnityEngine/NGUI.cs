@@ -413,6 +413,17 @@ public static class NGUIMath
 	}
 }
 
+public class UITexture : UIWidget
+{
+	private Material _material;
+	public Texture mainTexture;
+
+	public virtual Material material {
+		get { return _material; }
+		set { _material = value; }
+	}
+}
+
 /// <summary>The root of a level's UI.</summary>
 public class UIRoot : MonoBehaviour
 {
