@@ -36,7 +36,7 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 
 	/// <summary>
 	/// Loads the shared tables a level reads: the loading tips ("id,text" rows), the items, the
-	/// avatars, the achievements, the VIP tables and the Global settings.
+	/// avatars, the achievements, the VIP tables, the Global settings and the channels.
 	/// </summary>
 	public void LoadDependencies ()
 	{
@@ -51,6 +51,7 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIP", OnVIPLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
 		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Global", OnGlobalLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Channel", OnChannelLoadFinish);
 	}
 
 	private void OnAchieveLoadFinish (TextAsset asset, params object[] args)
@@ -140,4 +141,13 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	}
 	/// <summary>Textures still waiting to be unloaded.</summary>
 	public int waitingUnload;
+
+	/// <summary>
+	/// The channel table: a header line, then "planet,channel,name" rows (UserMgr.DiServer).
+	/// </summary>
+	private void OnChannelLoadFinish (TextAsset asset, params object[] args)
+	{
+		UserMgr.getInstance.ReadChannels (asset.text);
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Channel", OnChannelLoadFinish);
+	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Protocol;
 using LitJson;
 using System;
 
@@ -295,6 +294,7 @@ public class PlayerInfo : EventBehaviour
             UserMgr.getInstance.byUserCoupleState = 0;
             Singleton<SocialInfoManager>.instance.isPlayerIsMine = true;
             Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SOCIAL_USERDETAIL_REQ, UserMgr.getInstance.UserName);
+            UserMgr.getInstance.TargetName = UserMgr.getInstance.UserName; // 列表模式也显示自己的资料
             Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_OTHER, (byte)SubMSG.MSG_OTHER_BASE_USER_SOCIAL_INFO_REQ, UserMgr.getInstance.UserName);
             OpenPanelPlayerInfo();
         }
@@ -1609,6 +1609,7 @@ public class PlayerInfo : EventBehaviour
             }
             else
             {
+                UserMgr.getInstance.byUserCoupleState = 0; // 情侣资料已到，下一个回复是新查看的玩家
                 // 设置对方默认服
                 user2.defaultavatar = new int[20];
                 user2.defaultavatarEft = new int[20];
@@ -3014,7 +3015,7 @@ public class PlayerInfo : EventBehaviour
             }
             else
             {
-                iconSpriteInit.checkAndDownImage(UserMgr.getInstance.StrHeadTime, UserMgr.getInstance.UserIndex, HeadPic);
+                iconSpriteInit.checkAndDownImage(user.strHeadTime, user.userIndex, HeadPic); // 显示的是对方，取对方头像
             }
         }
         else
@@ -3437,7 +3438,7 @@ public class PlayerInfo : EventBehaviour
         }
         else if (result == 1)       // 家族没找到
         {
-            PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.PLAYER_INFO_CLOSE_PANEL_EDIT_TIP], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
+            PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.PLAYER_INFO_FAMILY_BASE_INFO_ACK_TIP], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0); // 家族没找到不再显示签名的提示
         }
         else                        // 服务器错误
         {

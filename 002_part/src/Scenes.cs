@@ -37,6 +37,9 @@ public static partial class Scenes
 		case "Shopping Mall":
 			BuildShop ();
 			break;
+		case "StateLobby":
+			BuildLobby ();
+			break;
 		case "StateMarry":
 			BuildMarry ();
 			break;
@@ -59,6 +62,8 @@ public static partial class Scenes
 			mask.AddComponent<UIAnchor> ();
 			mask.AddComponent<PopupMask> ();
 			return mask;
+		case "Data/PlayerCharm/PlayerCharm":
+			return BuildPlayerCharm ();
 		case "Data/Prefabs/DancerMale":
 			return BuildDancer ("DancerMale");
 		case "Data/Prefabs/DancerFemale":

@@ -27,4 +27,17 @@ public class iconSpriteInit : MonoBehaviour
 			texture.mainTexture = www.texture;
 		}
 	}
+
+	/// <summary>The head picture loader of the screen, if it has one.</summary>
+	public static iconSpriteInit m_iconSpriteInit;
+
+	void Awake ()
+	{
+		m_iconSpriteInit = this;
+	}
+
+	public void checkAndDownImage2 (string headTime, int userIndex, GameObject target)
+	{
+		checkAndDownImage (headTime, userIndex, target);
+	}
 }

@@ -12,6 +12,7 @@ public partial class GameServer
 		HttpHandler file = (path, query, body) => {
 			if (body.Length > 0) {
 				files [path] = body;
+				Uploaded (path, body);
 				return new byte[0];
 			}
 			byte[] found;

@@ -57,6 +57,7 @@ public partial class GameServer
 		ServeVIP ();
 		ServeMarriage ();
 		ServeFiles ();
+		ServeProfile ();
 		listener = new TcpListener (IPAddress.Loopback, port);
 		listener.Start ();
 		this.port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -34,6 +34,8 @@ namespace UnityEngine
 		{
 			playedAt = -1;
 		}
+
+		public float volume = 1f;
 	}
 
 	public class Animation : Behaviour, IEnumerable

@@ -312,6 +312,11 @@ namespace UnityEngine
 			return (int)Math.Round (f, MidpointRounding.ToEven);
 		}
 
+		public static int Clamp (int value, int min, int max)
+		{
+			return value < min ? min : value > max ? max : value;
+		}
+
 		public static float Clamp (float value, float min, float max)
 		{
 			return value < min ? min : value > max ? max : value;

@@ -9,7 +9,7 @@ public class AvatarTests
 	/// <summary>A dancer's holder as the dancer screens have it, with the shared tables loaded.</summary>
 	static PlayerControl Holder ()
 	{
-		GameRun.Start ("StateLobby");
+		GameRun.Start ("StateCommunityHall");
 		ModelLocator.getInstance.CurState = State.StateLobby;
 		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
 		BackpackManager.instance.items.Clear ();
