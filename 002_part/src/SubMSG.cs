@@ -23,6 +23,7 @@ public enum SubMSG
 	MSG_OTHER_ADD_PHOTO_REQ = 2,
 	MSG_OTHER_ADD_USER_PHOTO_REQ = 4,
 	MSG_OTHER_DELETE_PHOTO_REQ = 6,
+	// 8, 10: the server tells (+1) that an uploaded photo or voice sign is stored
 	MSG_OTHER_UPLOAD_PHOTO_FINISH_REQ = 8,
 	MSG_OTHER_VOICE_SIGN_REQ = 10,
 	MSG_TEASE_REQ = 12,

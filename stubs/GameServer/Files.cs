@@ -1,6 +1,7 @@
 // Stand-in game server, file part: the file server of photos, voice signs and head pictures. An
 // HTTP POST stores its body under the path (each player's files under /SocialDir/<user id>/), a GET
-// of that path serves it back; head pictures are under /HeadIcon/.
+// of that path serves it back (a stored album photo or voice sign is told to its player, see
+// Profile.cs); head pictures are under /HeadIcon/.
 using System.Collections.Generic;
 
 public partial class GameServer
