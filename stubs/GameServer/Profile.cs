@@ -3,8 +3,8 @@
 // applications 2000+26, refuse 2000+14, refuse all 2000+16), guide marks (700+15), flowers (700+23)
 // and teasing (2000+12), the profile settings (city, zodiac, age, sign: 2000+18..24), the social
 // card and album (2000+0, +2, +4, +6, and the pushes after an upload to the file server: 2000+9 for a
-// photo, 2000+11 for the voice sign), family info (1300+0); logout (600+10) and leaving a room
-// (1100+2) need no answer.
+// photo, 2000+11 for the voice sign), family info (1300+0); the rankings (700+19), logout (600+10)
+// and leaving a room (1100+2) need no answer.
 using System.Collections.Generic;
 using UnityEngine;
 
