@@ -6,7 +6,7 @@ public static partial class Scenes
 	/// The talent level: the podium (TalentMainDlg with its five dancer holders, the partner's
 	/// holder and the six name labels) and the talent profile (PlayerInfoTalent with its one or two
 	/// dancers and the waiting panel), both hidden until the talent list opens one; each takes the
-	/// user detail reply (700, 9)+1 while it is shown.
+	/// user detail reply while it is shown.
 	/// </summary>
 	static void BuildTalent ()
 	{
@@ -25,7 +25,7 @@ public static partial class Scenes
 		main.playerControl = main.player;
 		main.player2 = main.playerControl2 = Holder ("PlayerCouple");
 		main.player2.transform.parent = podium.transform;
-		Bind (podium.AddComponent<ClientBehaviour> (), 700, 10, main, "MSG_XG_USERDETAIL_ACK");
+		Bind (podium.AddComponent<ClientBehaviour> (), (int)MSG.MSG_SOCIAL, (int)SubMSG.MSG_SOCIAL_USERDETAIL_REQ + 1, main, "MSG_XG_USERDETAIL_ACK");
 		podium.SetActive (false);
 
 		GameObject profile = Child ("PlayerInfoTalent", panel);
@@ -36,7 +36,7 @@ public static partial class Scenes
 		info.player2.transform.parent = profile.transform;
 		info.PanelWaiting = Child ("PanelWaiting", profile);
 		info.PanelWaiting.SetActive (false);
-		Bind (profile.AddComponent<ClientBehaviour> (), 700, 10, info, "MSG_XG_USERDETAIL_ACK");
+		Bind (profile.AddComponent<ClientBehaviour> (), (int)MSG.MSG_SOCIAL, (int)SubMSG.MSG_SOCIAL_USERDETAIL_REQ + 1, info, "MSG_XG_USERDETAIL_ACK");
 		profile.SetActive (false);
 	}
 }

@@ -329,20 +329,75 @@ public class UserMgr
 	/// </summary>
 	public string globalTxt = string.Empty;
 
+	// 个人资料
 	/// <summary>
-	/// The profile screens: the local player's city, how a profile opened (byStatePlayerInfo) and
-	/// whether the next detail is the partner's (byUserCoupleState 2).
+	/// One channel of a planet (server) of the channel table.
 	/// </summary>
+	public class ChannelInfo
+	{
+		public string strChannelName;
+	}
+
+	/// <summary>How the profile panel opens (PlayerInformationManager.PlayerType), 0 by a nick.</summary>
 	public byte byStatePlayerInfo;
+	/// <summary>2 while the profile waits for the partner's detail.</summary>
 	public byte byUserCoupleState;
+	/// <summary>The player the flower goes to.</summary>
+	public string PlayerInfoName = string.Empty;
 	public string strProvince = string.Empty;
 	public string strCity = string.Empty;
+	/// <summary>The channels of each planet, by planet and channel number less one.</summary>
+	public Dictionary<int, List<ChannelInfo>> DiServer = new Dictionary<int, List<ChannelInfo>> ();
 
 	/// <summary>
-	/// A player who wears a foot halo of his own (slot 17, as PlayerControl shows it) gets no VIP one.
+	/// Takes the channel table: a header line, then "planet,channel,name" rows in channel order.
+	/// </summary>
+	public void ReadChannels (string text)
+	{
+		DiServer.Clear ();
+		foreach (string line in text.Split ('\n')) {
+			string[] row = line.Trim ().Split (',');
+			int planet;
+			if (row.Length == 3 && int.TryParse (row [0], out planet)) {
+				if (!DiServer.ContainsKey (planet)) {
+					DiServer [planet] = new List<ChannelInfo> ();
+				}
+				DiServer [planet].Add (new ChannelInfo { strChannelName = row [2] });
+			}
+		}
+	}
+
+	/// <summary>
+	/// The charm each charm level starts at (level 1 first), from the charm table.
+	/// </summary>
+	public int[] CharmLv {
+		get {
+			List<int> charm = new List<int> ();
+			foreach (string line in TitleInfoManager.instance.streamReader.Split ('\n')) {
+				string[] row = line.Trim ().Split (',');
+				int value;
+				if (row.Length == 3 && int.TryParse (row [2], out value)) {
+					charm.Add (value);
+				}
+			}
+			return charm.ToArray ();
+		}
+	}
+
+	public static int maxCharmLv {
+		get { return getInstance.CharmLv.Length; }
+	}
+
+	/// <summary>
+	/// Whether the outfit wears an item of its own foot effect (an effect named "jiaoxia...").
 	/// </summary>
 	public bool isEquipFootHalo (StateRoom.User user)
 	{
-		return user.defaultavatar [17] != 0;
+		for (int i = 0; i < user.defaultavatar.Length; i++) {
+			if (Singleton<ItemInformationManager>.instance.Eft (user.defaultavatar [i], user.defaultavatarEft [i]).StartsWith ("jiaoxia")) {
+				return true;
+			}
+		}
+		return false;
 	}
 }

@@ -113,6 +113,7 @@ public class TalentTests
 	{
 		Account me = Enter ();
 		me.sex = 1;
+		me.level = 20;
 		me.vip = 1;
 		me.province = "广东";
 		me.city = "深圳";
