@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-
 /// <summary>
 /// Podium screen for the talent ranking: five players in player[0..4], plus player2, who is paired
 /// with slot 4 for a couple pose.

@@ -1,4 +1,4 @@
-// Stand-in game server, player profile part: a player's detail with the items worn (700+9, the layout every
+// Stand-in game server, player profile part: a player's detail (700+9, the layout every
 // MSG_XG_USERDETAIL_ACK of the profile pops), friends (add 700+11, delete 700+13, list 700+21;
 // applications 2000+26, refuse 2000+14, refuse all 2000+16), guide marks (700+15), flowers (700+23)
 // and teasing (2000+12), the profile settings (city, zodiac, age, sign: 2000+18..24), the social
