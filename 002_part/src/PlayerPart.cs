@@ -1,5 +1,6 @@
 /// <summary>
-/// The dancer's slots by name, as indices of PlayerField.parts.
+/// The dancer's slots by name, as indices of PlayerField.parts; the dancer's part children are
+/// named after them.
 /// </summary>
 public enum PlayerPart
 {

@@ -8,7 +8,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// A dancer: its Character, an Animation, the renderer of the combined outfit, the bones under
-	/// "Bip01" and twenty Attachment slots "Slot0".."Slot19", each marked with its slot
+	/// "Bip01" and twenty Attachment slots, named after their PlayerPart (the couple screens look a
+	/// part up by that name) or "Slot" and the index, each marked with its slot
 	/// and showing its part.
 	/// </summary>
 	static GameObject BuildDancer (string name)
@@ -22,7 +23,7 @@ public static partial class Scenes
 		dancer.AddComponent<AllBones> ();
 		dancer.AddComponent<Character> ();
 		for (int i = 0; i < 20; i++) {
-			GameObject slot = Child ("Slot" + i, dancer);
+			GameObject slot = Child (System.Enum.IsDefined (typeof(PlayerPart), i) ? ((PlayerPart)i).ToString () : "Slot" + i, dancer);
 			Attachment attachment = slot.AddComponent<Attachment> ();
 			attachment.resourcePath = "Avatar";
 			attachment.root = dancer;

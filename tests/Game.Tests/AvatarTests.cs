@@ -49,7 +49,7 @@ public class AvatarTests
 
 	static int Worn (GameObject dancer, int slot)
 	{
-		return dancer.transform.Find ("Slot" + slot).GetComponent<AttachmentField> ().itemCode;
+		return dancer.transform.Find (System.Enum.IsDefined (typeof(PlayerPart), slot) ? ((PlayerPart)slot).ToString () : "Slot" + slot).GetComponent<AttachmentField> ().itemCode;
 	}
 
 	static bool Clones ()

@@ -95,8 +95,8 @@ public class MarriageTests
 		Assert.True (marry.PanelDouble.activeSelf);
 		Assert.Equal (new[] { "Lv.4", "200/238", Text (STATE_MARRY_COUPLE_RING_NAME_4), "03" }, new[] { marry.RankCouple.text, marry.Percentage.text, marry.RingName.text, marry.RingLevel.spriteName });
 		Assert.Equal (200f / 238, marry.ProgressBar.sliderValue, 3);
-		GameRun.Until (() => new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n)).All (d => d != null && d.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode > 0), "both dancers dressed");
-		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode));
+		GameRun.Until (() => new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n)).All (d => d != null && d.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode > 0), "both dancers dressed");
+		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode));
 		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
 		Assert.Equal ("vip2", GameObject.Find (c [1].nick + "back").transform.Find ("vip_round(Clone)/ring").renderer.materials [0].GetTexture ("_MainTex").name);
 		Assert.Equal (new[] { c [0].charID, 0 }, new[] { u.UserIndex, u.Level }); // not the partner's 20

@@ -111,8 +111,8 @@ public class NewPlayerTests
 		GameObject female = newPlayer.playerFemale.GetComponent<PlayerControl> ().player;
 		Assert.Equal ("1", male.name);
 		Assert.Equal ("2", female.name);
-		Assert.Equal (100655, male.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode);
-		Assert.Equal (100663, female.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode);
+		Assert.Equal (100655, male.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode);
+		Assert.Equal (100663, female.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode);
 		GameObject shown = newPlayer.playerMale.GetComponent<UIAvatarShow> ().avatar;
 		Assert.True (shown == male, shown == null ? "null" : shown.name + " under " + shown.transform.parent);
 		Assert.StartsWith ("man_daiji_0", male.animation.clip.name);

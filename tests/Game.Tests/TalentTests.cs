@@ -63,7 +63,7 @@ public class TalentTests
 			Assert.Equal (five [i].nick + "back", slot.player.name);
 			Assert.Equal (clips [i], slot.motionName);
 		}
-		Assert.Equal (10202, Slot (dlg, "Player0").player.transform.Find ("Slot2").GetComponent<AttachmentField> ().itemCode);
+		Assert.Equal (10202, Slot (dlg, "Player0").player.transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode);
 		Assert.Equal (partner.nick, dlg.transform.Find ("Name5").GetComponent<UILabel> ().text);
 		Assert.Equal (five [4].nick + "back", Slot (dlg, "Player4").player.name);
 		Assert.Equal ("pose_woman_qing_0", Slot (dlg, "Player4").motionName);
