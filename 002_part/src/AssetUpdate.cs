@@ -45,40 +45,29 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 			Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Tips", OnTipsLoadFinish);
 		}
 		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Item", OnItemLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Avatar", OnAvatarLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Achieve", OnAchieveLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIP", OnVIPLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "VIPNew", OnVIPNewLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Global", OnGlobalLoadFinish);
-		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Channel", OnChannelLoadFinish);
-	}
-
-	private void OnAchieveLoadFinish (TextAsset asset, params object[] args)
-	{
-		AchieveInformationManager.instance.streamReader = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("Achieve", OnAchieveLoadFinish);
+		LoadTable ("Item", text => Singleton<ItemInformationManager>.instance.streamReader = text);
+		LoadTable ("Avatar", text => Singleton<AvatarInformationManager>.instance.streamReader = text);
+		LoadTable ("Achieve", text => AchieveInformationManager.instance.streamReader = text);
+		LoadTable ("VIP", text => Singleton<VIPManager>.instance.streamReader = text);
+		LoadTable ("VIPNew", text => Singleton<VIPNewManager>.instance.streamReader = text);
+		// The Global table's text (settings and ring prices), which RingPriceText splits.
+		LoadTable ("Global", text => UserMgr.getInstance.globalTxt = text);
+		// The channel table: a header line, then "planet,channel,name" rows (UserMgr.DiServer).
+		LoadTable ("Channel", UserMgr.getInstance.ReadChannels);
 	}
 
 	/// <summary>
-	/// The Global table's text (settings and ring prices), which RingPriceText splits.
+	/// Loads a table of the Data folder, hands its text to read and unloads it.
 	/// </summary>
-	private void OnGlobalLoadFinish (TextAsset asset, params object[] args)
+	private void LoadTable (string name, System.Action<string> read)
 	{
-		UserMgr.getInstance.globalTxt = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("Global", OnGlobalLoadFinish);
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, name, OnTableLoadFinish, name, read);
 	}
 
-	private void OnItemLoadFinish (TextAsset asset, params object[] args)
+	private void OnTableLoadFinish (TextAsset asset, params object[] args)
 	{
-		Singleton<ItemInformationManager>.instance.streamReader = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("Item", OnItemLoadFinish);
-	}
-
-	private void OnAvatarLoadFinish (TextAsset asset, params object[] args)
-	{
-		Singleton<AvatarInformationManager>.instance.streamReader = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("Avatar", OnAvatarLoadFinish);
+		((System.Action<string>)args [1]) (asset.text);
+		Singleton<AssetManager<TextAsset>>.instance.Unload ((string)args [0], OnTableLoadFinish);
 	}
 
 	private void OnTipsLoadFinish (TextAsset asset, params object[] args)
@@ -125,29 +114,6 @@ public class AssetUpdate : SingletonBehaviour<AssetUpdate>
 	/// </summary>
 	public System.Collections.Generic.Dictionary<string, UIAtlas> atlases = new System.Collections.Generic.Dictionary<string, UIAtlas> ();
 
-	/// <summary>
-	/// The VIP tier table (Data/VIP) and the VIP level table (Data/VIPNew).
-	/// </summary>
-	private void OnVIPLoadFinish (TextAsset asset, params object[] args)
-	{
-		Singleton<VIPManager>.instance.streamReader = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIP", OnVIPLoadFinish);
-	}
-
-	private void OnVIPNewLoadFinish (TextAsset asset, params object[] args)
-	{
-		Singleton<VIPNewManager>.instance.streamReader = asset.text;
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("VIPNew", OnVIPNewLoadFinish);
-	}
 	/// <summary>Textures still waiting to be unloaded.</summary>
 	public int waitingUnload;
-
-	/// <summary>
-	/// The channel table: a header line, then "planet,channel,name" rows (UserMgr.DiServer).
-	/// </summary>
-	private void OnChannelLoadFinish (TextAsset asset, params object[] args)
-	{
-		UserMgr.getInstance.ReadChannels (asset.text);
-		Singleton<AssetManager<TextAsset>>.instance.Unload ("Channel", OnChannelLoadFinish);
-	}
 }
