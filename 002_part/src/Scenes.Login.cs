@@ -36,9 +36,7 @@ public static partial class Scenes
 		login.BtnChange = Button ("BtnChange", panel, "切换账号");
 		login.BtnWeb = Button ("BtnWeb", panel, "选择服务器");
 		login.PanelLoginBtns = new GameObject[] { login.BtnLogin, login.BtnChange, login.BtnWeb };
-		GameObject music = new GameObject ("BGMusic");
-		music.tag = "BGMusic";
-		music.AddComponent<AudioSource> ();
+		BuildMusic ();
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
 		Bind (replies, 600, 1, login, "MSG_REGISTER_ACK");
 		Bind (replies, 600, 3, login, "MSG_LOGIN_ACK");

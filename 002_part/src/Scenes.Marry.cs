@@ -53,9 +53,7 @@ public static partial class Scenes
 		marry.RingPic2 = Child<UISprite> ("RingPic2", marry.PanelRingUp);
 		marry.RingNameBefore = Child<UILabel> ("RingNameBefore", marry.PanelRingUp);
 		marry.RingNameAfter = Child<UILabel> ("RingNameAfter", marry.PanelRingUp);
-		GameObject music = new GameObject ("BGMusic");
-		music.tag = "BGMusic";
-		music.AddComponent<AudioSource> ();
+		BuildMusic ();
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
 		Bind (replies, 3000, Protocol.MG_MRGAPP_REQ + 1, marry, "MSG_MG_MRGAPP_ACK");
 		Bind (replies, 3000, Protocol.MG_MRGDIV_REQ + 1, marry, "MSG_MG_MRGDIV_ACK");

@@ -45,9 +45,7 @@ public static partial class Scenes
 		newPlayer.playerFemale = newPlayer.playerControlFemale = Holder ("PlayerFemale");
 		newPlayer.EftMale = new GameObject ("EftMale");
 		newPlayer.EftFemale = new GameObject ("EftFemale");
-		GameObject music = new GameObject ("BGMusic");
-		music.tag = "BGMusic";
-		music.AddComponent<AudioSource> ();
+		BuildMusic ();
 		state.AddComponent<RandNameText> ();
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
 		Bind (replies, 600, 5, newPlayer, "MSG_CHAR_CREAT_ACK");

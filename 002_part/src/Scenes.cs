@@ -175,6 +175,16 @@ public static partial class Scenes
 		return panel;
 	}
 
+	/// <summary>
+	/// The background music the level's script finds by its tag.
+	/// </summary>
+	static void BuildMusic ()
+	{
+		GameObject music = new GameObject ("BGMusic");
+		music.tag = "BGMusic";
+		music.AddComponent<AudioSource> ();
+	}
+
 	static NoticeDlg BuildNotice (GameObject parent)
 	{
 		GameObject panel = Child ("PanelNotice", parent);
