@@ -17,13 +17,8 @@ public class AchieveTests
 	/// <summary>A male player logged in, in the update level with the achievement panel open.</summary>
 	static void OpenPanel ()
 	{
-		GameRun.Start ("StateLogin");
-		Host.Frame ();
 		Account player = GameRun.Player ("achiever");
-		GameRun.Type ("UserNameLogin", player.userId);
-		GameRun.Type ("PasswordLogin", player.password);
-		StateLogin.instance.SendMessage ("LoginOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the login");
+		GameRun.LogIn (player);
 		UserMgr.getInstance.Gender = 1;
 		Host.LoadLevel ("StateUpdate");
 		GameRun.Until (() => achieve [1003] != null, "the achievement list");

@@ -93,6 +93,17 @@ public static class GameRun
 		return Array.Find (server.Sessions (), s => s.client.Client.RemoteEndPoint.Equals (socket.LocalEndPoint));
 	}
 
+	/// <summary>A fresh game in which the player has logged in and reached the community hall.</summary>
+	public static void LogIn (Account player)
+	{
+		Start ("StateLogin");
+		Host.Frame ();
+		Type ("UserNameLogin", player.name);
+		Type ("PasswordLogin", player.password);
+		StateLogin.instance.SendMessage ("LoginOK");
+		Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+	}
+
 	/// <summary>Types into an input of the level.</summary>
 	public static void Type (string path, string text)
 	{

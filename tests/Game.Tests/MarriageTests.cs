@@ -37,12 +37,7 @@ public class MarriageTests
 	/// <summary>Logs in, takes the server's couple record, opens the marriage level.</summary>
 	static void Enter (Account me)
 	{
-		GameRun.Start ("StateLogin");
-		Host.Frame ();
-		GameRun.Type ("UserNameLogin", me.name);
-		GameRun.Type ("PasswordLogin", me.password);
-		StateLogin.instance.SendMessage ("LoginOK");
-		Level ("StateCommunityHall");
+		GameRun.LogIn (me);
 		u.UserName = me.nick;
 		u.UserIndex = me.charID;
 		u.Gender = me.sex;

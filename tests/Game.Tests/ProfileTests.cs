@@ -24,12 +24,7 @@ public class ProfileTests
 	/// <summary>Logs in, opens the lobby as the game does and there the profile panel in a mode.</summary>
 	static void Enter (Account me, PlayerInformationManager.PlayerType mode = 0, int guide = 0)
 	{
-		GameRun.Start ("StateLogin");
-		Host.Frame ();
-		GameRun.Type ("UserNameLogin", me.name);
-		GameRun.Type ("PasswordLogin", me.password);
-		StateLogin.instance.SendMessage ("LoginOK");
-		Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		GameRun.LogIn (me);
 		u.UserName = me.nick;
 		u.UserIndex = me.charID;
 		u.wPlanetID = u.wChannelID = 1;

@@ -7,13 +7,8 @@ public class TalentTests
 	/// <summary>A player logged in and in the talent level.</summary>
 	static Account Enter ()
 	{
-		GameRun.Start ("StateLogin");
-		Host.Frame ();
 		Account me = GameRun.Player ("talent");
-		GameRun.Type ("UserNameLogin", me.userId);
-		GameRun.Type ("PasswordLogin", me.password);
-		StateLogin.instance.SendMessage ("LoginOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the login");
+		GameRun.LogIn (me);
 		Preload.PreloadScene ("StateTalent");
 		GameRun.Until (() => Application.loadedLevelName == "StateTalent", "the talent level");
 		return me;

@@ -21,12 +21,7 @@ public class VIPTests
 		player.vip = level;
 		player.vipDays = days;
 		player.platformVip = platformVip;
-		GameRun.Start ("StateLogin");
-		Host.Frame ();
-		GameRun.Type ("UserNameLogin", player.name);
-		GameRun.Type ("PasswordLogin", player.password);
-		StateLogin.instance.SendMessage ("LoginOK");
-		GameRun.Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		GameRun.LogIn (player);
 		Preload.PreloadScene ("Shopping Mall");
 		GameRun.Until (() => Application.loadedLevelName == "Shopping Mall", "the shop");
 		vip = Host.SceneObjects.First (go => go.name == "PanelVIP").GetComponent<PanelVIP> ();
