@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class GlobalManager
 {
 	public bool waitingOpen = true;
-	public List<int> ignoreMessage = new List<int> ();
+	public List<int> ignoreMessage = new List<int> { 151 }; // the heartbeat's alive answer
 
 	/// <summary>
 	/// One setting of the Global table.

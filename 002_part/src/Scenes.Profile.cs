@@ -17,9 +17,11 @@ public static partial class Scenes
 		lobby.PanelChat.LabelTarget = Child<UILabel> ("LabelTarget", lobby.PanelChat.gameObject);
 		lobby.PanelChat.InputChat = Child<UIInput> ("InputChat", lobby.PanelChat.gameObject);
 		lobby.PanelChat.gameObject.SetActive (false);
-		GameObject profile = BuildProfile (panel);
-		profile.SetActive (false);
-		Child<UIButtonActivate> ("ButtonMyInfo", panel).target = profile;
+		lobby.PlayerInfo = BuildProfile (panel);
+		lobby.PlayerInfo.SetActive (false);
+		UIButtonMessage myInfo = Child<UIButtonMessage> ("ButtonMyInfo", panel);
+		myInfo.target = root;
+		myInfo.functionName = "OpenMyInfo";
 	}
 
 	/// <summary>

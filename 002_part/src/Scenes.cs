@@ -49,6 +49,11 @@ public static partial class Scenes
 		case "StateRoom":
 			BuildRoom ();
 			break;
+		case "StateCommunityHall":
+		case "StateGarden":
+		case "NewDancer":
+			BuildHall (level);
+			break;
 		}
 	}
 
@@ -125,6 +130,22 @@ public static partial class Scenes
 		preload.BubbleS2 = Bubble ("BubbleS2", loading);
 		preload.BubbleS3 = Bubble ("BubbleS3", loading);
 		preload.BubbleS4 = Bubble ("BubbleS4", loading);
+	}
+
+	/// <summary>
+	/// The levels with no screen of the fragment: the UI root with the notice (the one a lost
+	/// connection shows) and the prompt, and the level's state object; the hall's state script
+	/// asks for the player's own record.
+	/// </summary>
+	static void BuildHall (string level)
+	{
+		GameObject panel = UIRoot ();
+		NoticeDlg.instance = BuildNotice (panel);
+		GameObject state = Child (level, panel);
+		if (level == "StateCommunityHall") {
+			StateCommunityHall hall = state.AddComponent<StateCommunityHall> ();
+			Bind (state.AddComponent<ClientBehaviour> (), 700, Protocol.MG_CHARINFO_REQ + 1, hall, "MSG_CHARINFO_ACK");
+		}
 	}
 
 	static GameObject Letter (string name, GameObject parent)

@@ -166,15 +166,19 @@ public partial class GameServer
 		}
 	}
 
-	/// <summary>The char info reply: the player, the outfit, the couple block when there is a couple, then the channel.</summary>
+	/// <summary>The char info reply: the player, the outfit and the items worn, the couple block when there is a couple, then the channel.</summary>
 	void SendCharInfo (Session session, Account a)
 	{
 		Message reply = new Message (700, 42);
-		reply.Push (0).Push (a.charID).Push ("").Push (a.headTime).Push (a.nick).Push (a.sex).Push ((ushort)10).Push (0).Push (a.GCash).Push (a.MCash).Push (0).Push (0).Push ((byte)0).Push ((byte)0).Push ((ushort)0).Push ((ushort)0);
+		reply.Push (0).Push (a.charID).Push ("").Push (a.headTime).Push (a.nick).Push (a.sex).Push (a.level).Push (a.exp).Push (a.GCash).Push (a.MCash).Push (0).Push (0).Push ((byte)0).Push ((byte)0).Push ((ushort)0).Push ((ushort)0);
 		foreach (int code in a.outfit) {
 			reply.Push (code);
 		}
-		reply.Push (0).Push (a.coupleState);
+		reply.Push (a.worn.Count);
+		foreach (int[] item in a.worn) {
+			reply.Push (item [0]).Push (item [1]);
+		}
+		reply.Push (a.coupleState);
 		if (a.coupleState > 0) {
 			reply.Push (a.couple.nick).Push (a.coupleValue).Push (a.ringLevel).Push ((ushort)1).Push (a.roomCost).Push (a.freeState);
 		}
@@ -190,7 +194,7 @@ public partial class GameServer
 			session.Send (reply.Push (1));
 			return;
 		}
-		reply.Push (0).Push (a.charID).Push (a.headTime).Push (a.nick).Push ((byte)0).Push ((byte)0).Push ((byte)0).Push (0).Push ("").Push ("").Push ("").Push ("").Push ("").Push (a.sex).Push ((ushort)20).Push (500).Push (a.GCash).Push (a.MCash).Push (0).Push (0).Push (0).Push (0).Push (0);
+		reply.Push (0).Push (a.charID).Push (a.headTime).Push (a.nick).Push ((byte)0).Push ((byte)0).Push ((byte)0).Push (0).Push ("").Push ("").Push ("").Push ("").Push ("").Push (a.sex).Push (a.level).Push (a.exp).Push (a.GCash).Push (a.MCash).Push (0).Push (0).Push (0).Push (0).Push (0);
 		reply.Push (a.coupleState).Push (a.couple == null ? "" : a.couple.nick).Push ((ushort)1).Push ((ushort)0).Push ((ushort)0).Push ((ushort)0).Push ((ushort)0).Push ((ushort)20).Push (0).Push (0).Push (a.ringLevel).Push (a.coupleValue);
 		foreach (int code in a.outfit) {
 			reply.Push (code);

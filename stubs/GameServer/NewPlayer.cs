@@ -40,7 +40,8 @@ public partial class GameServer
 
 	/// <summary>
 	/// Creates the character: 1 when the nickname is taken, 2 when it is empty, 3 when the account
-	/// already has one; else 0, nickname, sex, year, level, exp, policy, avatar count.
+	/// already has one; else 0, nickname, sex, year, level, exp, policy, avatar count. The character
+	/// wears the base outfit of its sex, the one the creation screen shows.
 	/// </summary>
 	void CreateRequest (Session session, Message request)
 	{
@@ -58,6 +59,7 @@ public partial class GameServer
 			account.nick = nick;
 			account.sex = sex;
 			account.dancerType = dancerType;
+			account.outfit = sex == 1 ? new[] { 100065, 100027, 100655, 100656, 100068 } : new[] { 100069, 100029, 100663, 100664, 100072 };
 			session.Send (600, 5, 0, nick, sex, System.DateTime.Now.Year, 1, 0, 0, 0);
 		}
 	}

@@ -19,7 +19,6 @@ public class AchieveTests
 	{
 		Account player = GameRun.Player ("achiever");
 		GameRun.LogIn (player);
-		UserMgr.getInstance.Gender = 1;
 		Host.LoadLevel ("StateUpdate");
 		GameRun.Until (() => achieve [1003] != null, "the achievement list");
 	}
@@ -51,17 +50,17 @@ public class AchieveTests
 	{
 		OpenPanel ();
 		Claim (1001, "金币x100");
-		Assert.Equal (100, UserMgr.getInstance.GCash);
+		Assert.Equal (10100, UserMgr.getInstance.GCash);
 		Assert.Equal (new[] { 1002, 1003 }, achieve [(byte)1].achievementIDs);
 		Assert.True (achieve [1002].inProgress);
 		Claim (1003, "钻石x10");
-		Assert.Equal (10, UserMgr.getInstance.MCash);
+		Assert.Equal (1010, UserMgr.getInstance.MCash);
 		Assert.True (achieve [1003].received);
 		Assert.Equal (0, achieve [(byte)1].unreceivedCount);
 		Claim (9999, Text (LanguageKey.ACHIEVE_ERR_00));
 		Claim (2001, Text (LanguageKey.ACHIEVE_ERR_01));
 		Claim (1003, Text (LanguageKey.ACHIEVE_ERR_02));
-		Assert.Equal (10, UserMgr.getInstance.MCash);
+		Assert.Equal (1010, UserMgr.getInstance.MCash);
 	}
 
 	[Fact]

@@ -161,7 +161,7 @@ public class AvatarTests
 	public void OneTapOpensTheProfileTwoBan ()
 	{
 		PlayerControl control = Holder ();
-		Profile profile = new GameObject ("UI Root (2D)").AddComponent<Profile> ();
+		Profile profile = GameObject.Find ("UI Root (2D)").AddComponent<Profile> ();
 		Dress (control, 0, 0, Field ("4", 2, 10201));
 		control.SendMessage ("PlayerClick", control.player);
 		Host.Wait (0.2f);

@@ -93,7 +93,7 @@ public static class GameRun
 		return Array.Find (server.Sessions (), s => s.client.Client.RemoteEndPoint.Equals (socket.LocalEndPoint));
 	}
 
-	/// <summary>A fresh game in which the player has logged in and reached the community hall.</summary>
+	/// <summary>A fresh game in which the player has logged in and the community hall has his own record.</summary>
 	public static void LogIn (Account player)
 	{
 		Start ("StateLogin");
@@ -101,7 +101,7 @@ public static class GameRun
 		Type ("UserNameLogin", player.name);
 		Type ("PasswordLogin", player.password);
 		StateLogin.instance.SendMessage ("LoginOK");
-		Until (() => Application.loadedLevelName == "StateCommunityHall", "the hall");
+		Until (() => Application.loadedLevelName == "StateCommunityHall" && UserMgr.getInstance.UserName == player.nick, "the hall's char info");
 	}
 
 	/// <summary>Types into an input of the level.</summary>

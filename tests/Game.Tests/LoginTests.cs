@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -205,17 +206,24 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void LostConnectionReturnsToLogin ()
+	public void TheHallKeepsTheOwnRecordAndALostConnectionReturnsToLogin ()
 	{
-		Enter ();
-		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
-		GameRun.Until (() => GameRun.Session () != null, "the connection");
-		ModelLocator.getInstance.CurState = State.StateCommunityHall;
+		Account me = GameRun.Player ("hall"), bride = GameRun.Player ("bride");
+		me.couple = bride;
+		me.coupleState = 1;
+		me.level = 3;
+		me.worn.Add (new[] { 100006, 2 });
+		GameRun.LogIn (me);
+		UserMgr u = UserMgr.getInstance;
+		Assert.Equal (new object[] { me.charID, (byte)1, (ushort)3, 10000, 1000, (byte)1, bride.nick, (byte)1, (byte)3, (ushort)1 },
+			new object[] { u.UserIndex, u.Gender, u.Level, u.GCash, u.MCash, u.byCoupleState, u.strCoupleNick, u.byRoomCost, u.byCoupleFreeState, u.wChannelID });
+		Assert.Equal (new[] { 10001, 10101, 100006, 0, 0 }, u.GetAvatarPart ().Take (5)); // a whole coat leaves no pants
+		Singleton<ClientSocket>.instance.SendMessage (150, 1);
+		Assert.Empty (Singleton<ClientSocket>.instance.requestList); // the alive answer shows no waiting panel
 		GameRun.Session ().client.Close ();
-		GameRun.Until (() => NoticeDlg.instance.actived, "the disconnect notice");
+		GameRun.Until (() => NoticeDlg.instance != null && NoticeDlg.instance.actived, "the disconnect notice");
 		Assert.Equal ("sorry，网络连接已断开，请重新连接吧", NoticeDlg.instance.text.text);
 		NoticeDlg.instance.SendMessage ("OnOK");
-		GameRun.Until (() => Application.loadedLevelName == "StatePreLoad", "the loading screen");
 		GameRun.Until (() => Application.loadedLevelName == "StateLogin", "the login level");
 	}
 

@@ -34,20 +34,10 @@ public class MarriageTests
 		return new[] { a, b };
 	}
 
-	/// <summary>Logs in, takes the server's couple record, opens the marriage level.</summary>
+	/// <summary>Logs in (the hall takes the server's record), opens the marriage level.</summary>
 	static void Enter (Account me)
 	{
 		GameRun.LogIn (me);
-		u.UserName = me.nick;
-		u.UserIndex = me.charID;
-		u.Gender = me.sex;
-		u.StrHeadTime = me.headTime;
-		u.byCoupleState = me.coupleState;
-		u.strCoupleNick = me.couple == null ? "" : me.couple.nick;
-		u.nCoupleValue = me.coupleValue;
-		u.nRingLevel = me.ringLevel;
-		u.byRoomCost = me.roomCost;
-		u.byCoupleFreeState = me.freeState;
 		Preload.PreloadScene ("StateMarry");
 		Level ("StateMarry");
 		Host.Frame ();
@@ -94,7 +84,7 @@ public class MarriageTests
 		Assert.Equal (new[] { 10201, 10202 }, new[] { c [0].nick, c [1].nick + "back" }.Select (n => GameObject.Find (n).transform.Find ("Coat").GetComponent<AttachmentField> ().itemCode));
 		GameRun.Until (() => Pic (marry.coupuPicIcon) == c [0].charID + "_1" && Pic (marry.picIcon) == c [1].charID + "_2", "both head pictures");
 		Assert.Equal ("vip2", GameObject.Find (c [1].nick + "back").transform.Find ("vip_round(Clone)/ring").renderer.materials [0].GetTexture ("_MainTex").name);
-		Assert.Equal (new[] { c [0].charID, 0 }, new[] { u.UserIndex, u.Level }); // not the partner's 20
+		Assert.Equal (new[] { c [0].charID, 1 }, new[] { u.UserIndex, u.Level }); // not the partner's
 		c [0].coupleState = 0;
 		Singleton<ClientSocket>.instance.SendMessage (700, Protocol.MG_CHARINFO_REQ);
 		GameRun.Until (() => u.byCoupleState == 0, "the single state");

@@ -47,7 +47,7 @@ public class NetworkCoreTests
 	[Fact]
 	public void KeepsTheLinkAlive ()
 	{
-		GameRun.Start ("StateCommunityHall");
+		GameRun.Start ("StateGarden");
 		int answered = GameRun.server.Count (151);
 		Singleton<TimeUtils>.instance.serverTime = default(DateTime);
 		Connect ();
@@ -59,7 +59,7 @@ public class NetworkCoreTests
 	[Fact]
 	public void DispatchesRepliesAndShowsTheWaitingPanel ()
 	{
-		GameRun.Start ("StateCommunityHall");
+		GameRun.Start ("StateGarden");
 		GameRun.server.On (902, (session, request) => {
 			Thread.Sleep (300);
 			session.Send (900, 3);
@@ -99,7 +99,7 @@ public class NetworkCoreTests
 	[Fact]
 	public void FetchesOverHttpAndReportsFailures ()
 	{
-		GameRun.Start ("StateCommunityHall");
+		GameRun.Start ("StateGarden");
 		string body = null;
 		Exception failure = null;
 		Singleton<HttpSocket>.instance.Request ("http://203.0.113.10:8080/2/ServerStatus", text => body = text).Join ();

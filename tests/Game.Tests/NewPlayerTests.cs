@@ -66,6 +66,8 @@ public class NewPlayerTests
 		Assert.Equal (2, (int)account.newPlayerStep);
 		Assert.True (FromColumns (account.nick, 1, 2, 4), account.nick);
 		Assert.Equal (new[] { 0, 1 }, new[] { (int)account.sex, account.dancerType });
+		GameRun.LogIn (account);
+		Assert.Equal (new[] { 100069, 100029, 100663, 100664, 100072 }, UserMgr.getInstance.GetAvatarPart ().Take (5)); // her base outfit
 	}
 
 	[Fact]

@@ -21,20 +21,21 @@ public class ProfileTests
 		GameRun.Until (condition, what);
 	}
 
-	/// <summary>Logs in, opens the lobby as the game does and there the profile panel in a mode.</summary>
-	static void Enter (Account me, PlayerInformationManager.PlayerType mode = 0, int guide = 0)
+	/// <summary>
+	/// Logs in, opens the lobby and there the own profile with ButtonMyInfo (in Person mode, which
+	/// no screen of the fragment opens, on the list view).
+	/// </summary>
+	static void Enter (Account me, PlayerInformationManager.PlayerType mode = PlayerInformationManager.PlayerType.TargetName, int guide = 0)
 	{
 		GameRun.LogIn (me);
-		u.UserName = me.nick;
-		u.UserIndex = me.charID;
-		u.wPlanetID = u.wChannelID = 1;
 		Preload.PreloadScene ("StateLobby");
 		Until (() => Application.loadedLevelName == "StateLobby", "the lobby");
 		Host.Frame ();
-		u.byStatePlayerInfo = (byte)mode;
 		ModelLocator.getInstance.guideState = guide;
 		GameObject.Find ("ButtonMyInfo").SendMessage ("OnClick");
+		u.byStatePlayerInfo = (byte)mode;
 		info = GameRun.Find<PlayerInfo> ("PlayerInfo");
+		Until (() => info.UserName.text == me.nick, "own detail");
 	}
 
 	static void Prompted (string text)
@@ -66,8 +67,8 @@ public class ProfileTests
 		bride.couple = groom;
 		groom.couple = bride;
 		bride.coupleState = groom.coupleState = 2;
-		Enter (me, PlayerInformationManager.PlayerType.TargetName);
-		Until (() => info.UserName.text == me.nick && info.player.transform.childCount == 1, "own detail");
+		Enter (me);
+		Until (() => info.player.transform.childCount == 1, "own dancer");
 		Assert.Equal (new[] { "Lv.2", "50 / 200", "No.1", Text (PLAYER_INFO_USERDETAIL_ACK_TIP1), "新手频道", me.nick + "back" },
 			new[] { info.Lv.text, info.ExpProgress.text, info.LabelLevel.text, info.LabelCharm.text, info.localLabel.text, info.player.transform.GetChild (0).name });
 
@@ -112,8 +113,7 @@ public class ProfileTests
 	public void OwnProvinceCityZodiacAgeAndSignAreSetAndKept ()
 	{
 		Account me = GameRun.Player ("me");
-		Enter (me, PlayerInformationManager.PlayerType.TargetName);
-		Until (() => info.UserName.text == me.nick, "own detail");
+		Enter (me);
 		info.SendMessage ("OpenPanelThree0");
 		Click ("广东", "Button");
 		Until (() => info.LabelProvince.text == "广东" && info.LabelCity.text == "保密" && !info.PanelThree.activeSelf, "the province");
@@ -152,7 +152,6 @@ public class ProfileTests
 		me.family = 7;
 		other.headTime = "2";
 		Enter (me, PlayerInformationManager.PlayerType.Person);
-		Until (() => info.UserName.text == me.nick, "own detail");
 		Assert.True (info.PanelListView.activeSelf && !info.PanelPlayerInfo.activeSelf);
 		info.PanelInfoCheckList [2].isChecked = true;
 		Until (() => Singleton<FamilyInformationManager>.instance._familyInformations.ContainsKey (7), "the family");
@@ -225,7 +224,7 @@ public class ProfileTests
 	public void PrivateChatOpensForThePlayerAndTheCharmGuideIsMarked ()
 	{
 		Account me = GameRun.Player ("me"), other = GameRun.Player ("other");
-		Enter (me, 0, 1 << 10);
+		Enter (me, guide: 1 << 10);
 		Until (() => info.PanelGuideCharm.activeSelf && (me.guide & 1 << 11) != 0, "the charm guide");
 		Show (other.nick);
 		info.SendMessage ("OpenPrivateChatDlg");

@@ -70,7 +70,6 @@ public class TalentTests
 	public void CoupleItemGivesEachPartnerTheHalfOfHisSex ()
 	{
 		Enter ();
-		UserMgr.getInstance.Gender = 1;
 		Account[] five = { Dancer ("a", 1), Dancer ("b", 1), Dancer ("c", 1), Dancer ("d", 1), Dancer ("e", 0, 100021) };
 		Account partner = Dancer ("f", 1);
 		Singleton<TalentManager>.instance.strTalentName = five.Select (a => a.nick).Concat (new[] { partner.nick }).ToArray ();
@@ -114,7 +113,6 @@ public class TalentTests
 		me.city = "深圳";
 		me.coupleState = 1;
 		me.couple = Dancer ("c", 0);
-		UserMgr.getInstance.UserName = me.nick;
 		GameObject dlg = Open ("PlayerInfoTalent", me.nick);
 		GameRun.Until (() => Slot (dlg, "Player").motionName.StartsWith ("man_daiji_0"), "the dancer's idle");
 		Assert.Equal (me.nick + "back", Slot (dlg, "Player").player.name);

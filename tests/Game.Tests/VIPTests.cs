@@ -62,14 +62,11 @@ public class VIPTests
 	public void OpenFillsThePlayerAndTheInfoSelectsHisTier ()
 	{
 		Enter (2, 10);
-		UserMgr.getInstance.UserName = "舞者";
-		UserMgr.getInstance.GCash = 500;
-		UserMgr.getInstance.MCash = 80;
 		UserMgr.getInstance.byVIP = 1;
 		int names = GameRun.server.Count (6100);
 		GameObject.Find ("ButtonVIP").SendMessage ("OnClick");
 		Host.Frame ();
-		Assert.Equal (new[] { "舞者", "500", "80", "vip1" }, new[] { vip.LabelName.text, vip.LabelGlod.text, vip.LabelCoin.text, vip.VIPAnimation.namePrefix });
+		Assert.Equal (new[] { player.nick, "10000", "1000", "vip1" }, new[] { vip.LabelName.text, vip.LabelGlod.text, vip.LabelCoin.text, vip.VIPAnimation.namePrefix });
 		Assert.False (vip.CheckboxUC.activeSelf);
 		GameRun.Until (() => vip.PanelReward [1].activeSelf, "the tier of the info");
 		Assert.Equal (2, UserMgr.getInstance.byVIP);
