@@ -1,6 +1,7 @@
 // The host: does Unity's part for the game. It sets the stand-in engine's hooks to the game's start
-// (Scenes), sets the persistent folder, loads the first level (the argument, default StateLogin),
-// runs frames in real time and reads commands from standard input (see README.md).
+// (Scenes), sets the persistent folder and the platform (GAME_PLATFORM), loads the first level (the
+// argument, default StateLogin), runs frames in real time and reads commands from standard input
+// (see README.md).
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -15,6 +16,8 @@ public static class Program
 		Host.LevelBuilder = Scenes.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Environment.GetEnvironmentVariable ("GAME_DATA") ?? Path.Combine (Directory.GetCurrentDirectory (), "persistent");
+		Host.signIn = Environment.GetEnvironmentVariable ("GAME_PLATFORM");
+		Singleton<Config>.instance.platformName = Host.signIn ?? "Local";
 		Host.LoadLevel (args.Length > 0 ? args [0] : "StateLogin");
 		BlockingCollection<string> lines = new BlockingCollection<string> ();
 		Thread reader = new Thread (delegate () {
@@ -48,6 +51,10 @@ public static class Program
 		string rest = words.Length > 1 ? line.Substring (line.IndexOf (' ') + 1) : "";
 		GameObject target = words.Length > 1 ? Find (words [1]) : null;
 		string argument = words.Length > 2 ? words [2] : null;
+		if (target == null && (words [0] == "type" || words [0] == "send" || words [0] == "check")) {
+			Console.WriteLine ("no object " + (words.Length > 1 ? words [1] : "named"));
+			return true;
+		}
 		switch (words [0]) {
 		case "type":
 			target.GetComponent<UIInput> ().text = argument ?? "";

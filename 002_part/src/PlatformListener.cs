@@ -1,3 +1,4 @@
+using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +20,48 @@ public class PlatformListener : MonoBehaviour
 	/// <summary>The platform's camera saved a photo.</summary>
 	void takeGet (string json)
 	{
-		if (OnTakePhotoSuccessHandler != null)
-			OnTakePhotoSuccessHandler (json);
+		Raise (OnTakePhotoSuccessHandler, json);
+	}
+
+	void OnInitSuccess (string json)
+	{
+		Raise (OnInitSuccessHandler, json);
+	}
+
+	/// <summary>The SDK signed the player in: its user id, token and app id go to the platform.</summary>
+	void OnLoginSuccess (string json)
+	{
+		JsonData data = JsonMapper.ToObject (json);
+		AndroidPlatform platform = Singleton<Platform>.instance.platform;
+		platform.userId = (string)data ["userId"];
+		platform.token = (string)data ["token"];
+		platform.appId = (string)data ["appId"];
+		Raise (OnLoginSuccessHandler, json);
+	}
+
+	void OnLogoffSuccess (string json)
+	{
+		Raise (OnLogoffSuccessHandler, json);
+	}
+
+	void OnMemberCenterBack (string json)
+	{
+		Raise (OnMemberCenterBackHandler, json);
+	}
+
+	void OnError (string json)
+	{
+		Raise (OnErrorHandler, json);
+	}
+
+	void OnLoginError (string json)
+	{
+		Raise (OnLoginErrorHandler, json);
+	}
+
+	static void Raise (Handler handler, string json)
+	{
+		if (handler != null)
+			handler (json);
 	}
 }

@@ -4,8 +4,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// The login level: the register panel (PanelLogin), the login panel (PanelChange), the
-	/// start/change/server buttons, the notice and waiting panels, the program label and the
-	/// background music.
+	/// start/change/server buttons, the server list, the notice and waiting panels, the program
+	/// label and the background music.
 	/// </summary>
 	static void BuildLogin ()
 	{
@@ -27,7 +27,7 @@ public static partial class Scenes
 		login.UserNameLogin = Child<UIInput> ("UserNameLogin", login.PanelChange);
 		login.PasswordLogin = Child<UIInput> ("PasswordLogin", login.PanelChange);
 		login.PanelChange.SetActive (false);
-		login.PanelPatchList = Child ("PanelPatchList", panel);
+		login.PanelPatchList = Child<PatchList> ("PanelPatchList", panel).gameObject;
 		login.PanelPatchList.SetActive (false);
 		login.PanelUpdate = Child ("PanelUpdate", panel);
 		login.ProgressBar = Child<UISlider> ("ProgressBar", login.PanelUpdate);

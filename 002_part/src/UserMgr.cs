@@ -152,13 +152,17 @@ public class UserMgr
 
 	/// <summary>
 	/// Reads the server list (patchlist: servers separated by '/', each name-address-ports-serverID
-	/// with the ports separated by ','); a copy in the persistent folder overrides the game's own.
-	/// The first server is the recommended one, the second the one to move to when it is full.
+	/// with the ports separated by ','); a copy in the persistent folder overrides the game's own,
+	/// which is put there when there is none. The first server is the recommended one, the second
+	/// the one to move to when it is full.
 	/// </summary>
 	public void ReadPatch ()
 	{
 		string path = Application.persistentDataPath + "/patchlist";
-		string content = File.Exists (path) ? File.ReadAllText (path) : ((TextAsset)Resources.Load ("Data/patchlist", typeof(TextAsset))).text;
+		if (!File.Exists (path)) {
+			File.WriteAllText (path, ((TextAsset)Resources.Load ("Data/patchlist", typeof(TextAsset))).text);
+		}
+		string content = File.ReadAllText (path);
 		patchInfos.Clear ();
 		foreach (string entry in content.Trim ().Split ('/')) {
 			string[] fields = entry.Split ('-');
@@ -176,6 +180,10 @@ public class UserMgr
 	public PatchInfo ReadPatchInfo (int key)
 	{
 		return patchInfos [key];
+	}
+
+	public int PatchCount {
+		get { return patchInfos.Count; }
 	}
 
 	/// <summary>

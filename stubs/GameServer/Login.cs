@@ -1,4 +1,5 @@
-// Stand-in game server, login part: accounts kept in memory; register (600,0), login (600,2),
+// Stand-in game server, login part: accounts kept in memory; register (600,0), login (600,2, also
+// of a platform's signed-in user),
 // try play (600,13), the channel select pushed after the login of an account with a character,
 // and the notices the client sends after it (5000,64), (700,17).
 using System.Collections.Generic;
@@ -68,11 +69,21 @@ public partial class GameServer
 		}
 	}
 
+	/// <summary>
+	/// A login: name (or user id) and password. A platform's user (his user id begins with the app
+	/// id, as the platform's sign-in makes it) logs in with the token of his sign-in, and his account
+	/// is made on first sight.
+	/// </summary>
 	void LoginRequest (Session session, Message request)
 	{
-		string name = "", password = "";
-		request.Pop (ref name).Pop (ref password);
+		string name = "", password = "", appId = "";
+		int mVersion = 0, sVersion = 0;
+		request.Pop (ref name).Pop (ref password).Pop (ref mVersion).Pop (ref sVersion).Pop (ref appId);
 		Account account = Find (name);
+		if (appId != "" && name.StartsWith (appId + "_")) {
+			account = account ?? Register (name, password);
+			account.password = password;
+		}
 		if (full) {
 			session.Send (600, 3, 8);
 		} else if (account == null) {

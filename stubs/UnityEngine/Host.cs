@@ -24,6 +24,8 @@ namespace UnityEngine
 		public static bool echoLog = Environment.GetEnvironmentVariable ("GAME_LOG") == "1";
 		/// <summary>Where the device is, for the location service; null: no position.</summary>
 		public static LocationInfo? location;
+		/// <summary>The SDK platform whose sign-in answers the game's login and logoff (SDKs.cs); null: none.</summary>
+		public static string signIn;
 
 		static string _persistentDataPath = Path.Combine (Path.GetTempPath (), "game-persistent");
 		internal static int buildingAsset;
@@ -120,6 +122,7 @@ namespace UnityEngine
 			keysPressed.Clear ();
 			keysDown.Clear ();
 			location = null;
+			signIn = null;
 		}
 
 		public static void Frame ()

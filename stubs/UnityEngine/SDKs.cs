@@ -1,6 +1,8 @@
 // Stand-ins for the mobile SDKs the game calls (not rebuilt): the Android bridge (there is no Java
-// here: calls do nothing but go to the log, and answer the type's default), ShareSDK (keeps its
-// configuration; shares nothing) and DataEye's account analytics (remembers the account only).
+// here: calls do nothing but go to the log, and answer the type's default), a plain sign-in of the
+// platform Host.signIn names (login answers a user id made from it and a fresh token, logoff
+// answers at once), ShareSDK (keeps its configuration; shares nothing) and DataEye's account
+// analytics (remembers the account only).
 using System.Collections;
 
 namespace UnityEngine
@@ -52,6 +54,11 @@ namespace UnityEngine
 				System.IO.File.WriteAllBytes (path + ".jpg", new Texture2D (640, 640).EncodeToPNG ());
 				System.IO.File.WriteAllBytes (path + "_s.jpg", new Texture2D ((int)args [3], (int)args [4]).EncodeToPNG ());
 				GameObject.Find ("NetControl").SendMessage ((string)args [1], "{\"path\":\"" + path + "\"}");
+			} else if (device == "com.unity3d.player.UnityPlayer" && Host.signIn != null && methodName == "login") {
+				string user = Host.signIn + "_" + SystemInfo.deviceUniqueIdentifier;
+				GameObject.Find ("NetControl").SendMessage ("OnLoginSuccess", "{\"userId\":\"" + user + "\",\"token\":\"" + System.Guid.NewGuid ().ToString ("N") + "\",\"appId\":\"" + Host.signIn + "\"}");
+			} else if (device == "com.unity3d.player.UnityPlayer" && Host.signIn != null && methodName == "logoff") {
+				GameObject.Find ("NetControl").SendMessage ("OnLogoffSuccess", "{}");
 			}
 		}
 	}

@@ -24,7 +24,8 @@ public class ExampleTests
 	public void BackKeyOnTheLoginScreenAsksThenQuits ()
 	{
 		bool ended;
-		string output = Run ("key Escape\nwait 0.2\nshow\nsend PanelNotice OnOK\nwait 2\nshow\n", out ended);
+		string output = Run ("send NoSuch Foo\nkey Escape\nwait 0.2\nshow\nsend PanelNotice OnOK\nwait 2\nshow\n", out ended);
+		Assert.Contains ("no object NoSuch\n", output);
 		Assert.Contains ("notice: 确定要退出游戏吗？", output);
 		Assert.False (ended, "ExitGame ends the process at once");
 		Assert.Equal (1, output.Split ("level: StateLogin").Length - 1);

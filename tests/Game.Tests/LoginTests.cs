@@ -190,6 +190,38 @@ public class LoginTests
 		Host.RunFrames (2);
 		Assert.Equal ("测试服", StateLogin.instance.web.text);
 		Assert.False (File.Exists (Application.persistentDataPath + "/MyPatch.txt"));
+
+		StateLogin.instance.SendMessage ("OpenPatchDlg");
+		Host.Frame ();
+		Assert.Equal ("测试二服", GameObject.Find ("Patch1").GetComponent<UILabel> ().text);
+		GameObject.Find ("Patch1").SendMessage ("OnClick");
+		Assert.Equal (new object[] { "测试二服", GameRun.server2.port, 2, false }, new object[] { StateLogin.instance.web.text, Msg.port, Msg.serverID, StateLogin.instance.PanelPatchList.activeSelf });
+
+		File.Delete (Application.persistentDataPath + "/patchlist"); // the game's own list, and the server remembered
+		File.WriteAllText (Application.persistentDataPath + "/MyPatch.txt", "2");
+		Host.LoadLevel ("StateLogin");
+		Host.RunFrames (2);
+		Assert.Equal ("本地二服", StateLogin.instance.web.text);
+		Assert.Equal (2, Msg.serverID);
+	}
+
+	[Fact]
+	public void ThePlatformsSignInLogsANewUserInToCreationThenToTheHall ()
+	{
+		string platform = "UC" + Guid.NewGuid ().ToString ("N").Substring (0, 6);
+		for (int run = 0; run < 2; run++) {
+			GameRun.Start ("StateLogin");
+			Singleton<Platform>.instance.platform.platformName = Host.signIn = platform;
+			Host.Frame ();
+			login = StateLogin.instance;
+			Assert.False (login.BtnChange.activeSelf);
+			string token = Singleton<Platform>.instance.platform.token;
+			Singleton<Platform>.instance.platform.logoff ();
+			Assert.NotEqual (token, Singleton<Platform>.instance.platform.token); // signed in again
+			login.SendMessage ("StartGame");
+			GameRun.Until (() => Application.loadedLevelName == (run == 0 ? "StateNewPlayer" : "StateCommunityHall"), "the level after the sign-in");
+			GameRun.server.Find (platform + "_" + SystemInfo.deviceUniqueIdentifier).nick = platform;
+		}
 	}
 
 	[Fact]
