@@ -12,6 +12,8 @@ public class Protocol
 	public const int MG_MRGAPP_REQ = 2;
 	public const int MG_MRGDIV_REQ = 4;
 	public const int MG_MRGACP_REQ = 6;
+	/// <summary>Pushed to the proposed player (3000+15): the proposer's nick.</summary>
+	public const int MG_MRGAPP_NTF = 15;
 	public const int MG_CHANGERING_REQ = 8;
 	public const int MG_ESCAPE_REQ = 10;
 	public const int MG_CHECK_ROOM_REQ = 12;

@@ -58,6 +58,7 @@ public static partial class Scenes
 		Bind (replies, 3000, Protocol.MG_MRGAPP_REQ + 1, marry, "MSG_MG_MRGAPP_ACK");
 		Bind (replies, 3000, Protocol.MG_MRGDIV_REQ + 1, marry, "MSG_MG_MRGDIV_ACK");
 		Bind (replies, 3000, Protocol.MG_MRGACP_REQ + 1, marry, "MSG_MG_MRGACP_ACK");
+		Bind (replies, 3000, Protocol.MG_MRGAPP_NTF, marry, "MSG_MG_MRGAPP_NTF");
 		Bind (replies, 3000, Protocol.MG_CHANGERING_REQ + 1, marry, "MSG_MG_CHANGERING_ACK");
 		Bind (replies, 3000, Protocol.MG_ESCAPE_REQ + 1, marry, "MSG_MG_ESCAPE_ACK");
 		Bind (replies, 3000, Protocol.MG_CHECK_ROOM_REQ + 1, marry, "MSG_MG_CHECK_ROOM_ACK");

@@ -533,6 +533,29 @@ public class StateMarry : EventBehaviour
         Singleton<ClientSocket>.instance.SendMessage(3000, Protocol.MG_MRGACP_REQ, strCoupleNick, byCoupleState, byAgree);
     }
 
+    /// <summary>
+    /// A player proposes: the notice asks, and OK or Cancel answers through MG_MRGACP_REQ (the
+    /// engaged state, agree 1 or 0).
+    /// </summary>
+    void MSG_MG_MRGAPP_NTF(Message msg)
+    {
+        msg.Clear();
+        string strNickName = string.Empty;
+        msg.Pop(ref strNickName);
+        StartCoroutine(AnswerProposal(strNickName));
+    }
+
+    IEnumerator AnswerProposal(string strNickName)
+    {
+        NoticeDlg notice = PanelNotice.GetComponent<NoticeDlg>();
+        notice.ShowNoticeDialog(string.Format(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_MG_MRGAPP_NTF_TIP], strNickName), NoticeDlgState.STATE_OK_CANCEL);
+        while (notice.result == -1)
+        {
+            yield return 1;
+        }
+        MG_MRGACP_REQ(strNickName, 1, (byte)(notice.result == 0 ? 1 : 0));
+    }
+
     void MSG_MG_MRGACP_ACK(Message msg)
     {
         msg.Clear();

@@ -147,7 +147,7 @@ public partial class GameServer
 		return buffer;
 	}
 
-	/// <summary>The heartbeat 150 to every client every heartbeatSeconds, each followed by the time.</summary>
+	/// <summary>The heartbeat 150 to every client every heartbeatSeconds, each followed by the time (and in a wedding room the family colour).</summary>
 	void Heartbeat ()
 	{
 		while (true) {
@@ -157,6 +157,7 @@ public partial class GameServer
 			foreach (Session session in Sessions ()) {
 				session.Send (150, 0);
 				SendTime (session);
+				SendFamilyColour (session);
 			}
 		}
 	}

@@ -1,8 +1,10 @@
-// Stand-in game server, marriage part: couples kept on the accounts; proposal (3000+2), divorce
-// (3000+4), ring upgrade (3000+8), escape (3000+10), wedding room check (3000+12); char info
-// (700+41), a player's detail (700+43), wedding room create (700+45) and info (700+47); channel
-// select (600+6); wedding room entry (1000+30); the players' head pictures over HTTP
-// (/HeadPic/charID_headTime.png). Costs come from the game's Global table.
+// Stand-in game server, marriage part: couples kept on the accounts; proposal (3000+2) and its
+// answer (3000+6), divorce (3000+4), ring upgrade (3000+8), escape (3000+10), wedding room check
+// (3000+12); char info (700+41), a player's detail (700+43), wedding room create (700+45) and info
+// (700+47); channel select (600+6); wedding room entry (1000+30; both partners in: married) and the
+// family colour in the room (1000+33), the two requests before the room (700+101, 1800+12); the
+// players' head pictures over HTTP (/HeadPic/charID_headTime.png). Costs come from the game's
+// Global table.
 using UnityEngine;
 
 public partial class Account
@@ -36,6 +38,7 @@ public partial class GameServer
 		public ushort planet;
 		public ushort channel;
 		public string name;
+		public readonly System.Collections.Generic.List<Account> guests = new System.Collections.Generic.List<Account> ();
 	}
 
 	private byte rooms;
@@ -61,9 +64,16 @@ public partial class GameServer
 			byte no = 0;
 			r.Pop (ref no);
 			WeddingRoom room = s.account.room;
-			s.Send (1000, 31, room == null || room.no != no || room.channel != s.account.channel ? 1 : 0);
+			bool entered = room != null && room.no == no && room.channel == s.account.channel;
+			s.Send (1000, 31, entered ? 0 : 1);
+			if (entered) {
+				EnterRoom (s.account);
+			}
 		});
+		On (801, delegate { });
+		On (1812, delegate { });
 		On (3002, ProposeRequest);
+		On (3006, AcceptRequest);
 		On (3004, DivorceRequest);
 		On (3008, RingRequest);
 		On (3010, (s, r) => {
@@ -87,7 +97,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Two players who proposed to each other become a couple (engaged, value 0, ring 0).
+	/// A proposal: 0 and the proposed player, when he is on line, is asked (3000+15); else 1 no such
+	/// player, 2 he has a partner, 3 the proposer has one, 4 oneself, 5 already proposed.
 	/// </summary>
 	void ProposeRequest (Session session, Message request)
 	{
@@ -95,18 +106,46 @@ public partial class GameServer
 		request.Pop (ref nick);
 		Account me = session.account, target = Find (nick);
 		int err = target == null || target.nick == null ? 1 : target == me ? 4 : me.coupleState != 0 ? 3 : target.coupleState != 0 ? 2 : me.proposedTo == target ? 5 : 0;
-		if (err == 0 && target.proposedTo == me) {
-			foreach (Account one in new[] { me, target }) {
-				one.couple = one == me ? target : me;
-				one.coupleState = 1;
-				one.coupleValue = 0;
-				one.ringLevel = 0;
-				one.proposedTo = null;
-			}
-		} else if (err == 0) {
+		if (err == 0) {
 			me.proposedTo = target;
+			Session asked = System.Array.Find (Sessions (), s => s.account == target);
+			if (asked != null) {
+				asked.Send (3000, Protocol.MG_MRGAPP_NTF, me.nick);
+			}
 		}
 		session.Send (3000, 3, err, nick);
+	}
+
+	/// <summary>
+	/// The answer to a proposal (nick, state, agree): accepted, both become engaged (value 0, ring 0)
+	/// and each is told 0; refused, the proposer is told 1. Else the answerer is told 3 the proposal
+	/// is gone, 4 he has a partner, 2 the proposer has one, 5 the proposer is off line.
+	/// </summary>
+	void AcceptRequest (Session session, Message request)
+	{
+		string nick = "";
+		byte state = 0, agree = 0;
+		request.Pop (ref nick).Pop (ref state).Pop (ref agree);
+		Account me = session.account, proposer = Find (nick);
+		Session told = proposer == null ? null : System.Array.Find (Sessions (), s => s.account == proposer);
+		byte err = (byte)(proposer == null || proposer.proposedTo != me ? 3 : me.coupleState != 0 ? 4 : proposer.coupleState != 0 ? 2 : told == null ? 5 : 0);
+		if (err != 0) {
+			session.Send (3000, 7, err, nick, me.coupleState, agree);
+			return;
+		}
+		proposer.proposedTo = null;
+		if (agree == 0) {
+			told.Send (3000, 7, (byte)1, me.nick, (byte)0, agree);
+			return;
+		}
+		foreach (Account one in new[] { me, proposer }) {
+			one.couple = one == me ? proposer : me;
+			one.coupleState = 1;
+			one.coupleValue = 0;
+			one.ringLevel = 0;
+		}
+		session.Send (3000, 7, err, nick, (byte)1, agree);
+		told.Send (3000, 7, err, me.nick, (byte)1, agree);
 	}
 
 	void DivorceRequest (Session session, Message request)
@@ -133,15 +172,18 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// A married couple's ring goes up one level for the price of ringcost_level in gold, up to 14.
+	/// A married couple's ring goes up one level for the price of ringcost_level in gold, up to 14;
+	/// 1 while the couple's level (StateMarry's table; none before the wedding) is below (ring + 1) * 5,
+	/// 2 without the gold.
 	/// </summary>
 	void RingRequest (Session session, Message request)
 	{
 		Account me = session.account;
 		GlobalManager.GlobalInfo price = global ["ringcost_" + me.ringLevel];
 		int gold = price == null ? 0 : int.Parse (price.value.Split (';') [0]);
-		if (me.coupleState != 2 || price == null || me.GCash < gold) {
-			session.Send (3000, 9, 2, me.ringLevel);
+		int level = me.coupleState == 2 ? System.Array.FindIndex (StateMarry.nCoupleLevelTab, t => me.coupleValue < t) : 0;
+		if (level < (me.ringLevel + 1) * 5 || price == null || me.GCash < gold) {
+			session.Send (3000, 9, level < (me.ringLevel + 1) * 5 ? 1 : 2, me.ringLevel);
 			return;
 		}
 		me.GCash -= gold;
@@ -163,6 +205,28 @@ public partial class GameServer
 			me.MCash -= cost;
 			me.room = me.couple.room = new WeddingRoom { no = ++rooms, planet = me.planet, channel = me.channel, name = name };
 			session.Send (700, 46, 0, me.room.no, (byte)1, name, 0, (byte)0, (byte)1);
+			EnterRoom (me);
+		}
+	}
+
+	/// <summary>The wedding is held when both partners are in their room: they are married.</summary>
+	static void EnterRoom (Account me)
+	{
+		me.room.guests.Add (me);
+		if (me.room.guests.Contains (me.couple)) {
+			me.coupleState = me.couple.coupleState = 2;
+		}
+	}
+
+	/// <summary>
+	/// The family colour a player in a wedding room is pushed with the heartbeat (1000+33): the rank
+	/// of his family (its index) among the top three, else 0.
+	/// </summary>
+	public static void SendFamilyColour (Session session)
+	{
+		Account a = session.account;
+		if (a != null && a.room != null && a.room.guests.Contains (a)) {
+			session.Send (1000, 33, (byte)(a.family >= 1 && a.family <= 3 ? a.family : 0));
 		}
 	}
 

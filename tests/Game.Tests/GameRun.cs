@@ -104,6 +104,28 @@ public static class GameRun
 		Until (() => Application.loadedLevelName == "StateCommunityHall" && UserMgr.getInstance.UserName == player.nick, "the hall's char info");
 	}
 
+	/// <summary>Another player's game as bare frames on its own connection: logged in, it sends for him.</summary>
+	public class Peer
+	{
+		System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient ("127.0.0.1", server.port);
+
+		public Peer (Account player)
+		{
+			Send (600, 2, player.name, player.password, 0, 0, "");
+			Until (() => player.registeredOnly == false && Array.Exists (server.Sessions (), s => s.account == player), "the peer's login");
+		}
+
+		public void Send (int major, int minor, params object[] fields)
+		{
+			Message message = new Message (major, minor);
+			foreach (object field in fields) {
+				message.Push (field);
+			}
+			message.PushEnd (false);
+			client.GetStream ().Write (message.message, 0, message.message.Length);
+		}
+	}
+
 	/// <summary>Types into an input of the level.</summary>
 	public static void Type (string path, string text)
 	{

@@ -44,6 +44,18 @@ public class MarriageTests
 		marry = GameRun.Find<StateMarry> ("StateMarry");
 	}
 
+	/// <summary>Back through the hall, which reads the couple state, to the marriage level.</summary>
+	static void ThroughTheHall (byte state)
+	{
+		Preload.PreloadScene ("StateCommunityHall");
+		Level ("StateCommunityHall");
+		GameRun.Until (() => u.byCoupleState == state, "the couple state " + state);
+		Preload.PreloadScene ("StateMarry");
+		Level ("StateMarry");
+		Host.Frame ();
+		marry = GameRun.Find<StateMarry> ("StateMarry");
+	}
+
 	static void Level (string name)
 	{
 		GameRun.Until (() => Application.loadedLevelName == name, name);
@@ -92,10 +104,37 @@ public class MarriageTests
 	}
 
 	[Fact]
+	public void AProposalIsAskedAndTheWeddingInTheRoomMarriesTheCouple ()
+	{
+		Account[] c = Couple (0);
+		c [0].family = 2;
+		Enter (c [0]);
+		GameRun.Peer groom = new GameRun.Peer (c [1]);
+		groom.Send (3000, Protocol.MG_MRGAPP_REQ, c [0].nick);
+		GameRun.Until (() => NoticeDlg.instance.actived, "the question");
+		Assert.Equal (string.Format (Text (STATE_MARRY_MG_MRGAPP_NTF_TIP), c [1].nick), marry.NoticeText.text);
+		NoticeDlg.instance.SendMessage ("OnOK");
+		Prompted (Text (STATE_MARRY_MG_MRGACP_ACK_TIP1));
+		Assert.Equal (new[] { 1, 1 }, new int[] { c [0].coupleState, c [1].coupleState });
+
+		ThroughTheHall (1);
+		Assert.True (marry.PanelMyMarry.activeSelf);
+		marry.SendMessage ("ParaseMarryRoom");
+		NoticeDlg.instance.SendMessage ("OnOK");
+		Level ("StateRoom");
+		groom.Send (SocketHeadInfo.CliGame_MessagePack, Protocol.CG_GOTO_MARRYROOM_REQ, c [0].room.no, "");
+		GameRun.Until (() => c [0].coupleState == 2 && c [1].coupleState == 2, "the wedding");
+		GameRun.Until (() => u.bySendColor == 2, "the family colour");
+
+		ThroughTheHall (2);
+		Assert.True (marry.PanelDouble.activeSelf);
+		GameRun.Until (() => GameObject.Find (c [0].nick) != null && GameObject.Find (c [1].nick + "back") != null, "both dancers");
+	}
+
+	[Fact]
 	public void ProposalNeedsANameAndEachReplyPrompts ()
 	{
 		Account[] c = Couple (0);
-		c [1].proposedTo = c [0];
 		Enter (c [0]);
 		Assert.True (marry.PanelMarry.activeSelf);
 		marry.SendMessage ("MG_MRGAPP_REQ");
@@ -107,11 +146,14 @@ public class MarriageTests
 			marry.SendMessage ("MG_MRGAPP_REQ");
 			GameRun.Until (() => GameRun.Prompts ().Length == (name == "nobody" ? 2 : 3), "the reply");
 		}
-		Assert.Same (c [1], c [0].couple);
+		Assert.Same (c [1], c [0].proposedTo);
+		new GameRun.Peer (c [1]).Send (3000, Protocol.MG_MRGACP_REQ, c [0].nick, (byte)1, (byte)0);
+		GameRun.Until (() => GameRun.Prompts ().Length == 4, "the refusal");
 		for (int err = 2; err < 6; err++) {
 			GameRun.Session ().Send (3000, 3, err, "x");
 		}
-		Prompted (new[] { LANGUUAGE_KEY_441, STATE_MARRY_MG_MRGAPP_ACK_TIP1, LANGUUAGE_KEY_442, STATE_MARRY_MG_MRGAPP_ACK_TIP2, STATE_MARRY_MG_MRGAPP_ACK_TIP3, LANGUUAGE_KEY_446, STATE_MARRY_MG_MRGAPP_ACK_TIP4 }.Select (Text).ToArray ());
+		Prompted (new[] { LANGUUAGE_KEY_441, STATE_MARRY_MG_MRGAPP_ACK_TIP1, LANGUUAGE_KEY_442, STATE_MARRY_MG_MRGACP_ACK_TIP2, STATE_MARRY_MG_MRGAPP_ACK_TIP2, STATE_MARRY_MG_MRGAPP_ACK_TIP3, LANGUUAGE_KEY_446, STATE_MARRY_MG_MRGAPP_ACK_TIP4 }.Select (Text).ToArray ());
+		Assert.Null (c [0].proposedTo);
 	}
 
 	[Fact]
@@ -139,7 +181,15 @@ public class MarriageTests
 	[Fact]
 	public void RingUpgradeShowsBothRingsAndThePriceThenUpgrades ()
 	{
-		Enter (Couple (2) [0]);
+		Account[] c = Couple (2);
+		Enter (c [0]);
+		marry.SendMessage ("ComfirmRingUp");
+		Prompted (string.Format (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP2), 20)); // couple level 4 of the 20 ring 3 needs
+		c [0].coupleValue = 3600;
+		c [0].GCash = 1999;
+		marry.SendMessage ("ComfirmRingUp");
+		Prompted (string.Format (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP2), 20), Text (STATE_MARRY_MG_CHANGERING_ACK_TIP3));
+		c [0].GCash = 10000;
 		marry.SendMessage ("MG_CHANGERING_REQ");
 		Assert.True (marry.PanelRingUp.activeSelf);
 		string ring4 = Text (STATE_MARRY_COUPLE_RING_NAME_4), ring5 = Text (STATE_MARRY_COUPLE_RING_NAME_5);
@@ -148,7 +198,7 @@ public class MarriageTests
 		Assert.False (marry.PanelRingUp.activeSelf);
 		marry.SendMessage ("MG_CHANGERING_REQ");
 		marry.SendMessage ("ComfirmRingUp");
-		Prompted (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5);
+		GameRun.Until (() => GameRun.Prompts ().Contains (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5), "the new ring");
 		Assert.Equal (new[] { "04", ring5, "4", "8000" }, new[] { marry.RingLevel.spriteName, marry.RingName.text, u.nRingLevel + "", u.GCash + "" });
 		u.nRingLevel = 14;
 		marry.SendMessage ("MG_CHANGERING_REQ");
@@ -191,7 +241,7 @@ public class MarriageTests
 	}
 
 	[Fact]
-	public void RoomOnAnotherChannelIsEnteredAfterTheSwitch ()
+	public void RoomOnAnotherChannelIsEnteredAfterTheSwitchAndALostConnectionThereIsTold ()
 	{
 		Account[] c = Couple (1);
 		c [0].room = c [1].room = new GameServer.WeddingRoom { no = 7, planet = 1, channel = 2 };
@@ -203,6 +253,9 @@ public class MarriageTests
 		Level ("StateRoom");
 		Assert.Equal (2, c [1].channel);
 		Assert.False (ModelLocator.getInstance.MyCreateRoom);
+		Host.Wait (0.3f);
+		GameRun.Session ().client.Close (); // the room's notice tells of the lost connection
+		GameRun.Until (() => NoticeDlg.instance.actived && NoticeDlg.instance == GameRun.Find<StateRoom> ("StateRoom").PanelNotice.GetComponent<NoticeDlg> (), "the room's notice");
 	}
 
 	[Fact]
@@ -213,23 +266,6 @@ public class MarriageTests
 		Assert.False (GameObject.Find ("BGMusic").audio.loop);
 		Level ("StatePreLoad");
 		Level ("StateCommunityHall");
-	}
-
-	[Fact]
-	public void RoomStoresTheSendColourAndTakesTheNoticeAfterAPause ()
-	{
-		GameRun.Start ("StateRoom");
-		GameObject.Find ("NetControl").SendMessage ("ConnectNet");
-		GameRun.Until (() => GameRun.Session () != null, "the connection");
-		GameRun.Session ().Send (1000, 33, (byte)3);
-		GameRun.Until (() => u.bySendColor == 3, "the colour");
-		StateRoom room = GameRun.Find<StateRoom> ("StateRoom");
-		NoticeDlg.instance = null;
-		room.SendMessage ("NoticeDlgInstanceReset");
-		Host.Wait (0.1f);
-		Assert.Null (NoticeDlg.instance);
-		Host.Wait (0.2f);
-		Assert.Same (room.PanelNotice.GetComponent<NoticeDlg> (), NoticeDlg.instance);
 	}
 
 	[Fact]
