@@ -1,7 +1,7 @@
 // The host: does Unity's part for the game. It sets the stand-in engine's hooks to the game's start
-// (Scenes), sets the persistent folder and the platform (GAME_PLATFORM), loads the first level (the
-// argument, default StateLogin), runs frames in real time and reads commands from standard input
-// (see README.md).
+// (Scenes), sets the persistent folder, the platform (GAME_PLATFORM) and the device position
+// (GAME_LOCATION), loads the first level (the argument, default StateLogin), runs frames in real
+// time and reads commands from standard input (see README.md).
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -17,6 +17,10 @@ public static class Program
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Environment.GetEnvironmentVariable ("GAME_DATA") ?? Path.Combine (Directory.GetCurrentDirectory (), "persistent");
 		Host.signIn = Environment.GetEnvironmentVariable ("GAME_PLATFORM");
+		string[] position = (Environment.GetEnvironmentVariable ("GAME_LOCATION") ?? "").Split (',');
+		if (position.Length == 2) {
+			Host.location = new LocationInfo { latitude = float.Parse (position [0]), longitude = float.Parse (position [1]) };
+		}
 		Singleton<Config>.instance.platformName = Host.signIn ?? "Local";
 		Host.LoadLevel (args.Length > 0 ? args [0] : "StateLogin");
 		BlockingCollection<string> lines = new BlockingCollection<string> ();
@@ -51,13 +55,17 @@ public static class Program
 		string rest = words.Length > 1 ? line.Substring (line.IndexOf (' ') + 1) : "";
 		GameObject target = words.Length > 1 ? Find (words [1]) : null;
 		string argument = words.Length > 2 ? words [2] : null;
-		if (target == null && (words [0] == "type" || words [0] == "send" || words [0] == "check")) {
+		if (target == null && (words [0] == "type" || words [0] == "send" || words [0] == "check" || words [0] == "press")) {
 			Console.WriteLine ("no object " + (words.Length > 1 ? words [1] : "named"));
 			return true;
 		}
 		switch (words [0]) {
 		case "type":
-			target.GetComponent<UIInput> ().text = argument ?? "";
+			target.GetComponent<UIInput> ().text = "";
+			target.SendMessage ("OnInput", argument ?? "");
+			break;
+		case "press":
+			target.SendMessage ("OnPress", argument != "off");
 			break;
 		case "send":
 			string[] message = (argument ?? "").Split (new char[] { ' ' }, 2);
@@ -93,7 +101,7 @@ public static class Program
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine ("commands: type <object> <text> | send <object> <message> [argument] | check <object> [off] | key <key> | load <level> | prompt <text> | wait <seconds> | show | quit");
+			Console.WriteLine ("commands: type <object> <text> | send <object> <message> [argument] | check <object> [off] | press <object> on|off | key <key> | load <level> | prompt <text> | wait <seconds> | show | quit");
 			break;
 		}
 		return true;

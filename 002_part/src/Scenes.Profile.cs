@@ -98,6 +98,9 @@ public static partial class Scenes
 		info.VoiceSignLabel = Child<UILabel> ("VoiceSignLabel", social);
 		info.VoiceImage = Child ("VoiceImage", social);
 		info.VoiceRecordBtn = Button ("VoiceRecordBtn", social, "按住录音");
+		UIForwardEvents press = info.VoiceRecordBtn.AddComponent<UIForwardEvents> ();
+		press.target = go;
+		press.onPress = true;
 		info.ButtonDownVoice = Button ("ButtonDownVoice", social, "播放");
 		info.PlayerDistance = Child<UILabel> ("PlayerDistance", social);
 		info.LabelSocialProvince = Child<UILabel> ("LabelSocialProvince", social);
@@ -109,6 +112,16 @@ public static partial class Scenes
 		info.PlayerVoiceBG = Child ("PlayerVoiceBG", social);
 		info.PlayerVoiceTip = Child ("PlayerVoiceTip", social);
 		info.PlayerPhotoPanel = Child ("PlayerPhotoPanel", social);
+		for (int i = 0; i < 8; i++) {
+			AlbumSlot slot = Child<AlbumSlot> ("Photo" + i, info.PlayerPhotoPanel);
+			slot.index = i;
+			slot.receiver = info;
+			slot.gameObject.AddComponent<BoxCollider> ();
+			slot.gameObject.AddComponent<UILabel> ();
+			UIButtonMessage delete = Child<UIButtonMessage> ("ButtonDel", slot.gameObject);
+			delete.target = slot.gameObject;
+			delete.functionName = "OnDel";
+		}
 		info.PlayerPhotoTip = Child ("PlayerPhotoTip", social);
 		info.PlayerHead = Child<BoxCollider> ("PlayerHead", social).gameObject;
 		info.recording = Child<UIPanelAlpha> ("Recording", go);
@@ -123,6 +136,7 @@ public static partial class Scenes
 		info.player2 = Child<UIAvatarShow> ("player2", go).gameObject;
 		info.playerControl2 = Dancer (info.player2);
 		info.PlayerInfoPlayerCharm = Child ("PlayerInfoPlayerCharm", go);
+		Button ("ButtonCharm", go, "魅力").AddComponent<UIButtonActivate> ().target = info.PlayerInfoPlayerCharm;
 		info.addFriend = Button ("addFriend", go, "加为好友");
 		info.delFriend = Button ("delFriend", go, "删除好友");
 		info.sendFlower = Button ("sendFlower", go, "送花");
@@ -226,7 +240,7 @@ public static partial class Scenes
 				}
 			}
 			foreach (PlayerInformationManagerNew.PlayerInformation player in Singleton<PlayerInformationManagerNew>.instance.players) {
-				GameObject row = Child ("Row", gameObject);
+				GameObject row = Child ("Row" + transform.childCount, gameObject);
 				Child<UILabel> ("NickName", row).text = player.nickname;
 				GameObject buttons = Child ("Buttons", row);
 				RowButton ("ButtonAdd", buttons, receiver, "OnFriendAdd");
@@ -236,8 +250,35 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The picker's grid: on opening, one row per entry of PlayerInfoManger's list (its Label and a
-	/// Button that PlayerInfo's OnPanelThreeSelect reads the row from).
+	/// An album slot of the social card, showing its photo's name: a click selects it and adds a
+	/// photo (or shows its photo full-screen); its ButtonDel selects it and deletes its photo.
+	/// </summary>
+	class AlbumSlot : MonoBehaviour
+	{
+		public int index;
+		public PlayerInfo receiver;
+
+		void Update ()
+		{
+			GetComponent<UILabel> ().text = Singleton<SocialInfoManager>.instance [index].showPhotoURl ?? "";
+		}
+
+		void OnClick ()
+		{
+			Singleton<SocialInfoManager>.instance.selectedItem = index;
+			receiver.addPhoto ();
+		}
+
+		void OnDel ()
+		{
+			Singleton<SocialInfoManager>.instance.selectedItem = index;
+			receiver.delPhoto ();
+		}
+	}
+
+	/// <summary>
+	/// The picker's grid: on opening, one row per entry of PlayerInfoManger's list (Row0, Row1...,
+	/// each with its Label and a Button that PlayerInfo's OnPanelThreeSelect reads the row from).
 	/// </summary>
 	class PickerRows : MonoBehaviour
 	{
@@ -252,7 +293,7 @@ public static partial class Scenes
 			}
 			PlayerInfoManger list = Singleton<PlayerInfoManger>.instance;
 			for (int i = 0; i < list.nDesCount; i++) {
-				GameObject row = Child ("Row", gameObject);
+				GameObject row = Child ("Row" + i, gameObject);
 				Child<UILabel> ("Label", row).text = list [i];
 				RowButton ("Button", row, receiver, "OnPanelThreeSelect");
 			}

@@ -26,6 +26,8 @@ public partial class GameServer
 	/// <summary>While set, logins answer 8: this server is full, go to the second one.</summary>
 	public bool full;
 	public readonly List<Account> accounts = new List<Account> ();
+	/// <summary>The device position (latitude, longitude) of the accounts of these names.</summary>
+	public Dictionary<string, float[]> positions = new Dictionary<string, float[]> ();
 
 	void ServeLogin ()
 	{
@@ -52,6 +54,10 @@ public partial class GameServer
 		account.password = password;
 		account.userId = serverID + "_" + name;
 		account.charID = accounts.Count + 1;
+		if (positions.ContainsKey (name)) {
+			account.latitude = positions [name] [0];
+			account.longitude = positions [name] [1];
+		}
 		accounts.Add (account);
 		return account;
 	}

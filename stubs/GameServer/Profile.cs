@@ -56,7 +56,7 @@ public partial class GameServer
 			Message reply = new Message (2000, 1).Push (a == null ? 1 : 0);
 			if (a != null) {
 				reply.Push (a.userId).Push (a.province).Push (a.city).Push (a.latitude).Push (a.longitude).Push (a.voiceLength);
-				Photos (reply, a).Push (a.flowersGot);
+				Photos (reply, a).Push (StarFashion (a));
 			}
 			s.Send (reply);
 		});
@@ -142,7 +142,7 @@ public partial class GameServer
 		reply.Push (a.age).Push (a.sign).Push (a.zodiac).Push (a.province).Push (a.city).Push (a.sex).Push (a.level).Push (a.exp);
 		reply.Push (0).Push (0).Push (0).Push (0).Push (a.charm).Push (a.flowersGot).Push (0);
 		reply.Push (a.coupleState).Push (a.couple == null ? "" : a.couple.nick).Push ((ushort)0);
-		reply.Push ((ushort)0).Push ((ushort)levelRank).Push ((ushort)charmRank).Push ((ushort)0).Push ((ushort)0).Push (-1).Push (0);
+		reply.Push ((ushort)0).Push ((ushort)levelRank).Push ((ushort)charmRank).Push ((ushort)0).Push ((ushort)0).Push (-1).Push (StarFashion (a));
 		reply.Push (a.ringLevel).Push (a.coupleValue);
 		for (int i = 0; i < 5; i++) {
 			reply.Push (a.outfit [i]);
@@ -154,6 +154,19 @@ public partial class GameServer
 		reply.Push ((byte)(session.account.friends.Contains (a.nick) ? 1 : 0)).Push ((byte)0).Push (CharmLevel (a.charm + a.flowersGot));
 		reply.Push (a.planet).Push (a.channel).Push (a.diamondVip);
 		session.Send (reply);
+	}
+
+	/// <summary>The stars of the items a player wears (the star column of the game's item table).</summary>
+	static int StarFashion (Account a)
+	{
+		int stars = 0;
+		foreach (string line in ((TextAsset)Resources.Load ("Data/Item", typeof(TextAsset))).text.Split ('\n')) {
+			string[] row = line.Trim ().Split (',');
+			if (row.Length > 5 && a.worn.Exists (item => item [0].ToString () == row [0])) {
+				stars += int.Parse (row [5]);
+			}
+		}
+		return stars;
 	}
 
 	/// <summary>The charm level of the game's charm table (Data/Charm) that charm reaches.</summary>

@@ -12,6 +12,7 @@ public static class Program
 		bool maintenance = false;
 		string billboard = null;
 		float heartbeat = 5f;
+		System.Collections.Generic.Dictionary<string, float[]> positions = new System.Collections.Generic.Dictionary<string, float[]> ();
 		for (int i = 0; i < args.Length - 1; i += 2) {
 			switch (args [i]) {
 			case "--port":
@@ -29,9 +30,14 @@ public static class Program
 			case "--heartbeat":
 				heartbeat = float.Parse (args [i + 1]);
 				break;
+			case "--position":
+				string[] position = args [i + 1].Split ('=', ',');
+				positions [position [0]] = new[] { float.Parse (position [1]), float.Parse (position [2]) };
+				break;
 			}
 		}
 		server = new GameServer (port, httpPort);
+		server.positions = positions;
 		server.maintenance = maintenance;
 		server.billboard = billboard ?? server.billboard;
 		server.heartbeatSeconds = heartbeat;

@@ -340,6 +340,14 @@ namespace UnityEngine
 			b.destroyed = true;
 		}
 
+		/// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause to every script.</summary>
+		public static void Pause (bool paused)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray ()) {
+				Invoke (b, "OnApplicationPause", paused, true, false);
+			}
+		}
+
 		internal static void Quit ()
 		{
 			foreach (MonoBehaviour b in behaviours.ToArray ()) {

@@ -54,10 +54,21 @@ public class UILabel : UIWidget
 	}
 }
 
+/// <summary>An input; typed text (OnInput, as NGUI's camera sends it) keeps to maxChars and the object's validator.</summary>
 public class UIInput : MonoBehaviour
 {
 	public string text = "";
 	public int maxChars;
+
+	void OnInput (string typed)
+	{
+		UIInputValidator validator = GetComponent<UIInputValidator> ();
+		foreach (char c in typed) {
+			if ((maxChars <= 0 || text.Length < maxChars) && (validator == null || validator.Validate (text, c) != 0)) {
+				text += c;
+			}
+		}
+	}
 }
 
 /// <summary>
@@ -293,6 +304,20 @@ public class UIDragPanelContents : MonoBehaviour
 {
 }
 
+/// <summary>Forwards the widget's press (OnPress) to target.</summary>
+public class UIForwardEvents : MonoBehaviour
+{
+	public GameObject target;
+	public bool onPress;
+
+	void OnPress (bool pressed)
+	{
+		if (onPress && target != null) {
+			target.SendMessage ("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
+
 /// <summary>A click sets the target active (state).</summary>
 public class UIButtonActivate : MonoBehaviour
 {
@@ -429,7 +454,7 @@ public class UIRoot : MonoBehaviour
 {
 }
 
-/// <summary>What an input accepts; the stand-in keeps the setting only.</summary>
+/// <summary>What an input accepts: with Integer, digits and a leading minus.</summary>
 public class UIInputValidator : MonoBehaviour
 {
 	public enum Validation
@@ -439,6 +464,13 @@ public class UIInputValidator : MonoBehaviour
 	}
 
 	public Validation logic;
+
+	/// <summary>The character to add to text, 0 when it is refused.</summary>
+	public char Validate (string text, char ch)
+	{
+		bool digit = ch >= '0' && ch <= '9' || ch == '-' && text.Length == 0;
+		return logic == Validation.Integer && !digit ? (char)0 : ch;
+	}
 }
 
 /// <summary>The alpha of a panel's widgets; a TweenAlpha fades it as it fades a widget.</summary>

@@ -42,24 +42,33 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The app's camera activity: TakePhoto(activity, callback, path, width, height) leaves a blank
-		/// photo at path + ".jpg" and its width by height thumbnail at path + "_s.jpg", and reports
-		/// the path to the game's platform listener (on NetControl) through the callback message.
+		/// The app's camera activity: TakePhoto(activity, callback, path, width, height) pauses the
+		/// game; a frame later it leaves a blank photo at path + ".jpg" and its width by height
+		/// thumbnail at path + "_s.jpg", reports the path to the game's platform listener (on
+		/// NetControl) through the callback message, and the game resumes.
 		/// </summary>
 		public new void CallStatic (string methodName, params object[] args)
 		{
 			base.CallStatic (methodName, args);
 			if (device == "com.unity3d.takephoto.TakePhotoActivity" && methodName == "TakePhoto") {
-				string path = (string)args [2];
-				System.IO.File.WriteAllBytes (path + ".jpg", new Texture2D (640, 640).EncodeToPNG ());
-				System.IO.File.WriteAllBytes (path + "_s.jpg", new Texture2D ((int)args [3], (int)args [4]).EncodeToPNG ());
-				GameObject.Find ("NetControl").SendMessage ((string)args [1], "{\"path\":\"" + path + "\"}");
+				Host.Pause (true);
+				GameObject listener = GameObject.Find ("NetControl");
+				Host.StartCoroutine (listener.GetComponent<MonoBehaviour> (), TakePhoto (listener, (string)args [1], (string)args [2], (int)args [3], (int)args [4]), "TakePhoto");
 			} else if (device == "com.unity3d.player.UnityPlayer" && Host.signIn != null && methodName == "login") {
 				string user = Host.signIn + "_" + SystemInfo.deviceUniqueIdentifier;
 				GameObject.Find ("NetControl").SendMessage ("OnLoginSuccess", "{\"userId\":\"" + user + "\",\"token\":\"" + System.Guid.NewGuid ().ToString ("N") + "\",\"appId\":\"" + Host.signIn + "\"}");
 			} else if (device == "com.unity3d.player.UnityPlayer" && Host.signIn != null && methodName == "logoff") {
 				GameObject.Find ("NetControl").SendMessage ("OnLogoffSuccess", "{}");
 			}
+		}
+
+		static IEnumerator TakePhoto (GameObject listener, string callback, string path, int width, int height)
+		{
+			yield return null;
+			System.IO.File.WriteAllBytes (path + ".jpg", new Texture2D (640, 640).EncodeToPNG ());
+			System.IO.File.WriteAllBytes (path + "_s.jpg", new Texture2D (width, height).EncodeToPNG ());
+			listener.SendMessage (callback, "{\"path\":\"" + path + "\"}");
+			Host.Pause (false);
 		}
 	}
 }

@@ -126,7 +126,7 @@ public static class GameRun
 		}
 	}
 
-	/// <summary>Types into an input of the level.</summary>
+	/// <summary>Types into an input of the level, as a player does.</summary>
 	public static void Type (string path, string text)
 	{
 		GameObject go = null;
@@ -135,7 +135,8 @@ public static class GameRun
 				go = candidate;
 			}
 		}
-		go.GetComponent<UIInput> ().text = text;
+		go.GetComponent<UIInput> ().text = "";
+		go.SendMessage ("OnInput", text);
 	}
 
 	/// <summary>Runs frames until the condition holds, failing after a few seconds.</summary>

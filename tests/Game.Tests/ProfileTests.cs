@@ -46,7 +46,7 @@ public class ProfileTests
 	/// <summary>Clicks the button of the list's or the picker's row showing text.</summary>
 	static void Click (string text, string button)
 	{
-		System.Func<GameObject> row = () => Host.SceneObjects.FirstOrDefault (go => go.name == "Row" && go.activeInHierarchy && go.GetComponentInChildren<UILabel> ().text == text);
+		System.Func<GameObject> row = () => Host.SceneObjects.FirstOrDefault (go => go.name.StartsWith ("Row") && go.activeInHierarchy && go.GetComponentInChildren<UILabel> ().text == text);
 		Until (() => row () != null, "the row " + text);
 		row ().transform.Find (button).SendMessage ("OnClick");
 	}
@@ -69,6 +69,8 @@ public class ProfileTests
 		bride.coupleState = groom.coupleState = 2;
 		Enter (me);
 		Until (() => info.player.transform.childCount == 1, "own dancer");
+		GameObject.Find ("ButtonCharm").SendMessage ("OnClick");
+		Assert.True (info.PlayerInfoPlayerCharm.activeSelf);
 		Assert.Equal (new[] { "Lv.2", "50 / 200", "No.1", Text (PLAYER_INFO_USERDETAIL_ACK_TIP1), "新手频道", me.nick + "back" },
 			new[] { info.Lv.text, info.ExpProgress.text, info.LabelLevel.text, info.LabelCharm.text, info.localLabel.text, info.player.transform.GetChild (0).name });
 
@@ -126,14 +128,14 @@ public class ProfileTests
 		Until (() => info.LabelZodiac.text == "双鱼座", "the zodiac");
 
 		info.SendMessage ("OpenPanelEditAge");
-		Assert.True (info.ModifyEdit.maxChars == 2 && info.ModifyEditState.logic == UIInputValidator.Validation.Integer);
-		info.ModifyEdit.text = "18";
+		GameRun.Type ("ModifyEdit", "1x89");
 		info.SendMessage ("ClosePanelEdit");
-		Until (() => info.LabelAge.text == "18", "the age");
+		Until (() => info.LabelAge.text == "18", "the age, digits and two of them");
 		info.SendMessage ("OpenPanelEditSige");
-		Assert.Equal (39, info.ModifyEdit.maxChars);
+		GameRun.Type ("ModifyEdit", new string ('舞', 42));
+		Assert.Equal (39, info.ModifyEdit.text.Length);
 		foreach (string refused in new[] { "[ff0000]红", "a*b", "好好跳舞" }) {
-			info.ModifyEdit.text = refused;
+			GameRun.Type ("ModifyEdit", refused);
 			info.SendMessage ("ClosePanelEdit");
 		}
 		Prompted (Text (SIGN_COLOR_ERROR));
@@ -240,6 +242,7 @@ public class ProfileTests
 		other.longitude = 121.5f;
 		other.voiceLength = 3;
 		other.photos.Add ("a.txt");
+		other.worn.Add (new[] { 10201, 0 });
 		GameRun.server.files ["/SocialDir/" + other.userId + "/Album/a_s.txt"] = new Texture2D (64, 64).EncodeToPNG ();
 		Enter (me);
 		Host.location = new LocationInfo { latitude = 31.2f, longitude = 121.6f };
@@ -248,22 +251,27 @@ public class ProfileTests
 		Show (other.nick);
 		Until (() => info.PlayerDistance.text == "9.5km" && social [0].photoTexture != null, "the social card");
 		Assert.Equal (string.Format (Text (SOCIAL_INFO_VOICE_SIGN_TIP2), 3), info.VoiceSignLabel.text);
+		Assert.Equal (new[] { "1", "1" }, new[] { info.LabelStarFashion.text, info.LabelStarFashionNext.text }); // the worn item's star
 
 		Show ("");
 		Until (() => info.PlayerDistance.text == "--", "own social card");
-		social.selectedItem = 0;
-		info.addPhoto ();
-		Prompted (Text (SOCIAL_INFO_PHOTO_TIP1));
-		Assert.True (GameRun.server.files.ContainsKey ("/SocialDir/" + me.userId + "/Album/" + me.photos.Single ().Replace (".txt", "_s.txt")));
-		info.addPhoto ();
+		for (int i = 0; i < 3; i++) {
+			System.Threading.Thread.Sleep (i == 0 ? 0 : 1000); // a photo is named after the second it is taken
+			GameObject.Find ("Photo" + i).SendMessage ("OnClick");
+			Until (() => me.photos.Count == i + 1 && !info.PanelWaiting.activeSelf, "photo " + i);
+		}
+		Assert.True (GameRun.server.files.ContainsKey ("/SocialDir/" + me.userId + "/Album/" + me.photos [2].Replace (".txt", "_s.txt")));
+		Assert.False (Singleton<ClientSocket>.instance.background); // the camera paused and resumed the game
+		string second = me.photos [1];
+		GameObject.Find ("Photo1").SendMessage ("OnClick");
 		Until (() => info.FullPhotoTexture.GetComponent<UITexture> ().mainTexture != null, "the full photo");
 		info.CloseFullScreenPhoto ();
-		info.delPhoto ();
-		Until (() => me.photos.Count == 0 && GameRun.server.Count (2004) == 1 && !info.PanelWaiting.activeSelf, "the photo deleted");
+		info.PlayerPhotoPanel.transform.Find ("Photo1/ButtonDel").SendMessage ("OnClick");
+		Until (() => me.photos.Count == 2 && !me.photos.Contains (second) && !info.PanelWaiting.activeSelf, "the second photo deleted");
 
-		info.OnPress (true);
+		info.VoiceRecordBtn.SendMessage ("OnPress", true);
 		Host.RunFrames (60);
-		info.OnPress (false);
+		info.VoiceRecordBtn.SendMessage ("OnPress", false);
 		Prompted (Text (SOCIAL_INFO_VOICE_SIGN_TIP3));
 		info.DownLoadPlayerVoiceSign ();
 		Until (() => info.recording.audio.isPlaying && me.voiceLength > 0, "the voice sign");

@@ -130,19 +130,6 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void CameraPhotoIsReportedToTheListener ()
-	{
-		GameRun.Start ("StateLobby");
-		string taken = null;
-		PlatformListener.Handler handler = json => taken = json;
-		PlatformListener.OnTakePhotoSuccessHandler += handler;
-		new AndroidJavaClass ("com.unity3d.takephoto.TakePhotoActivity").CallStatic ("TakePhoto", null, "takeGet", Singleton<Config>.instance.photoTempPath, 256, 256);
-		PlatformListener.OnTakePhotoSuccessHandler -= handler;
-		Assert.Contains ("targetPhoto", taken);
-		Assert.Equal (256, new WWW ("file://" + Application.persistentDataPath + "/targetPhoto_s.jpg").texture.height);
-	}
-
-	[Fact]
 	public void DistanceFromThisDevice ()
 	{
 		GameRun.Start ("StateLobby");
