@@ -694,7 +694,7 @@ public class PlayerInfoTalent : EventBehaviour
             dfMotion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(tfMotion) ? dfMotion : tfMotion : doubleMotion;
             SetPlayerMotion(1, user.bySex, dfMotion);
             GameObject tempChild = playerControl.GetComponent<PlayerControl>().Player; tempChild.SetActive(true); // 舞者挂在playerControl下，不是根物体，"/"查找不到
-            avtShow.avatar = GameObject.Find("/" + user.strNick + "back");
+            avtShow.avatar = tempChild;
             CanPlayMotin = true;
             playTimes++;
         }
@@ -722,7 +722,7 @@ public class PlayerInfoTalent : EventBehaviour
             string tfMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(tempPlayerField.parts);
             dfMotion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(tfMotion) ? dfMotion : tfMotion : doubleMotion;
             SetPlayerMotion(2, user2.bySex, dfMotion);
-            avtShow2.avatar = GameObject.Find("/" + user2.strNick + "backtwo");
+            avtShow2.avatar = playerControl2.GetComponent<PlayerControl>().Player;
             if (avtInfo != null && avtInfo.isDoubleMotion)
             {
                 // An offset of 0 means 0.07 world units; otherwise it is scaled by the holder's

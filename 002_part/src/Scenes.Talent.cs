@@ -3,20 +3,26 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// The talent level: the podium (TalentMainDlg with its five dancer holders, the partner's
-	/// holder and the six name labels) and the talent profile (PlayerInfoTalent with its one or two
-	/// dancers and the waiting panel), both hidden until the talent list opens one; each takes the
-	/// user detail reply while it is shown.
+	/// The talent level: its state script, the podium (TalentMainDlg with its five dancer holders,
+	/// the partner's holder and the six name labels, each opening that player's profile) and the
+	/// talent profile (PlayerInfoTalent with its one or two dancers and the waiting panel), both
+	/// hidden until the ranking's reply; each takes the user detail reply while it is shown.
 	/// </summary>
 	static void BuildTalent ()
 	{
 		GameObject panel = UIRoot ();
-		GameObject podium = Child ("TalentMainDlg", panel);
+		StateTalent state = Child<StateTalent> ("StateTalent", panel);
+		Bind (state.gameObject.AddComponent<ClientBehaviour> (), (int)MSG.MSG_SOCIAL, (int)SubMSG.MSG_RANKINGLIST_REQ + 1, state, "MSG_RANKINGLIST_ACK");
+		GameObject podium = state.TalentMainDlg = Child ("TalentMainDlg", panel);
 		TalentMainDlg main = podium.AddComponent<TalentMainDlg> ();
 		main.player = new GameObject[5];
 		main.playerlabel = new UILabel[6];
 		for (int i = 0; i < 6; i++) {
 			main.playerlabel [i] = Child<UILabel> ("Name" + i, podium);
+			main.playerlabel [i].gameObject.AddComponent<BoxCollider> ();
+			UIButtonMessage pick = main.playerlabel [i].gameObject.AddComponent<UIButtonMessage> ();
+			pick.target = state.gameObject;
+			pick.functionName = "OpenTalentInfo";
 		}
 		for (int i = 0; i < 5; i++) {
 			main.player [i] = Holder ("Player" + i);
@@ -28,7 +34,7 @@ public static partial class Scenes
 		Bind (podium.AddComponent<ClientBehaviour> (), (int)MSG.MSG_SOCIAL, (int)SubMSG.MSG_SOCIAL_USERDETAIL_REQ + 1, main, "MSG_XG_USERDETAIL_ACK");
 		podium.SetActive (false);
 
-		GameObject profile = Child ("PlayerInfoTalent", panel);
+		GameObject profile = state.PlayerInfoTalent = Child ("PlayerInfoTalent", panel);
 		PlayerInfoTalent info = profile.AddComponent<PlayerInfoTalent> ();
 		info.player = info.playerControl = Holder ("Player");
 		info.player.transform.parent = profile.transform;

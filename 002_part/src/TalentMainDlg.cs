@@ -506,8 +506,7 @@ public class TalentMainDlg : EventBehaviour
 
 	        PlayerField field = new PlayerField();
 
-	        // The name gets a suffix so that GameObject.Find below can look up this avatar by its
-	        // root name.
+	        // The name gets a suffix that tells this avatar apart from the player's own.
 	        field.PlayerName = user.strNick + "back";
 
             for (int i = 0; i < 20; ++i)
@@ -544,7 +543,7 @@ public class TalentMainDlg : EventBehaviour
             motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(motionName1) ? motionName : motionName1) : doubleMotion;
 			
 			SetPlayerMotion(1, user.bySex, motionName);
-			avtShow[nTypeIndex].avatar = GameObject.Find("/" + user.strNick + "back");
+			avtShow[nTypeIndex].avatar = playerControl[nTypeIndex].GetComponent<PlayerControl>().Player; // the dancer sits under its holder, not at the root
 			
 		
 			CanPlayMotin = true;
@@ -594,7 +593,7 @@ public class TalentMainDlg : EventBehaviour
             motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(motionName1) ? motionName : motionName1) : doubleMotion;
 						
 			SetPlayerMotion(2, user2.bySex, motionName);
-			avtShow2.avatar = GameObject.Find("/" + user2.strNick + "backtwo");
+			avtShow2.avatar = playerControl2.GetComponent<PlayerControl>().Player;
 			
 			// With a shared item, the one who owns it in the first user's parts stands at -172 and
 			// the partner at -242.
