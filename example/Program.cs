@@ -113,7 +113,7 @@ public static class Program
 		GameObject found = GameObject.Find (name);
 		if (found == null) {
 			foreach (GameObject go in Host.SceneObjects) {
-				if (go.name == name || PathOf (go).EndsWith (name)) {
+				if (go.name == name || ("/" + PathOf (go)).EndsWith ("/" + name)) {
 					return go;
 				}
 			}

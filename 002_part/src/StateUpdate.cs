@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The update level's state object; its instance runs the coroutines of managers that are no
-/// behaviours (the announcement loader).
+/// The update level's state object; it feeds the banner table (Data/Announce) to AnnounceManager,
+/// and its instance runs the coroutines of managers that are no behaviours (the banner loader).
 /// </summary>
 public class StateUpdate : MonoBehaviour
 {
@@ -11,5 +11,17 @@ public class StateUpdate : MonoBehaviour
 	void Awake ()
 	{
 		instance = this;
+	}
+
+	void Start ()
+	{
+		Singleton<AssetManager<TextAsset>>.instance.folder = "Data";
+		Singleton<AssetManager<TextAsset>>.instance.LoadAsset (this, "Announce", OnAnnounceLoadFinish);
+	}
+
+	private void OnAnnounceLoadFinish (TextAsset asset, params object[] args)
+	{
+		AnnounceManager.instance.streamReader = asset.text;
+		Singleton<AssetManager<TextAsset>>.instance.Unload ("Announce", OnAnnounceLoadFinish);
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's achievements (major 4300): each player's progress, the list
-// (4300/0) and the reward claim (4300/2), which is granted once.
+// (4300/0) and the reward claim (4300/2), which is granted once and adds the reward's money.
 using System.Collections.Generic;
 
 public partial class Account
@@ -40,13 +40,27 @@ public partial class GameServer
 			} else if (a [1] != 2) {
 				session.Send (4300, 3, a [1] == 3 ? 3 : 2);
 			} else if (nextAchievement.TryGetValue (id, out next)) {
+				Credit (session.account, id);
 				session.account.achievements.Remove (id);
 				session.account.achievements [next] = new[] { a [0], 1 };
 				session.Send (4300, 3, 0, id, next, a [0], (byte)1);
 			} else {
+				Credit (session.account, id);
 				a [1] = 3;
 				session.Send (4300, 3, 0, id, 0);
 			}
 		});
+	}
+
+	/// <summary>Adds the achievement's reward (the table's rewardKey and rewardValue) to the account's money.</summary>
+	static void Credit (Account account, int id)
+	{
+		foreach (string line in ((UnityEngine.TextAsset)UnityEngine.Resources.Load ("Data/Achieve", typeof(UnityEngine.TextAsset))).text.Split ('\n')) {
+			string[] row = line.Trim ().Split (',');
+			if (row [0] == id.ToString ()) {
+				account.GCash += row [14] == ((int)ResourceType.GCash).ToString () ? int.Parse (row [15]) : 0;
+				account.MCash += row [14] == ((int)ResourceType.MCash).ToString () ? int.Parse (row [15]) : 0;
+			}
+		}
 	}
 }

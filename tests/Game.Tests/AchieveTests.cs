@@ -15,12 +15,20 @@ public class AchieveTests
 	}
 
 	/// <summary>A male player logged in, in the update level with the achievement panel open.</summary>
-	static void OpenPanel ()
+	static Account OpenPanel ()
 	{
 		Account player = GameRun.Player ("achiever");
 		GameRun.LogIn (player);
 		Host.LoadLevel ("StateUpdate");
 		GameRun.Until (() => achieve [1003] != null, "the achievement list");
+		return player;
+	}
+
+	/// <summary>The panel's label of an achievement (Achieve1001...) or of a type (Type1...).</summary>
+	static string Shown (string name)
+	{
+		Transform label = GameObject.Find ("PanelAchieve").transform.Find (name);
+		return label == null ? null : label.GetComponent<UILabel> ().text;
 	}
 
 	static void Claim (int id, string prompt)
@@ -43,18 +51,20 @@ public class AchieveTests
 		Assert.Equal (2, dances.completedCount);
 		Assert.Equal (2, dances.unreceivedCount);
 		Assert.Equal ("0/1", achieve [(byte)2].typeProgress);
+		Assert.Equal (new[] { "0/1", "累计跳舞10/10次 可领取", "集齐街舞装扮1件 1/2 进行中", null }, new[] { Shown ("Type2"), Shown ("Achieve1001"), Shown ("Achieve2001"), Shown ("Achieve1002") });
 	}
 
 	[Fact]
 	public void ClaimsGrantOnceAndRefusalsPrompt ()
 	{
-		OpenPanel ();
+		Account player = OpenPanel ();
 		Claim (1001, "金币x100");
-		Assert.Equal (10100, UserMgr.getInstance.GCash);
+		Assert.Equal (new[] { 10100, 10100 }, new[] { UserMgr.getInstance.GCash, player.GCash });
+		Assert.Equal (new[] { null, "累计跳舞10/20次 进行中" }, new[] { Shown ("Achieve1001"), Shown ("Achieve1002") });
 		Assert.Equal (new[] { 1002, 1003 }, achieve [(byte)1].achievementIDs);
 		Assert.True (achieve [1002].inProgress);
 		Claim (1003, "钻石x10");
-		Assert.Equal (1010, UserMgr.getInstance.MCash);
+		Assert.Equal (new[] { 1010, 1010 }, new[] { UserMgr.getInstance.MCash, player.MCash });
 		Assert.True (achieve [1003].received);
 		Assert.Equal (0, achieve [(byte)1].unreceivedCount);
 		Claim (9999, Text (LanguageKey.ACHIEVE_ERR_00));
@@ -102,18 +112,17 @@ public class AchieveTests
 	[Fact]
 	public void BannersLoadInTurnSkippingMissingFiles ()
 	{
-		GameRun.Start ("StateUpdate");
+		GameRun.Start ("StateUpdate"); // the level feeds Data/Announce: two shown banners and a hidden one
 		Directory.CreateDirectory (Application.persistentDataPath + "/AnnounceUnity");
-		File.WriteAllBytes (Application.persistentDataPath + "/AnnounceUnity/banner1.unity3d", new byte[1]);
+		File.WriteAllBytes (Application.persistentDataPath + "/AnnounceUnity/banner_vip.unity3d", new byte[1]);
 		AnnounceManager banners = AnnounceManager.instance;
-		banners.streamReader = "index,picName,gotoState,order,show\n7,banner1,3,1,1\n8,hidden,2,2,0\n9,banner2,1,3,1\n";
+		GameRun.Until (() => banners.isLoadFinish, "the banners");
 		Assert.Equal (new[] { 0, 1 }, banners.slots.OrderBy (s => s).ToArray ());
-		Assert.Equal (new[] { "banner1", "banner2" }, banners.slots.Select (s => banners [s].picName).OrderBy (n => n).ToArray ());
+		Assert.Equal (new[] { "banner_marry", "banner_vip" }, banners.slots.Select (s => banners [s].picName).OrderBy (n => n).ToArray ());
+		Assert.Equal (new[] { "banner_vip" }, banners.slots.Where (s => banners [s].atlas != null).Select (s => banners [s].atlas.name));
+		Assert.True (banners.isLoadDownFinish ());
 		Assert.Equal (banners [0].picName, banners.GetCurLoadPicName ());
 		Assert.False (banners.isLoadDownFinish ());
-		GameRun.Until (() => banners.isLoadFinish, "the banners");
-		Assert.Equal (new[] { "banner1" }, banners.slots.Where (s => banners [s].atlas != null).Select (s => banners [s].atlas.name));
-		Assert.True (banners.isLoadDownFinish ());
 	}
 
 	[Fact]
