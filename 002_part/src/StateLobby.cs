@@ -8,10 +8,16 @@ public class StateLobby : EventBehaviour
 {
 	public RoomChatDlg PanelChat;
 	public GameObject PlayerInfo;
+	private bool opened;
 
+	/// <summary>The first opening's Start shows the own record; later ones ask for it again.</summary>
 	void OpenMyInfo ()
 	{
 		UserMgr.getInstance.byStatePlayerInfo = (byte)PlayerInformationManager.PlayerType.TargetName;
 		PlayerInfo.SetActive (true);
+		if (opened) {
+			PlayerInfo.SendMessage ("OpenPlayerInfo", string.Empty);
+		}
+		opened = true;
 	}
 }

@@ -82,6 +82,9 @@ public class ProfileTests
 		info.SendMessage ("OpenPlayerInfo", "nobody");
 		Prompted (Text (LANGUUAGE_KEY_272));
 		Assert.False (info.gameObject.activeSelf);
+		info.UserName.text = "";
+		GameObject.Find ("ButtonMyInfo").SendMessage ("OnClick"); // opened again, on the own record
+		Until (() => info.UserName.text == me.nick, "own detail again");
 	}
 
 	[Fact]
