@@ -1,7 +1,8 @@
 // The host: does Unity's part for the game. It sets the stand-in engine's hooks to the game's start
-// (Scenes), sets the persistent folder, the platform (GAME_PLATFORM) and the device position
-// (GAME_LOCATION), loads the first level (the argument, default StateLogin), runs frames in real
-// time and reads commands from standard input (see README.md).
+// (Scenes; Pieces.cs adds the example's own level "Pieces"), sets the persistent folder, the
+// platform (GAME_PLATFORM) and the device position (GAME_LOCATION), loads the first level (the
+// argument, default StateLogin), runs frames in real time and reads commands from standard input
+// (see README.md).
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -13,7 +14,7 @@ public static class Program
 {
 	public static void Main (string[] args)
 	{
-		Host.LevelBuilder = Scenes.Build;
+		Host.LevelBuilder = Pieces.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Environment.GetEnvironmentVariable ("GAME_DATA") ?? Path.Combine (Directory.GetCurrentDirectory (), "persistent");
 		Host.signIn = Environment.GetEnvironmentVariable ("GAME_PLATFORM");

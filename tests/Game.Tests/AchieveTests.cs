@@ -90,16 +90,6 @@ public class AchieveTests
 	}
 
 	[Fact]
-	public void RecentContactsAreCreatedThenUpdated ()
-	{
-		RecentPanelData.instance.UpdateRecentData (3, "小舞", "photo3.png");
-		RecentPanelData.instance.UpdateRecentData (3, "小舞2");
-		RecentPanelData.RecentData contact = RecentPanelData.instance [3];
-		Assert.Equal (new object[] { 3, "小舞2", null, "qinglv" }, new object[] { contact.index, contact.nameContent, contact.photoName, contact.iconName });
-		Assert.Null (RecentPanelData.instance [4]);
-	}
-
-	[Fact]
 	public void BannersLoadInTurnSkippingMissingFiles ()
 	{
 		GameRun.Start ("StateUpdate");

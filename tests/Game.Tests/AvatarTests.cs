@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -176,34 +175,11 @@ public class AvatarTests
 	}
 
 	[Fact]
-	public void BonesAreListedAndStageLightsSwingWithinBounds ()
+	public void BonesAreListed ()
 	{
 		PlayerControl control = Holder ();
 		Dress (control, 1, 0, Field ("5"));
 		Assert.Equal (new[] { "Bip01", "Bip01 Head", "Bip01 Footsteps" }, control.player.GetComponent<AllBones> ().bones.Select (b => b.name));
-		Camera camera = new GameObject ("Main Camera").AddComponent<Camera> ();
-		camera.tag = "MainCamera";
-		Rotlight stage = new GameObject ("Stage").AddComponent<Rotlight> ();
-		stage.animMat = new Material (Shader.Find ("Particles/Additive"));
-		stage.animMat.name = "beam";
-		stage.animMat.SetColor ("_TintColor", new Color (1, 0.5f, 0, 1));
-		stage.animCur = new AnimationCurve (new Keyframe (0, 0), new Keyframe (Time.time + 1, 0.8f));
-		stage.lights = new Transform[2];
-		float[] start = { 0, 40 };
-		for (int i = 0; i < 2; i++) {
-			Renderer light = new GameObject ("Light" + i).AddComponent<Renderer> ();
-			light.transform.parent = stage.transform;
-			light.transform.localEulerAngles = new Vector3 (start [i], 0, 0);
-			light.sharedMaterials = new[] { stage.animMat };
-			stage.lights [i] = light.transform;
-		}
-		Host.Wait (3f);
-		Assert.Equal (65, camera.fieldOfView);
-		float[] swing = stage.lights.Select ((t, i) => (t.localEulerAngles.x - start [i] + 540) % 360 - 180).ToArray ();
-		Assert.All (swing, angle => Assert.InRange (angle, -30, 30));
-		Assert.Contains (swing, angle => Math.Abs (angle) > 0.5f);
-		Color tint = stage.lights [0].renderer.materials [0].GetColor ("_TintColor");
-		Assert.Equal (new[] { 1, 0.5f, 0, 0.8f }, new[] { tint.r, tint.g, tint.b, tint.a });
 	}
 
 	[Fact]

@@ -63,7 +63,7 @@ public static class GameRun
 		typeof(Preload).GetField ("wwwPreload", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		server.full = false;
 		server.maintenance = false;
-		Host.LevelBuilder = Scenes.Build;
+		Host.LevelBuilder = Pieces.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Path.Combine (Path.GetTempPath (), "game-tests", Guid.NewGuid ().ToString ("N"));
 		File.WriteAllText (Path.Combine (Host.persistentDataPath, "patchlist"), "测试服-127.0.0.1-" + server.port + "-1/测试二服-127.0.0.1-" + server2.port + "-2");

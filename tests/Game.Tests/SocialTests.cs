@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -24,70 +23,6 @@ public class SocialTests
 		{
 			failed = uploadType;
 		}
-	}
-
-	[Fact]
-	public void FullPhotoTurnsAPortraitPhotoAcrossTheScreenWidth ()
-	{
-		GameRun.Start ("StateLobby");
-		File.WriteAllBytes (Application.persistentDataPath + "/Screenshot.png", Png (720, 1280));
-		GameObject screen = new GameObject ("Screen");
-		GameObject waiting = new GameObject ("PanelWaiting");
-		waiting.transform.parent = screen.transform;
-		GameObject view = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("Data/Prefabs/PanelPhotoFull", typeof(GameObject)));
-		view.transform.parent = screen.transform;
-		PlayerPhotoFullDlg dlg = view.GetComponentInChildren<PlayerPhotoFullDlg> ();
-		dlg.SendMessage ("loadPhoto");
-		GameRun.Until (() => dlg.isLoadPhotoFinish, "the photo");
-		Assert.Equal (new Vector3 (540, 960, 1), dlg.photo.transform.localScale);
-		Assert.Equal (new Vector3 (0, 0, 90), dlg.photo.transform.localEulerAngles);
-		Assert.Equal ("Screenshot", dlg.photo.GetComponent<UITexture> ().mainTexture.name);
-		Assert.False (waiting.activeSelf);
-		Assert.True (dlg.CloseBtn.activeSelf);
-	}
-
-	[Fact]
-	public void PhotoItemShowsItsPhoto ()
-	{
-		GameRun.Start ("StateLobby");
-		File.WriteAllBytes (Application.persistentDataPath + "/album1.png", Png (256, 256));
-		GameObject item = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("Data/Prefabs/PlayerPhotoItem", typeof(GameObject)));
-		PlayerPhotoItem photoItem = item.GetComponent<PlayerPhotoItem> ();
-		photoItem.TargetPhotoURL = "album1.png";
-		item.SendMessage ("loadPhoto");
-		GameRun.Until (() => photoItem.photo.GetComponent<UITexture> ().mainTexture != null, "the photo");
-		Assert.Equal ("album1", photoItem.photo.GetComponent<UITexture> ().mainTexture.name);
-	}
-
-	[Fact]
-	public void IconTextureShowsLocalOrDownloadedPictures ()
-	{
-		Social ();
-		GameRun.server.files ["/HeadIcon/" + PictureModel.DEFINE_FILENAME] = Png (64, 64);
-		GameRun.server.files ["/HeadIcon/other.png"] = Png (64, 64);
-		PictureModel.singlen ();
-		File.WriteAllBytes (PictureModel.selfIconPathNoName + "me.png", Png (64, 64));
-		UIExTexture mine = new GameObject ("Mine").AddComponent<UIExTexture> ();
-		mine.textureName = "me.png";
-		GameRun.Until (() => mine.textureName == "me.png", "the local picture");
-		Assert.Equal ("me", mine.mainTexture.name);
-
-		UIExTexture empty = new GameObject ("Empty").AddComponent<UIExTexture> ();
-		GameRun.Until (() => {
-			empty.textureName = "";
-			return empty.textureName == PictureModel.DEFINE_FILENAME;
-		}, "the default picture");
-		Assert.Equal ("default", empty.mainTexture.name);
-
-		UIExTexture other = new GameObject ("Other").AddComponent<UIExTexture> ();
-		other.textureName = "other.png";
-		other.textureName = "other.png";
-		Assert.Same (Singleton<PictureChatManager>.instance.defaultTexture, other.mainTexture);
-		GameRun.Until (() => {
-			other.textureName = "other.png";
-			return other.textureName == "other.png";
-		}, "the downloaded picture");
-		Assert.Equal ("other", other.mainTexture.name);
 	}
 
 	[Fact]

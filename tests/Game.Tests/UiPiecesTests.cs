@@ -1,216 +1,175 @@
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The pieces no screen holds, in the example's level "Pieces": the user types into its inputs and
+/// sends to Pieces; each piece's label (Pieces/Shows/...) tells what it shows.
+/// </summary>
 public class UiPiecesTests
 {
-	/// <summary>Where a chat log's touches and drops are sent.</summary>
-	class Inbox : MonoBehaviour
+	static void Start ()
 	{
-		public List<string> got = new List<string> ();
-
-		void OnIcon (string s) { got.Add ("icon " + s); }
-		void OnBubble (string s) { got.Add ("bubble " + s); }
-		void OnLink (string s) { got.Add ("link " + s); }
-		void OnDropped (string s) { got.Add ("dropped " + s); }
-	}
-
-	static T Child<T> (string name, GameObject parent) where T : Component
-	{
-		GameObject go = new GameObject (name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T> ();
-	}
-
-	static string Lang (LanguageKey key)
-	{
-		return UserMgr.getInstance.languageReader [key];
-	}
-
-	static void Begin ()
-	{
-		GameRun.Start ("StateLobby");
-		UserMgr.getInstance.ReadLanguages (SingletonBehaviour<AssetUpdate>.instance);
-	}
-
-	[Fact]
-	public void ItemFrameShowsQualityAndStarsOfPermanentItems ()
-	{
-		Begin ();
-		GameObject frame = new GameObject ("PropsBorder");
-		PropsBorder border = frame.AddComponent<PropsBorder> ();
-		border.SpriteQuality = Child<UISlicedSprite> ("Quality", frame);
-		UILabel date = Child<UILabel> ("Date", frame);
-		date.text = Lang (LanguageKey.PANEL_VIP_NEW_INFO_TIP1);
-		border.PropsBorderGameObject = new[] { date.gameObject };
-		UILabel star = Child<UILabel> ("Star", frame);
-		TweenRoll roll = star.gameObject.AddComponent<TweenRoll> ();
-		border.GameObjectStar = star.transform;
-		border.GameObjectStarBack = Child<UISprite> ("StarBack", frame).transform;
-		border.resourceLoad = frame.AddComponent<ResourceLoad> ();
-		Host.Frame ();
-		Assert.Equal ("Quality0", border.SpriteQuality.spriteName);
-		Assert.False (star.gameObject.activeSelf);
-
-		border.resourceLoad.resourceName = "10201";
+		GameRun.Start ("Pieces");
 		Host.RunFrames (2);
-		Assert.Equal ("Quality1", border.SpriteQuality.spriteName);
-		Assert.True (star.gameObject.activeSelf && border.GameObjectStarBack.gameObject.activeSelf);
-		Assert.Equal ("1", star.text);
-		date.text = "7天";
-		Host.Frame ();
-		Assert.False (star.gameObject.activeSelf);
+	}
 
-		border.isDefault = false;
-		BackpackManager.instance.items [10201] = new BackpackManager.BackpackInformation { quality = 2, date = Lang (LanguageKey.PANEL_VIP_NEW_INFO_TIP1) };
+	static void Send (string message, string argument = null)
+	{
+		if (argument == null) {
+			GameObject.Find ("Pieces").SendMessage (message);
+		} else {
+			GameObject.Find ("Pieces").SendMessage (message, argument);
+		}
 		Host.RunFrames (2);
-		Assert.Equal ("Quality2", border.SpriteQuality.spriteName);
-		Assert.Equal (2, roll.to);
-		Assert.Equal ("2", star.text);
+	}
 
-		frame.SetActive (false);
-		Assert.Equal (Vector3.zero, frame.transform.localScale);
-		frame.SetActive (true);
-		Assert.Equal (Vector3.one, frame.transform.localScale);
+	/// <summary>Types into an input, then sends the message that applies it.</summary>
+	static void Apply (string input, string text, string message)
+	{
+		GameRun.Type (input, text);
+		Send (message);
+	}
+
+	static string Shows (string piece)
+	{
+		return GameRun.Find<UILabel> ("Pieces/Shows/" + piece).text;
 	}
 
 	[Fact]
-	public void TaskTableLoadsAndTheStateIconFollowsTheLabel ()
+	public void ItemFrameShowsQualityAndStarsOfPermanentItemsAndTogglesSwitchIt ()
 	{
-		Begin ();
-		new GameObject ("TaskText").AddComponent<TaskText> ();
-		GameObject row = new GameObject ("Task");
-		TaskShowPic pic = row.AddComponent<TaskShowPic> ();
-		pic.labelState = Child<UILabel> ("State", row);
-		GameObject[] icons = { pic.notGet = new GameObject ("NotGet"), pic.hasGet = new GameObject ("HasGet"), pic.hasFinish = new GameObject ("HasFinish"), pic.notFinish = new GameObject ("NotFinish") };
-		Host.Frame ();
-		Assert.Equal (new[] { 1, 2, 3 }, TaskMgr.getInstance._discreteInfo.Keys);
-		Assert.Equal ("跳一支舞", TaskMgr.getInstance._discreteInfo [2] [1]);
-		Assert.DoesNotContain (icons, icon => icon.activeSelf);
+		Start ();
+		Assert.Equal ("Quality0, no stars, scale 1", Shows ("Frame"));
+		GameRun.Type ("ItemDate", "永久");
+		Apply ("ItemCode", "10201", "ShowItem");
+		Assert.Equal ("Quality1, stars 1, scale 1", Shows ("Frame"));
+		Apply ("ItemDate", "7天", "ShowItem");
+		Assert.Equal ("Quality1, no stars, scale 1", Shows ("Frame"));
+		GameRun.Type ("ItemDate", "永久");
+		Apply ("Owned", "2", "ShowItem");
+		Assert.Equal ("Quality2, stars 2, scale 1", Shows ("Frame"));
 
-		pic.labelState.text = Lang (LanguageKey.STATE_STATIS_TASK_GET_LIST_ACK_TIP3);
-		Host.Frame ();
-		Assert.Equal (new[] { false, false, true, false }, icons.Select (icon => icon.activeSelf));
+		foreach (string property in new[] { "activeCollider", "inactiveCollider", "inactiveSelf" }) {
+			Send ("Toggle", property);
+		}
+		Assert.Equal ("Frame hidden, collider off; Badge hidden, collider on", Shows ("Toggles"));
+		Assert.EndsWith ("scale 0", Shows ("Frame"));
+		Send ("Toggle", "activeSelf");
+		Assert.Equal ("Frame shown, collider off; Badge hidden, collider on", Shows ("Toggles"));
+		Assert.EndsWith ("scale 1", Shows ("Frame"));
 	}
 
 	[Fact]
-	public void ActiveTogglesSwitchTheObjectAndItsCollider ()
+	public void TaskTableLoadsAndTheStateIconFollowsTheFirstState ()
 	{
-		Begin ();
-		GameObject go = new GameObject ("Toggle");
-		BoxCollider box = go.AddComponent<BoxCollider> ();
-		ActiveControl control = go.AddComponent<ActiveControl> ();
-		control.inactiveCollider = true;
-		Assert.False (box.enabled);
-		control.activeCollider = true;
-		Assert.True (box.enabled);
-		control.inactiveSelf = true;
-		Assert.False (go.activeSelf);
-		control.activeInHierarchy = true;
-		Assert.True (go.activeSelf);
-
-		ActiveControlOnce once = go.AddComponent<ActiveControlOnce> ();
-		once.inactiveSelf = true;
-		once.activeSelf = true;
-		Assert.False (go.activeSelf);
-		once.activeCollider = true;
-		once.inactiveCollider = true;
-		Assert.True (box.enabled);
-	}
-
-	/// <summary>A chat log 400 x 100 with bubbles, touches and drops going to an inbox.</summary>
-	static HtmlContainer ChatLog (out Inbox inbox)
-	{
-		Begin ();
-		GameObject go = new GameObject ("ChatLog");
-		go.AddComponent<UIPanel> ().clipRange = new Vector4 (0, 0, 400, 100);
-		HtmlContainer chat = go.AddComponent<HtmlContainer> ();
-		chat.iconAtlasName = chat.progressAtlasName = "";
-		chat.padding = 10;
-		chat.maximumHeight = 1f;
-		chat.board = new GameObject ("Atlas").AddComponent<UIAtlas> ();
-		chat.board.spriteList.Add (new UIAtlas.Sprite { name = "bubble", outer = new Rect (0, 0, 8, 8) });
-		chat.boardName = "bubble";
-		chat.reminder = new GameObject ("Reminder");
-		chat.reminder.SetActive (false);
-		inbox = new GameObject ("ChatPanel").AddComponent<Inbox> ();
-		chat.iconTarget = chat.elementTarget = chat.linkTarget = chat.destroyTarget = inbox.gameObject;
-		chat.iconFunctionName = "OnIcon";
-		chat.elementFunctionName = "OnBubble";
-		chat.linkFunctionName = "OnLink";
-		chat.destroyFunctionName = "OnDropped";
-		return chat;
-	}
-
-	static Bounds Bounds (GameObject entry)
-	{
-		return NGUIMath.CalculateRelativeWidgetBounds (entry.transform.parent, entry.transform, false, false);
-	}
-
-	static string Texts (Transform part)
-	{
-		return string.Concat (part.GetComponentsInChildren<UILabel> ().Select (label => label.text));
+		Start ();
+		Assert.Equal ("icon none; tasks 初次登录, 跳一支舞, 结交好友", Shows ("Task"));
+		Apply ("TaskState", "已完成", "ShowTask");
+		Apply ("TaskState", "未完成", "ShowTask");
+		Assert.StartsWith ("icon HasFinish;", Shows ("Task"));
 	}
 
 	[Fact]
 	public void ChatLogStacksScrollsRemindsAndDropsTheOldest ()
 	{
-		Inbox inbox;
-		HtmlContainer chat = ChatLog (out inbox);
-		UIPanel panel = chat.GetComponent<UIPanel> ();
-		GameObject first = chat.AddElement (0, 0, 0, "小明:你好", "m1");
-		Assert.Equal ("小明", Texts (first.transform.Find ("role")));
-		Assert.Equal ("你好", Texts (first.transform.Find ("element")));
-		Assert.Equal (new[] { -200f, 50f }, new[] { Bounds (first).min.x, Bounds (first).max.y });
-		GameObject second = chat.AddElement (0, 0, 0, "小红:嗨", "m2");
-		Assert.Equal (Bounds (first).min.y - 10, Bounds (second).max.y);
-
+		Start ();
+		Apply ("ChatText", "小明:你好", "Say");
+		Apply ("ChatText", "小红:嗨", "Say");
+		Assert.Equal ("小明:你好 (0, 0..-16, bubble 32); 小红:嗨 (0, -26..-42, bubble 16); ", Shows ("Chat"));
 		for (int i = 3; i <= 5; i++) {
-			chat.AddElement (0, 0, 0, "小明:第" + i + "句", "m" + i);
+			Apply ("ChatText", "小明:第" + i + "句", "Say");
 		}
-		Host.RunUntil (() => !chat.GetComponent<SpringPanel> ().enabled);
-		Bounds content = NGUIMath.CalculateRelativeWidgetBounds (chat.transform);
-		Assert.Equal (panel.clipRange.y - 50, content.min.y, 2);
+		GameObject log = GameObject.Find ("Pieces/ChatLog");
+		Host.RunUntil (() => !log.GetComponent<SpringPanel> ().enabled);
+		Assert.EndsWith ("小明:第5句 (0, -84..-100, bubble 40); ", Shows ("Chat"));
 
-		chat.transform.localPosition = Vector3.zero;
-		panel.clipRange = new Vector4 (0, 0, 400, 100);
-		chat.AddElement (0, 0, 0, "小红:第6句", "m6");
-		Assert.True (chat.reminder.activeSelf);
-		chat.AlignBottom (true);
+		log.transform.localPosition = Vector3.zero; // the user drags the log back to its top
+		log.GetComponent<UIPanel> ().clipRange = new Vector4 (0, 0, 400, 100);
+		Apply ("ChatText", "小红:第6句", "Say");
+		Assert.EndsWith ("new messages below", Shows ("Chat"));
+		GameObject.Find ("Pieces/Reminder").SendMessage ("OnClick");
+		Host.RunUntil (() => !log.GetComponent<SpringPanel> ().enabled);
 		Host.Frame ();
-		Assert.False (chat.reminder.activeSelf);
+		Assert.EndsWith ("小红:第6句 (0, -84..-100, bubble 40); ", Shows ("Chat"));
 
-		chat.AddElement (0, 0, 0, "小明:第7句", "m7");
-		Assert.Equal (new[] { "dropped m1", "dropped m2", "dropped m3" }, inbox.got);
-		Host.Frame ();
-		Assert.True (first == null && second == null);
+		Apply ("ChatText", "小明:第7句", "Say");
+		Assert.Equal ("dropped m1; dropped m2; dropped m3; ", Shows ("Touched"));
+		Assert.StartsWith ("小明:第4句", Shows ("Chat"));
 	}
 
 	[Fact]
 	public void TouchingTheChatLogSendsNicknameMessageAndLink ()
 	{
-		Inbox inbox;
-		HtmlContainer chat = ChatLog (out inbox);
-		GameObject entry = chat.AddElement (0, 0, 0, "小明:去<a href=room:12>房间</a>", "m1");
-		Transform element = entry.transform.Find ("element");
-		Assert.Equal ("去房间", Texts (element));
-		entry.transform.Find ("role").SendMessage ("OnClick");
-		UISlicedSprite board = element.GetComponentInChildren<UISlicedSprite> ();
-		board.SendMessage ("OnClick");
-		NGUILinkText link = element.GetComponentsInChildren<NGUILinkText> ().First (l => l.linkText == "room:12");
-		link.SendMessage ("OnClick");
-		Assert.Equal (new[] { "icon 小明", "bubble m1", "link room:12" }, inbox.got);
-		link.SendMessage ("OnHover", true);
-		Assert.Equal (0.5f, link.GetComponent<UILabel> ().color.r, 2);
+		Start ();
+		Apply ("ChatText", "小明:去<a href=room:12>房间</a><img src=smile>", "Say");
+		Assert.Equal ("小明:去房间[smile] (0, 0..-16, bubble 64); ", Shows ("Chat"));
+		foreach (string touched in new[] { "小明", "m1", "room:12" }) {
+			Send ("Touch", touched);
+		}
+		Assert.Equal ("icon 小明; bubble m1; link room:12; ", Shows ("Touched"));
 
-		chat.ChangeElement (entry, "小明:好的", "m2");
-		Assert.Equal ("好的", Texts (element));
-		Assert.Equal (Bounds (element.GetComponentInChildren<NGUIHTML> ().gameObject).size.x, Bounds (board.gameObject).size.x);
-		board.SendMessage ("OnClick");
-		Assert.Equal ("bubble m2", inbox.got.Last ());
+		Apply ("ChatText", "小明:好的", "Edit");
+		Send ("Touch", "m2");
+		Assert.Equal ("小明:好的 (0, 0..-16, bubble 32); ", Shows ("Chat"));
+		Assert.EndsWith ("bubble m2; ", Shows ("Touched"));
+		Apply ("ChatText", "系统维护", "Say");
+		Assert.EndsWith (":系统维护 (0, -26..-42, bubble 64); ", Shows ("Chat"));
+	}
 
-		GameObject notice = chat.AddElement (0, 0, 0, "系统维护");
-		Assert.Equal ("系统维护", Texts (notice.transform.Find ("element")));
+	[Fact]
+	public void APortraitScreenshotLiesAcrossTheScreenWidthAndTheAlbumShowsItsPhoto ()
+	{
+		Start ();
+		File.WriteAllBytes (Application.persistentDataPath + "/album1.png", new Texture2D (256, 256).EncodeToPNG ());
+		Apply ("AlbumPhoto", "album1.png", "ShowAlbumPhoto");
+		Apply ("PhotoSize", "720x1280", "ViewPhoto");
+		GameRun.Until (() => Shows ("Photo").StartsWith ("full Screenshot"), "the photo");
+		Assert.Equal ("full Screenshot 540x960 turned 90 with close button; album album1", Shows ("Photo"));
+		Assert.Null (GameObject.Find ("Pieces/PanelWaiting"));
+	}
+
+	[Fact]
+	public void IconTextureShowsDownloadedThenLocalPictures ()
+	{
+		Start ();
+		Singleton<Config>.instance.socialUrl = "http://127.0.0.1:" + GameRun.server.httpPort;
+		byte[] png = new Texture2D (64, 64).EncodeToPNG ();
+		GameRun.server.files ["/HeadIcon/" + PictureModel.DEFINE_FILENAME] = GameRun.server.files ["/HeadIcon/other.png"] = png;
+		foreach (string name in new[] { "", "other.png" }) {
+			Apply ("IconName", name, "ShowIcon");
+			Assert.StartsWith ("downloading", Shows ("Icon"));
+			GameRun.Until (() => {
+				Send ("ShowIcon");
+				return Shows ("Icon") == (name == "" ? "default.png, default" : "other.png, other");
+			}, "the downloaded picture " + name);
+		}
+		File.WriteAllBytes (PictureModel.selfIconPathNoName + "me.png", png);
+		Apply ("IconName", "me.png", "ShowIcon");
+		Assert.Equal ("me.png, me", Shows ("Icon"));
+	}
+
+	[Fact]
+	public void RecentContactsAreCreatedThenUpdated ()
+	{
+		Start ();
+		Apply ("Contact", "3 小舞 photo3.png", "AddContact");
+		Assert.Equal ("3 小舞, icon qinglv, photo photo3.png", Shows ("Recent"));
+		Apply ("Contact", "3 小舞2", "AddContact");
+		Assert.Equal ("3 小舞2, icon qinglv, photo none", Shows ("Recent"));
+	}
+
+	[Fact]
+	public void StageLightsSwingWithinBoundsAndFadeAlongTheCurve ()
+	{
+		Start ();
+		Host.Wait (30f);
+		string[] stage = Shows ("Stage").Split (", ");
+		int[] angles = stage [1].Substring ("lights at ".Length).Split (' ').Select (int.Parse).ToArray ();
+		Assert.Equal (new[] { "fov 65", "tint 1 0.5 0 0.8" }, new[] { stage [0], stage [2] });
+		Assert.InRange (angles [0], -30, 30);
+		Assert.InRange (angles [1], 10, 70);
+		Assert.NotEqual (new[] { 0, 40 }, angles);
 	}
 }
