@@ -19,9 +19,7 @@ public static partial class Scenes
 		lobby.PanelChat.gameObject.SetActive (false);
 		lobby.PlayerInfo = BuildProfile (panel);
 		lobby.PlayerInfo.SetActive (false);
-		UIButtonMessage myInfo = Child<UIButtonMessage> ("ButtonMyInfo", panel);
-		myInfo.target = root;
-		myInfo.functionName = "OpenMyInfo";
+		MessageButton ("ButtonMyInfo", panel, root, "OpenMyInfo");
 	}
 
 	/// <summary>
@@ -40,7 +38,7 @@ public static partial class Scenes
 		info.PanelWaiting.SetActive (false);
 		info.PanelPlayerInfo = Child ("PanelPlayerInfo", go);
 		info.PanelListView = BuildFriendRows (go, info);
-		RowButton ("ButtonAllDel", go, info, "OnFriendAllDel");
+		MessageButton ("ButtonAllDel", go, go, "OnFriendAllDel");
 		GameObject tabs = Child ("PanelInfo", go);
 		string[] tabNames = { "panelBase", "panelCouple", "panelFamily", "panelRank", "panelCard" };
 		string[] tabMessages = { "OnActivateBase", "OnActivateCouple", "OnActivateFamily", "OnActivateRank", "OnActivateBusinessCard" };
@@ -118,9 +116,7 @@ public static partial class Scenes
 			slot.receiver = info;
 			slot.gameObject.AddComponent<BoxCollider> ();
 			slot.gameObject.AddComponent<UILabel> ();
-			UIButtonMessage delete = Child<UIButtonMessage> ("ButtonDel", slot.gameObject);
-			delete.target = slot.gameObject;
-			delete.functionName = "OnDel";
+			MessageButton ("ButtonDel", slot.gameObject, slot.gameObject, "OnDel");
 		}
 		info.PlayerPhotoTip = Child ("PlayerPhotoTip", social);
 		info.PlayerHead = Child<BoxCollider> ("PlayerHead", social).gameObject;
@@ -218,11 +214,11 @@ public static partial class Scenes
 		return rows.gameObject;
 	}
 
-	/// <summary>A row's button: a click sends the button to the profile's handler.</summary>
-	static void RowButton (string name, GameObject row, PlayerInfo receiver, string handler)
+	/// <summary>A button: a click sends the button to the target's handler.</summary>
+	static void MessageButton (string name, GameObject parent, GameObject target, string handler)
 	{
-		UIButtonMessage button = Child<UIButtonMessage> (name, row);
-		button.target = receiver.gameObject;
+		UIButtonMessage button = Child<UIButtonMessage> (name, parent);
+		button.target = target;
 		button.functionName = handler;
 	}
 
@@ -243,8 +239,8 @@ public static partial class Scenes
 				GameObject row = Child ("Row" + transform.childCount, gameObject);
 				Child<UILabel> ("NickName", row).text = player.nickname;
 				GameObject buttons = Child ("Buttons", row);
-				RowButton ("ButtonAdd", buttons, receiver, "OnFriendAdd");
-				RowButton ("ButtonDel", buttons, receiver, "OnFriendDel");
+				MessageButton ("ButtonAdd", buttons, receiver.gameObject, "OnFriendAdd");
+				MessageButton ("ButtonDel", buttons, receiver.gameObject, "OnFriendDel");
 			}
 		}
 	}
@@ -295,7 +291,7 @@ public static partial class Scenes
 			for (int i = 0; i < list.nDesCount; i++) {
 				GameObject row = Child ("Row" + i, gameObject);
 				Child<UILabel> ("Label", row).text = list [i];
-				RowButton ("Button", row, receiver, "OnPanelThreeSelect");
+				MessageButton ("Button", row, receiver.gameObject, "OnPanelThreeSelect");
 			}
 		}
 	}

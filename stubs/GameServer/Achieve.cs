@@ -55,8 +55,7 @@ public partial class GameServer
 	/// <summary>Adds the achievement's reward (the table's rewardKey and rewardValue) to the account's money.</summary>
 	static void Credit (Account account, int id)
 	{
-		foreach (string line in ((UnityEngine.TextAsset)UnityEngine.Resources.Load ("Data/Achieve", typeof(UnityEngine.TextAsset))).text.Split ('\n')) {
-			string[] row = line.Trim ().Split (',');
+		foreach (string[] row in Rows ("Achieve")) {
 			if (row [0] == id.ToString ()) {
 				account.GCash += row [14] == ((int)ResourceType.GCash).ToString () ? int.Parse (row [15]) : 0;
 				account.MCash += row [14] == ((int)ResourceType.MCash).ToString () ? int.Parse (row [15]) : 0;

@@ -174,6 +174,20 @@ public partial class GameServer
 		}
 	}
 
+	/// <summary>The session the account plays in, null while he is off line.</summary>
+	Session SessionOf (Account account)
+	{
+		return account == null ? null : Array.Find (Sessions (), s => s.account == account);
+	}
+
+	/// <summary>The rows of a table of the game's Data folder, each split at its commas.</summary>
+	static IEnumerable<string[]> Rows (string table)
+	{
+		foreach (string line in ((UnityEngine.TextAsset)UnityEngine.Resources.Load ("Data/" + table, typeof(UnityEngine.TextAsset))).text.Split ('\n')) {
+			yield return line.Trim ().Split (',');
+		}
+	}
+
 	public void Stop ()
 	{
 		listener.Stop ();

@@ -108,7 +108,7 @@ public partial class GameServer
 		int err = target == null || target.nick == null ? 1 : target == me ? 4 : me.coupleState != 0 ? 3 : target.coupleState != 0 ? 2 : me.proposedTo == target ? 5 : 0;
 		if (err == 0) {
 			me.proposedTo = target;
-			Session asked = System.Array.Find (Sessions (), s => s.account == target);
+			Session asked = SessionOf (target);
 			if (asked != null) {
 				asked.Send (3000, Protocol.MG_MRGAPP_NTF, me.nick);
 			}
@@ -127,7 +127,7 @@ public partial class GameServer
 		byte state = 0, agree = 0;
 		request.Pop (ref nick).Pop (ref state).Pop (ref agree);
 		Account me = session.account, proposer = Find (nick);
-		Session told = proposer == null ? null : System.Array.Find (Sessions (), s => s.account == proposer);
+		Session told = SessionOf (proposer);
 		byte err = (byte)(proposer == null || proposer.proposedTo != me ? 3 : me.coupleState != 0 ? 4 : proposer.coupleState != 0 ? 2 : told == null ? 5 : 0);
 		if (err != 0) {
 			session.Send (3000, 7, err, nick, me.coupleState, agree);
@@ -182,8 +182,9 @@ public partial class GameServer
 		GlobalManager.GlobalInfo price = global ["ringcost_" + me.ringLevel];
 		int gold = price == null ? 0 : int.Parse (price.value.Split (';') [0]);
 		int level = me.coupleState == 2 ? System.Array.FindIndex (StateMarry.nCoupleLevelTab, t => me.coupleValue < t) : 0;
-		if (level < (me.ringLevel + 1) * 5 || price == null || me.GCash < gold) {
-			session.Send (3000, 9, level < (me.ringLevel + 1) * 5 ? 1 : 2, me.ringLevel);
+		bool levelTooLow = level < (me.ringLevel + 1) * 5;
+		if (levelTooLow || price == null || me.GCash < gold) {
+			session.Send (3000, 9, levelTooLow ? 1 : 2, me.ringLevel);
 			return;
 		}
 		me.GCash -= gold;

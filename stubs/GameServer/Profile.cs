@@ -170,8 +170,7 @@ public partial class GameServer
 	static int StarFashion (Account a)
 	{
 		int stars = 0;
-		foreach (string line in ((TextAsset)Resources.Load ("Data/Item", typeof(TextAsset))).text.Split ('\n')) {
-			string[] row = line.Trim ().Split (',');
+		foreach (string[] row in Rows ("Item")) {
 			if (row.Length > 5 && a.worn.Exists (item => item [0].ToString () == row [0])) {
 				stars += int.Parse (row [5]);
 			}
@@ -183,8 +182,7 @@ public partial class GameServer
 	static byte CharmLevel (int charm)
 	{
 		byte level = 0;
-		foreach (string line in ((TextAsset)Resources.Load ("Data/Charm", typeof(TextAsset))).text.Split ('\n')) {
-			string[] row = line.Trim ().Split (',');
+		foreach (string[] row in Rows ("Charm")) {
 			int start;
 			if (row.Length == 3 && int.TryParse (row [2], out start) && charm >= start) {
 				level++;
@@ -280,7 +278,7 @@ public partial class GameServer
 	{
 		string[] parts = path.Split ('/');
 		Account owner = parts.Length == 5 ? accounts.Find (a => a.userId == parts [2]) : null;
-		Session session = owner == null ? null : System.Array.Find (Sessions (), s => s.account == owner);
+		Session session = SessionOf (owner);
 		if (session == null) {
 		} else if (parts [3] == "Album" && !parts [4].EndsWith ("_s.txt")) {
 			session.Send (2000, 9, 0);

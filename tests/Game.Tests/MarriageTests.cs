@@ -38,10 +38,7 @@ public class MarriageTests
 	static void Enter (Account me)
 	{
 		GameRun.LogIn (me);
-		Preload.PreloadScene ("StateMarry");
-		Level ("StateMarry");
-		Host.Frame ();
-		marry = GameRun.Find<StateMarry> ("StateMarry");
+		ToMarry ();
 	}
 
 	/// <summary>Back through the hall, which reads the couple state, to the marriage level.</summary>
@@ -50,6 +47,11 @@ public class MarriageTests
 		Preload.PreloadScene ("StateCommunityHall");
 		Level ("StateCommunityHall");
 		GameRun.Until (() => u.byCoupleState == state, "the couple state " + state);
+		ToMarry ();
+	}
+
+	static void ToMarry ()
+	{
 		Preload.PreloadScene ("StateMarry");
 		Level ("StateMarry");
 		Host.Frame ();
