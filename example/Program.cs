@@ -17,12 +17,12 @@ public static class Program
 		Host.LevelBuilder = Pieces.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Environment.GetEnvironmentVariable ("GAME_DATA") ?? Path.Combine (Directory.GetCurrentDirectory (), "persistent");
-		Host.signIn = Environment.GetEnvironmentVariable ("GAME_PLATFORM");
+		Singleton<Config>.instance.platformName = Environment.GetEnvironmentVariable ("GAME_PLATFORM") ?? "Local";
+		Host.signIn = Singleton<Config>.instance.platformName == "Local" ? null : Singleton<Config>.instance.platformName;
 		string[] position = (Environment.GetEnvironmentVariable ("GAME_LOCATION") ?? "").Split (',');
 		if (position.Length == 2) {
 			Host.location = new LocationInfo { latitude = float.Parse (position [0]), longitude = float.Parse (position [1]) };
 		}
-		Singleton<Config>.instance.platformName = Host.signIn ?? "Local";
 		Host.LoadLevel (args.Length > 0 ? args [0] : "StateLogin");
 		BlockingCollection<string> lines = new BlockingCollection<string> ();
 		Thread reader = new Thread (delegate () {

@@ -5,7 +5,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// The lobby level: its UI root with the lobby's state (the chat panel), the profile panel
-	/// (PlayerInfo, closed) and the button that opens it (ButtonMyInfo).
+	/// (PlayerInfo, closed), the button that opens it (ButtonMyInfo) and the hall's script that takes
+	/// the player's own record, where a channel jump leads.
 	/// </summary>
 	static void BuildLobby ()
 	{
@@ -20,6 +21,7 @@ public static partial class Scenes
 		lobby.PlayerInfo = BuildProfile (panel);
 		lobby.PlayerInfo.SetActive (false);
 		MessageButton ("ButtonMyInfo", panel, root, "OpenMyInfo");
+		OwnRecord (root);
 	}
 
 	/// <summary>

@@ -52,6 +52,7 @@ public static partial class Scenes
 		case "StateCommunityHall":
 		case "StateGarden":
 		case "NewDancer":
+		case "StateLobbySel":
 			BuildHall (level);
 			break;
 		}
@@ -134,18 +135,24 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The levels with no screen of the fragment: the UI root with the notice (the one a lost
-	/// connection shows) and the prompt, and the level's state object; the hall's state script
-	/// asks for the player's own record.
+	/// connection shows) and the prompt, and the level's state object; the hall and NewDancer take
+	/// the player's own record.
 	/// </summary>
 	static void BuildHall (string level)
 	{
 		GameObject panel = UIRoot ();
 		NoticeDlg.instance = BuildNotice (panel);
 		GameObject state = Child (level, panel);
-		if (level == "StateCommunityHall") {
-			StateCommunityHall hall = state.AddComponent<StateCommunityHall> ();
-			Bind (state.AddComponent<ClientBehaviour> (), 700, Protocol.MG_CHARINFO_REQ + 1, hall, "MSG_CHARINFO_ACK");
+		if (level == "StateCommunityHall" || level == "NewDancer") {
+			OwnRecord (state);
 		}
+	}
+
+	/// <summary>The hall's state script, which asks for the player's own record, with its reply bound.</summary>
+	static void OwnRecord (GameObject state)
+	{
+		StateCommunityHall hall = state.AddComponent<StateCommunityHall> ();
+		Bind (state.AddComponent<ClientBehaviour> (), 700, Protocol.MG_CHARINFO_REQ + 1, hall, "MSG_CHARINFO_ACK");
 	}
 
 	static GameObject Letter (string name, GameObject parent)

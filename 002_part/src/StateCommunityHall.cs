@@ -1,13 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The community hall's state script, where channel select leads: on entry it asks for the
-/// player's own record (char info) and keeps it in UserMgr, as the marriage screen's reply does.
+/// The community hall's state script, where channel select leads; NewDancer, where a new character
+/// enters the game, and the lobby, where a channel jump leads, have it too. On entry it lets the
+/// replies held for the level go on, asks for the player's own record (char info) and keeps it in
+/// UserMgr, as the marriage screen's reply does.
 /// </summary>
 public class StateCommunityHall : EventBehaviour
 {
 	void Start ()
 	{
+		Singleton<ClientSocket>.instance.still = false;
 		Singleton<ClientSocket>.instance.SendMessage (700, Protocol.MG_CHARINFO_REQ);
 	}
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The room level's panels that its other parts use; when the room opens, its notice becomes the
-/// one a lost connection shows.
+/// The room level's panels that its other parts use; when the room opens, the replies the marriage
+/// screen held for it go on, and its notice becomes the one a lost connection shows.
 /// </summary>
 public partial class StateRoom
 {
@@ -11,6 +11,7 @@ public partial class StateRoom
 
 	void Start ()
 	{
+		Singleton<ClientSocket>.instance.still = false;
 		StartCoroutine (NoticeDlgInstanceReset ());
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for the game server's achievements (major 4300): each player's progress, the list
-// (4300/0) and the reward claim (4300/2), which is granted once and adds the reward's money.
+// (4300/0) and the reward claim (4300/2), which is granted once and adds the reward's money; the
+// claimed step stays as received and the next step of its chain (Achieve.txt's previousID) begins.
 using System.Collections.Generic;
+using System.Linq;
 
 public partial class Account
 {
@@ -14,9 +16,6 @@ public partial class Account
 
 public partial class GameServer
 {
-	/// <summary>The next step of each chain (the achievement table's previousID).</summary>
-	static readonly Dictionary<int, int> nextAchievement = new Dictionary<int, int> { { 1001, 1002 } };
-
 	void ServeAchieve ()
 	{
 		On (4300, (session, request) => {
@@ -32,22 +31,23 @@ public partial class GameServer
 		});
 		// 0 granted (with the next step's progress and state), 1 unknown, 2 not completed, 3 received.
 		On (4302, (session, request) => {
-			int id = 0, next;
+			int id = 0;
 			int[] a;
 			request.Pop (ref id);
 			if (session.account == null || !session.account.achievements.TryGetValue (id, out a)) {
 				session.Send (4300, 3, 1);
 			} else if (a [1] != 2) {
 				session.Send (4300, 3, a [1] == 3 ? 3 : 2);
-			} else if (nextAchievement.TryGetValue (id, out next)) {
-				Credit (session.account, id);
-				session.account.achievements.Remove (id);
-				session.account.achievements [next] = new[] { a [0], 1 };
-				session.Send (4300, 3, 0, id, next, a [0], (byte)1);
 			} else {
 				Credit (session.account, id);
 				a [1] = 3;
-				session.Send (4300, 3, 0, id, 0);
+				string[] next = Rows ("Achieve").FirstOrDefault (row => row.Length > 3 && row [3] == id.ToString ());
+				if (next == null) {
+					session.Send (4300, 3, 0, id, 0);
+				} else {
+					session.account.achievements [int.Parse (next [0])] = new[] { a [0], 1 };
+					session.Send (4300, 3, 0, id, int.Parse (next [0]), a [0], (byte)1);
+				}
 			}
 		});
 	}

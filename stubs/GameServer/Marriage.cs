@@ -42,6 +42,8 @@ public partial class GameServer
 	}
 
 	private byte rooms;
+	/// <summary>The couple value of the couple the accounts of these names form.</summary>
+	public System.Collections.Generic.Dictionary<string, int> coupleValues = new System.Collections.Generic.Dictionary<string, int> ();
 	private GlobalManager global = new GlobalManager ();
 
 	void ServeMarriage ()
@@ -117,8 +119,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// The answer to a proposal (nick, state, agree): accepted, both become engaged (value 0, ring 0)
-	/// and each is told 0; refused, the proposer is told 1. Else the answerer is told 3 the proposal
+	/// The answer to a proposal (nick, state, agree): accepted, both become engaged (ring 0, one couple
+	/// value: the one the server's options give either account, else 0) and each is told 0; refused, the proposer is told 1. Else the answerer is told 3 the proposal
 	/// is gone, 4 he has a partner, 2 the proposer has one, 5 the proposer is off line.
 	/// </summary>
 	void AcceptRequest (Session session, Message request)
@@ -138,10 +140,14 @@ public partial class GameServer
 			told.Send (3000, 7, (byte)1, me.nick, (byte)0, agree);
 			return;
 		}
+		int value;
+		if (!coupleValues.TryGetValue (me.name, out value)) {
+			coupleValues.TryGetValue (proposer.name, out value);
+		}
 		foreach (Account one in new[] { me, proposer }) {
 			one.couple = one == me ? proposer : me;
 			one.coupleState = 1;
-			one.coupleValue = 0;
+			one.coupleValue = value;
 			one.ringLevel = 0;
 		}
 		session.Send (3000, 7, err, nick, (byte)1, agree);
@@ -173,7 +179,8 @@ public partial class GameServer
 
 	/// <summary>
 	/// A married couple's ring goes up one level for the price of ringcost_level in gold, up to 14;
-	/// 1 while the couple's level (StateMarry's table; none before the wedding) is below (ring + 1) * 5,
+	/// 1 while the couple's level (StateMarry's table, its top step past the end; none before the
+	/// wedding) is below (ring + 1) * 5,
 	/// 2 without the gold.
 	/// </summary>
 	void RingRequest (Session session, Message request)
@@ -181,7 +188,8 @@ public partial class GameServer
 		Account me = session.account;
 		GlobalManager.GlobalInfo price = global ["ringcost_" + me.ringLevel];
 		int gold = price == null ? 0 : int.Parse (price.value.Split (';') [0]);
-		int level = me.coupleState == 2 ? System.Array.FindIndex (StateMarry.nCoupleLevelTab, t => me.coupleValue < t) : 0;
+		int step = System.Array.FindIndex (StateMarry.nCoupleLevelTab, t => me.coupleValue < t);
+		int level = me.coupleState != 2 ? 0 : step < 0 ? StateMarry.nCoupleLevelTab.Length : step;
 		bool levelTooLow = level < (me.ringLevel + 1) * 5;
 		if (levelTooLow || price == null || me.GCash < gold) {
 			session.Send (3000, 9, levelTooLow ? 1 : 2, me.ringLevel);

@@ -4,7 +4,8 @@
 // and teasing (2000+12), the profile settings (city, zodiac, age, sign: 2000+18..24), the social
 // card and album (2000+0, +2, +4, +6, and the pushes after an upload to the file server: 2000+9 for a
 // photo, 2000+11 for the voice sign), family info (1300+0), the ranking of the flowers received
-// (700+19: the talent list's five names and the fifth's partner, a couple list when he has one); logout (600+10) and leaving a
+// (700+19: the four players who received the most, then the best-ranked married player and his
+// partner as the couple place; a single list with the fifth and no partner when no one is married); logout (600+10) and leaving a
 // room (1100+2) need no answer.
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,12 +48,17 @@ public partial class GameServer
 		On (719, (s, r) => {
 			List<Account> ranked = accounts.FindAll (a => a.nick != null);
 			ranked.Sort ((x, y) => y.flowersGot - x.flowersGot);
-			Account partner = ranked.Count > 4 ? ranked [4].couple : null;
-			Message reply = new Message (700, 20).Push ((byte)(partner != null ? TalentManager.TalentKind.Talent_Couple : TalentManager.TalentKind.Talent_Single));
+			Account married = ranked.Find (a => a.coupleState == 2);
+			if (married != null) {
+				ranked.Remove (married);
+				ranked.Remove (married.couple);
+				ranked.Insert (System.Math.Min (4, ranked.Count), married);
+			}
+			Message reply = new Message (700, 20).Push ((byte)(married != null ? TalentManager.TalentKind.Talent_Couple : TalentManager.TalentKind.Talent_Single));
 			for (int i = 0; i < 5; i++) {
 				reply.Push (i < ranked.Count ? ranked [i].nick : "");
 			}
-			s.Send (reply.Push (partner != null ? partner.nick : ""));
+			s.Send (reply.Push (married != null ? married.couple.nick : ""));
 		});
 		On (721, (s, r) => SendPlayers (s, 700, 22, s.account.friends));
 		On (723, FlowerRequest);

@@ -13,6 +13,7 @@ public static class Program
 		string billboard = null;
 		float heartbeat = 5f;
 		System.Collections.Generic.Dictionary<string, float[]> positions = new System.Collections.Generic.Dictionary<string, float[]> ();
+		System.Collections.Generic.Dictionary<string, int> coupleValues = new System.Collections.Generic.Dictionary<string, int> ();
 		for (int i = 0; i < args.Length - 1; i += 2) {
 			switch (args [i]) {
 			case "--port":
@@ -34,10 +35,15 @@ public static class Program
 				string[] position = args [i + 1].Split ('=', ',');
 				positions [position [0]] = new[] { float.Parse (position [1]), float.Parse (position [2]) };
 				break;
+			case "--couple-value":
+				string[] couple = args [i + 1].Split ('=');
+				coupleValues [couple [0]] = int.Parse (couple [1]);
+				break;
 			}
 		}
 		server = new GameServer (port, httpPort);
 		server.positions = positions;
+		server.coupleValues = coupleValues;
 		server.maintenance = maintenance;
 		server.billboard = billboard ?? server.billboard;
 		server.heartbeatSeconds = heartbeat;

@@ -71,6 +71,12 @@ public class AchieveTests
 		Claim (2001, Text (LanguageKey.ACHIEVE_ERR_01));
 		Claim (1003, Text (LanguageKey.ACHIEVE_ERR_02));
 		Assert.Equal (1010, UserMgr.getInstance.MCash);
+
+		GameRun.LogIn (player); // a new session keeps the claimed step of the chain
+		Host.LoadLevel ("StateUpdate");
+		GameRun.Until (() => achieve [1003] != null, "the achievement list");
+		Assert.Equal ("2/3", Shown ("Type1"));
+		Claim (1001, Text (LanguageKey.ACHIEVE_ERR_02));
 	}
 
 	[Fact]

@@ -187,7 +187,7 @@ public class MarriageTests
 		Enter (c [0]);
 		marry.SendMessage ("ComfirmRingUp");
 		Prompted (string.Format (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP2), 20)); // couple level 4 of the 20 ring 3 needs
-		c [0].coupleValue = 3600;
+		c [0].coupleValue = c [1].coupleValue = 3600;
 		c [0].GCash = 1999;
 		marry.SendMessage ("ComfirmRingUp");
 		Prompted (string.Format (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP2), 20), Text (STATE_MARRY_MG_CHANGERING_ACK_TIP3));
@@ -202,6 +202,9 @@ public class MarriageTests
 		marry.SendMessage ("ComfirmRingUp");
 		GameRun.Until (() => GameRun.Prompts ().Contains (Text (STATE_MARRY_MG_CHANGERING_ACK_TIP1) + ring5), "the new ring");
 		Assert.Equal (new[] { "04", ring5, "4", "8000" }, new[] { marry.RingLevel.spriteName, marry.RingName.text, u.nRingLevel + "", u.GCash + "" });
+		marry.SendMessage ("MG_CHANGERING_REQ");
+		Assert.Equal ("2500", marry.RingCash.text);
+		marry.SendMessage ("CloseRingUpDlg");
 		u.nRingLevel = 14;
 		marry.SendMessage ("MG_CHANGERING_REQ");
 		Assert.Contains (Text (STATE_MARRY_CHANGERING_REQ_TIP), GameRun.Prompts ());
@@ -246,6 +249,7 @@ public class MarriageTests
 	public void RoomOnAnotherChannelIsEnteredAfterTheSwitchAndALostConnectionThereIsTold ()
 	{
 		Account[] c = Couple (1);
+		c [1].family = 3;
 		c [0].room = c [1].room = new GameServer.WeddingRoom { no = 7, planet = 1, channel = 2 };
 		Enter (c [1]);
 		GameRun.Until (() => marry.EnterBtn.activeSelf && !marry.StartBtn.activeSelf, "the enter button");
@@ -255,6 +259,7 @@ public class MarriageTests
 		Level ("StateRoom");
 		Assert.Equal (2, c [1].channel);
 		Assert.False (ModelLocator.getInstance.MyCreateRoom);
+		GameRun.Until (() => u.bySendColor == 3, "the family colour, a reply the switch held for the room");
 		Host.Wait (0.3f);
 		GameRun.Session ().client.Close (); // the room's notice tells of the lost connection
 		GameRun.Until (() => NoticeDlg.instance.actived && NoticeDlg.instance == GameRun.Find<StateRoom> ("StateRoom").PanelNotice.GetComponent<NoticeDlg> (), "the room's notice");

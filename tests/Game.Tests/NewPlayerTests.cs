@@ -62,7 +62,7 @@ public class NewPlayerTests
 
 		newPlayer.NickName.text = "";
 		newPlayer.SendMessage ("NextStep");
-		GameRun.Until (() => Application.loadedLevelName == "NewDancer", "the NewDancer level");
+		GameRun.Until (() => Application.loadedLevelName == "NewDancer" && UserMgr.getInstance.UserName == account.nick, "NewDancer's own record");
 		Assert.Equal (2, (int)account.newPlayerStep);
 		Assert.True (FromColumns (account.nick, 1, 2, 4), account.nick);
 		Assert.Equal (new[] { 0, 1 }, new[] { (int)account.sex, account.dancerType });

@@ -222,7 +222,13 @@ public class ProfileTests
 		Show (other.nick);
 		info.SendMessage ("OnChannelSel");
 		Until (() => me.channel == 2 && GameRun.server.Count (610) == 1 && info == null, "the lobby again");
-		Until (() => Application.loadedLevelName == "StateLobby", "the lobby");
+		Until (() => Application.loadedLevelName == "StateLobby" && u.wChannelID == 2, "the lobby's record of the new channel");
+		GameObject.Find ("ButtonMyInfo").SendMessage ("OnClick");
+		info = GameRun.Find<PlayerInfo> ("PlayerInfo");
+		Until (() => info.UserName.text == me.nick, "own detail");
+		Show (other.nick);
+		info.SendMessage ("OnChannelSel");
+		Prompted (Text (PLAYER_INFO_CHANNEL_SEL_TIP)); // already there
 	}
 
 	[Fact]
@@ -261,10 +267,11 @@ public class ProfileTests
 		for (int i = 0; i < 3; i++) {
 			System.Threading.Thread.Sleep (i == 0 ? 0 : 1000); // a photo is named after the second it is taken
 			GameObject.Find ("Photo" + i).SendMessage ("OnClick");
+			Assert.True (Singleton<ClientSocket>.instance.background); // the game left for the camera
 			Until (() => me.photos.Count == i + 1 && !info.PanelWaiting.activeSelf, "photo " + i);
 		}
 		Assert.True (GameRun.server.files.ContainsKey ("/SocialDir/" + me.userId + "/Album/" + me.photos [2].Replace (".txt", "_s.txt")));
-		Assert.False (Singleton<ClientSocket>.instance.background); // the camera paused and resumed the game
+		Assert.False (Singleton<ClientSocket>.instance.background); // the camera's resume ended the background the click began
 		string second = me.photos [1];
 		GameObject.Find ("Photo1").SendMessage ("OnClick");
 		Until (() => info.FullPhotoTexture.GetComponent<UITexture> ().mainTexture != null, "the full photo");

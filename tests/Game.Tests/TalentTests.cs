@@ -132,10 +132,21 @@ public class TalentTests
 	}
 
 	[Fact]
-	public void AFifthWithoutAPartnerHidesThePodiumWithAPrompt ()
+	public void TheBestRankedMarriedPlayerTakesTheFifthPlaceBeforeAFifthSingle ()
 	{
-		Enter (new[] { Dancer ("a", 1), Dancer ("b", 1), Dancer ("c", 1), Dancer ("d", 1), Dancer ("e", 1) });
-		GameRun.Until (() => GameRun.Prompts ().Contains ("该玩家不存在"), "the prompt");
-		Assert.False (podium.activeSelf);
+		Account[] five = { Dancer ("a", 1), Dancer ("b", 1), Dancer ("c", 1), Dancer ("d", 1), Dancer ("e", 1) };
+		Account groom = Dancer ("g", 1), bride = Dancer ("br", 0);
+		groom.flowersGot = (round + 1) * 100000 - 5000; // below the fifth single
+		groom.couple = bride;
+		bride.couple = groom;
+		groom.coupleState = bride.coupleState = 2;
+		Enter (five);
+		GameRun.Until (() => Slot (podium, "PlayerCouple").player != null, "the couple place");
+		for (int i = 0; i < 4; i++) {
+			Assert.Equal (five [i].nick, podium.transform.Find ("Name" + i).GetComponent<UILabel> ().text);
+		}
+		Assert.Equal (groom.nick, podium.transform.Find ("Name4").GetComponent<UILabel> ().text);
+		Assert.Equal (bride.nick, podium.transform.Find ("Name5").GetComponent<UILabel> ().text);
+		Assert.True (podium.activeSelf);
 	}
 }
