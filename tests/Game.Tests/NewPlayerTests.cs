@@ -151,6 +151,8 @@ public class NewPlayerTests
 		player.NickName.text = "ab傻瓜";
 		player.SendMessage ("CharCreateReq");
 		GameRun.Until (() => Application.loadedLevelName == "StateLobbySel", "the lobby");
+		Host.Frame ();
+		Assert.True (NoticeDlg.instance != null); // the notice a lost connection shows
 		Account account = GameRun.server.accounts.Find (a => a.device == "created" && a.nick != null && a.nick.StartsWith ("ab"));
 		Assert.Equal (new[] { "ab**", "1", "3" }, new[] { account.nick, account.sex.ToString (), account.dancerType.ToString () });
 
