@@ -17,8 +17,9 @@ public static class Program
 		Host.LevelBuilder = Pieces.Build;
 		Host.AssetLoader = Scenes.LoadAsset;
 		Host.persistentDataPath = Environment.GetEnvironmentVariable ("GAME_DATA") ?? Path.Combine (Directory.GetCurrentDirectory (), "persistent");
-		Singleton<Config>.instance.platformName = Environment.GetEnvironmentVariable ("GAME_PLATFORM") ?? "Local";
-		Host.signIn = Singleton<Config>.instance.platformName == "Local" ? null : Singleton<Config>.instance.platformName;
+		string platform = Environment.GetEnvironmentVariable ("GAME_PLATFORM") ?? "Local";
+		Singleton<Config>.instance.platformName = platform;
+		Host.signIn = platform == "Local" ? null : platform;
 		string[] position = (Environment.GetEnvironmentVariable ("GAME_LOCATION") ?? "").Split (',');
 		if (position.Length == 2) {
 			Host.location = new LocationInfo { latitude = float.Parse (position [0]), longitude = float.Parse (position [1]) };

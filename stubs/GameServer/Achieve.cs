@@ -41,12 +41,13 @@ public partial class GameServer
 			} else {
 				Credit (session.account, id);
 				a [1] = 3;
-				string[] next = Rows ("Achieve").FirstOrDefault (row => row.Length > 3 && row [3] == id.ToString ());
-				if (next == null) {
+				string[] row = Rows ("Achieve").FirstOrDefault (r => r.Length > 3 && r [3] == id.ToString ());
+				if (row == null) {
 					session.Send (4300, 3, 0, id, 0);
 				} else {
-					session.account.achievements [int.Parse (next [0])] = new[] { a [0], 1 };
-					session.Send (4300, 3, 0, id, int.Parse (next [0]), a [0], (byte)1);
+					int next = int.Parse (row [0]);
+					session.account.achievements [next] = new[] { a [0], 1 };
+					session.Send (4300, 3, 0, id, next, a [0], (byte)1);
 				}
 			}
 		});

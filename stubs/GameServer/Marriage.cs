@@ -120,8 +120,9 @@ public partial class GameServer
 
 	/// <summary>
 	/// The answer to a proposal (nick, state, agree): accepted, both become engaged (ring 0, one couple
-	/// value: the one the server's options give either account, else 0) and each is told 0; refused, the proposer is told 1. Else the answerer is told 3 the proposal
-	/// is gone, 4 he has a partner, 2 the proposer has one, 5 the proposer is off line.
+	/// value: the one the server's options give either account, else 0) and each is told 0; refused,
+	/// the proposer is told 1. Else the answerer is told 3 the proposal is gone, 4 he has a partner,
+	/// 2 the proposer has one, 5 the proposer is off line.
 	/// </summary>
 	void AcceptRequest (Session session, Message request)
 	{
