@@ -114,6 +114,10 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
 				foreach(var item in sortedData) {
 					_AnnounceInfo.Add(item.Key, item.Value);
 				}
+				// 新数据从槽位0重新加载，仍在加载的旧一轮到此为止
+				_curLoadPicIndex = 0;
+				isLoadFinish = false;
+				loadPass++;
 			
 				StateUpdate.instance.StartCoroutine(loadBundleAnnouncePic());
 		}
@@ -130,6 +134,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
     public UnityEngine.WWW wwwInfo;
     public bool isLoadFinish = false;
     public int _curLoadPicIndex = 0;
+    private int loadPass = 0;
 	/// <summary>
 	/// 通过WWW下载公告.
 	/// </summary>
@@ -137,6 +142,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
         string url = null;
         string path = null;
         bool isInterNet = false;
+        int pass = loadPass;
         if (_curLoadPicIndex >= _AnnounceInfo.Count) { isLoadFinish = true; yield break; } // 没有可显示的公告时不读槽位0
         if (!System.IO.Directory.Exists(UnityEngine.Application.persistentDataPath + "/AnnounceUnity")) {
 			System.IO.Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/AnnounceUnity");
@@ -150,6 +156,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
             wwwInfo = www;
 			yield return www;
 			
+			if(pass != loadPass) { yield break; } // 数据已重新赋值，由新一轮加载
 			wwwInfo = null;
 			
 			if(www.error == null) {

@@ -127,12 +127,22 @@ public class Attachment : MonoBehaviour
         yield return 1;
         if (null == asset)
         {
+            // 资源没加载到也算这个部位完成，否则永远等不到Combine
+            if (++_attachmentPoints[_attachmentPoints.Length - 1] == _attachmentPoints.Length - 1)
+            {
+                root.SendMessage("Combine");
+            }
             yield break;
         }
         GameObject prefab = Instantiate(asset) as GameObject;
         AttachmentField childField = prefab.GetComponentInChildren(typeof(AttachmentField)) as AttachmentField;
         if (null != attachmentField && null != childField && attachmentField.GetPoint() != childField.GetPoint())
         {
+            Destroy(prefab);
+            if (++_attachmentPoints[_attachmentPoints.Length - 1] == _attachmentPoints.Length - 1)
+            {
+                root.SendMessage("Combine");
+            }
             yield break;
         }
         attachmentField.itemCode = null != childField ? childField.itemCode : attachmentField.itemCode;
@@ -158,8 +168,12 @@ public class Attachment : MonoBehaviour
                 {
                     AvatarEft = prefab.transform.GetChild(i);
                 }
-                i--;
-                if (AvatarEft != null)
+                // Only a child moved to boneRoot leaves prefab; without boneRoot it stays at index i.
+                if (null != boneRoot)
+                {
+                    i--;
+                }
+                if (AvatarEft != null && temp.Substring(0, 3) != "new")
                 {
                     if (null != boneRoot)
                     {
@@ -184,7 +198,7 @@ public class Attachment : MonoBehaviour
                         }
                     }
                 }
-                if (AvatarEft2 != null)
+                if (AvatarEft2 != null && temp.Substring(0, 3) == "new" && null != boneRoot)
                 {
                     AvatarEft2.gameObject.layer = gameObject.layer;
                     AvatarEft2.parent = boneRoot.transform;

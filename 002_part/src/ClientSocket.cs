@@ -65,7 +65,8 @@ public class ClientSocket : Singleton<ClientSocket>
 	private RecieveType _recieveType; // 当前数据类型
 	private int _messageLength; // 消息长度
 
-	private bool canSend = true;
+	private volatile bool canSend = true; // 发送完成在另一线程置位
+	private readonly object _sendLock = new object (); // 接收线程回应心跳时也会发送
 
 	//请求协议，响应协议头
 	public List<int> requestList = new List<int> ();
@@ -170,7 +171,9 @@ public class ClientSocket : Singleton<ClientSocket>
 
 	public Message message {
 		get {
-			return this._messageQueue.Count == 0 ? null : this._messageQueue.Peek ();
+			lock (this._messageQueue) { // 接收线程同时在入列
+				return this._messageQueue.Count == 0 ? null : this._messageQueue.Peek ();
+			}
 		}
 	}
 
@@ -322,7 +325,9 @@ public class ClientSocket : Singleton<ClientSocket>
 					if (background && message.protocol == 150 && ModelLocator.getInstance.CurState != State.StateGame) { // 如果上次未断开网络将游戏网络断开重新连接
 						this.SendMessage (150, 1);
 					} else {
-						this._messageQueue.Enqueue (new Message (this._messageLength, this.msgBuffer));
+						lock (this._messageQueue) {
+							this._messageQueue.Enqueue (new Message (this._messageLength, this.msgBuffer));
+						}
 					}
 					
 					this._recieveType = RecieveType.Length;
@@ -366,11 +371,13 @@ public class ClientSocket : Singleton<ClientSocket>
 	public void SendMessage (Message message)
 	{
 		if (_socket.Connected) {
-			while (!this.canSend) {
+			lock (this._sendLock) { // 检查并占用发送须是一步，否则两个线程会同时发送
+				while (!this.canSend) {
+					
+				}
 				
+				this.canSend = false;
 			}
-			
-			this.canSend = false;
 			
 			message.PushEnd (); // push end之前需要赋值
 			
@@ -415,11 +422,13 @@ public class ClientSocket : Singleton<ClientSocket>
 
 	public void DequeueMessage ()
 	{
-		if (this._messageQueue.Count == 0 || still) {
-			return;
-		}
+		lock (this._messageQueue) {
+			if (this._messageQueue.Count == 0 || still) {
+				return;
+			}
 
-		this._messageQueue.Dequeue ();
+			this._messageQueue.Dequeue ();
+		}
 	}
 	
 	public void Close ()

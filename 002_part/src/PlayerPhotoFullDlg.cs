@@ -38,20 +38,22 @@ public class PlayerPhotoFullDlg : EventBehaviour
         {
             yield return www;
             if (www.error == null) {
+				// Each read of www.texture makes a new texture, so it is read once.
+				Texture2D texture = www.texture;
 				int photoW = 0;
 				int photoH = 0;
-				if(www.texture.width > www.texture.height)
+				if(texture.width > texture.height)
 				{
 					isLandscape = true;
-					if(Screen.width >= www.texture.width)
+					if(Screen.width >= texture.width)
 					{
-						photoW = www.texture.width;
-						photoH = www.texture.height;
+						photoW = texture.width;
+						photoH = texture.height;
 					}
 					else 
 					{
 						photoW = Screen.width;
-						photoH = (int)(Screen.width*((float)www.texture.height/(float)www.texture.width));
+						photoH = (int)(Screen.width*((float)texture.height/(float)texture.width));
 					}
 				}
 				else
@@ -59,21 +61,21 @@ public class PlayerPhotoFullDlg : EventBehaviour
 					// Portrait images are compared by height against screen width because the
 					// photo is turned 90 degrees below, so its height ends up lying across the
 					// screen.
-					if(Screen.width >= www.texture.height)
+					if(Screen.width >= texture.height)
 					{
-						photoW = www.texture.width;
-						photoH = www.texture.height;
+						photoW = texture.width;
+						photoH = texture.height;
 					}
 					else 
 					{
 						// Example: a 720x1280 shot on a 640-wide screen becomes 360 by 640, which
 						// after rotation spans the full screen width.
 						photoH = Screen.width;
-						photoW = (int)(Screen.width*((float)www.texture.width/(float)www.texture.height)); // 高对屏宽，宽按原宽高比缩放，免得变形
+						photoW = (int)(Screen.width*((float)texture.width/(float)texture.height)); // 高对屏宽，宽按原宽高比缩放，免得变形
 					}
 				}
 				photo.transform.localScale = new Vector3(photoW,photoH,1);
-				photo.GetComponent<UITexture>().mainTexture = www.texture;
+				photo.GetComponent<UITexture>().mainTexture = texture;
 				isLoadPhotoFinish=true;
 				if(transform.parent.parent.Find("PanelWaiting") != null)
 					transform.parent.parent.Find("PanelWaiting").gameObject.SetActive(false);

@@ -65,6 +65,11 @@ public class PromptDlg
 
     public void init(string text, Vector3 position, GameObject Parent, int tweenz = 0, int tweenx = 0, string layerName = null)
     {
+        // Without a parent (e.g. no object tagged Prompt) the prompt is dropped, as in initSimple.
+        if (Parent == null)
+        {
+            return;
+        }
         // Duplicate check: if a live prompt already shows this text, nothing is loaded or played.
         foreach (GameObject item in gameObjects)
         {

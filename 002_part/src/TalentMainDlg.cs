@@ -422,8 +422,12 @@ public class TalentMainDlg : EventBehaviour
                 {
                     msg.Pop(ref eft);
                     msg.Pop(ref eftTime);
-                    // Unlike the first branch, an unknown item code is not checked here, so the
-                    // indexer result is used directly.
+                    // As in the first branch, an unknown item code is skipped.
+                    if (Singleton<ItemInformationManager>.instance[eft] == null)
+                    {
+                        Singleton<LogManager>.instance.DebugLogError(eft);
+                        continue;
+                    }
                     int smallType = Singleton<ItemInformationManager>.instance[eft].smallType % 100;
                     if (flag == true && smallType == 3)
                     {

@@ -45,7 +45,8 @@ public class TaskText : MonoBehaviour {
 			// a newline leaves an empty piece.
 			for (int i = 0; i < messageByLine.Length - 1; i++) 
 			{
-				if (i > 0) 
+				// A comment row ("//" in its first cell) is skipped before its id is parsed.
+				if (i > 0 && messageByLine[i].Split(',')[0].IndexOf("//") < 0) 
 				{
 					// int.Parse throws on a non-numeric first column, which stops the import at
 					// that row.

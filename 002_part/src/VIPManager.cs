@@ -326,8 +326,7 @@ public class VIPManager : StateManager<VIPManager>, ICollectionSingleton
                 // later column.
                 strDataChild = strData[m].Split(',');
                 // Row m of the text fills slot m - 1, because row 0 is a header. Every per-tier
-                // array below has a length of 5, so a fifth data row (m = 6) throws
-                // IndexOutOfRangeException.
+                // array below holds the ten tiers, VIP 0 to 9.
                 byPrice[m - 1] = int.Parse(strDataChild[ndd]);
                 nGifts[m - 1] = int.Parse(strDataChild[nGift]);
                 // Flag columns count as true only when the parsed value is exactly 1. Any other
@@ -360,27 +359,27 @@ public class VIPManager : StateManager<VIPManager>, ICollectionSingleton
         }
     }
 
-    public bool[] isChat = new bool[5];
+    public bool[] isChat = new bool[10];
 
-    public int[] nGifts = new int[5];
-    public bool[] isExpression = new bool[5];
-    public string[] strColor = new string[5];
+    public int[] nGifts = new int[10];
+    public bool[] isExpression = new bool[10];
+    public string[] strColor = new string[10];
 
-    public bool[] isPaid = new bool[5];
-    public string[] strFoothalo = new string[5];
+    public bool[] isPaid = new bool[10];
+    public string[] strFoothalo = new string[10];
 
-    public bool[] isListBack = new bool[5];
-    public bool[] isRoomIntoMusic = new bool[5];
-    public string[] strHandhalo = new string[5];
+    public bool[] isListBack = new bool[10];
+    public bool[] isRoomIntoMusic = new bool[10];
+    public string[] strHandhalo = new string[10];
 
-    public bool[] isWaitMotion = new bool[5];
-    public bool[] isRoomsListTop = new bool[5];
-    public bool[] isVIPRoom = new bool[5];
+    public bool[] isWaitMotion = new bool[10];
+    public bool[] isRoomsListTop = new bool[10];
+    public bool[] isVIPRoom = new bool[10];
 
 
-    public string[] strLabaBack = new string[5];
+    public string[] strLabaBack = new string[10];
 
-    public string[] strDes = new string[5];
+    public string[] strDes = new string[10];
 
-    public int[] byPrice = new int[5];
+    public int[] byPrice = new int[10];
 }

@@ -98,11 +98,9 @@ public class VIPNewManager : StateManager<VIPNewManager>, ICollectionSingleton
         {
             _VIPNewInfos.Clear();
 
-            string[] strData = value.Split('\n');
-            // Row 0 is a header, and the last element is skipped because a trailing newline leaves
-            // it empty. If the text has no trailing newline, the last row is lost. Text with no
-            // newline at all makes the loop never end.
-            for (int i = 1; i != strData.Length - 1; ++i)
+            // Row 0 is a header; empty lines, such as the one a trailing newline leaves, are dropped.
+            string[] strData = value.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 1; i < strData.Length; ++i)
             {
                 string oneData = strData[i];
                 string[] fre = oneData.Split(',');

@@ -116,6 +116,10 @@ public class AchieveTests
 		Assert.Equal (new[] { 0, 1 }, banners.slots.OrderBy (s => s).ToArray ());
 		Assert.Equal (new[] { "banner_marry", "banner_vip" }, banners.slots.Select (s => banners [s].picName).OrderBy (n => n).ToArray ());
 		Assert.Equal (new[] { "banner_vip" }, banners.slots.Where (s => banners [s].atlas != null).Select (s => banners [s].atlas.name));
+		Host.LoadLevel ("StateUpdate"); // a second visit feeds the table again
+		Host.Frame ();
+		GameRun.Until (() => banners.isLoadFinish, "the banners of the second visit");
+		Assert.Equal (new[] { "banner_vip" }, banners.slots.Where (s => banners [s].atlas != null).Select (s => banners [s].atlas.name));
 		Assert.True (banners.isLoadDownFinish ());
 		Assert.Equal (banners [0].picName, banners.GetCurLoadPicName ());
 		Assert.False (banners.isLoadDownFinish ());

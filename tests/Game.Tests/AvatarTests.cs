@@ -190,6 +190,8 @@ public class AvatarTests
 		Assert.Equal (new[] { "10201" }, Outfit (control.player));
 		Dress (control, 1, 0, Field ("6", 3, 10301));
 		Assert.Equal (new[] { "10301" }, Outfit (control.player));
+		Dress (control, 1, 0, Field ("6", 2, 10201, 5, 10301)); // an item in another part's slot is left out
+		Assert.Equal (new[] { "10201" }, Outfit (control.player));
 		Assert.False (Clones ());
 		Assert.DoesNotContain (Host.log, line => line.StartsWith ("Exception"));
 	}

@@ -27,6 +27,9 @@ public class ScreenTests
 	[Fact]
 	public void PromptShowsOnceUnderItsParent ()
 	{
+		GameRun.Start ("Pieces"); // no object tagged Prompt: the prompt is dropped
+		PromptDlg.getInstance.initSimpleByTag ("领取成功");
+		Assert.Empty (GameRun.Prompts ());
 		GameRun.Start ("StatePreLoad");
 		GameObject parent = GameObject.Find ("UI Root (2D)/Camera/Anchor - TopLeft/PanelBase");
 		PromptDlg.getInstance.init ("领取成功", new Vector3 (0, 90, -250), parent);

@@ -65,7 +65,7 @@ public class TalentTests
 	public void PodiumShowsTheRankingWithTheFifthsPartnerAndANameOpensItsProfile ()
 	{
 		Account[] five = { Dancer ("m", 1, 10202), Dancer ("w", 0), Dancer ("m", 1, 99999, 10502), Dancer ("w", 0), Dancer ("w", 0) };
-		Account partner = Dancer ("p", 1);
+		Account partner = Dancer ("p", 1, 99999); // the partner's unknown item is skipped too
 		five [0].level = 20;
 		five [0].vip = 1;
 		Enter (five, partner);

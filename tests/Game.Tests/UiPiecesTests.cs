@@ -66,6 +66,8 @@ public class UiPiecesTests
 	{
 		Start ();
 		Assert.Equal ("icon none; tasks 初次登录, 跳一支舞, 结交好友", Shows ("Task"));
+		GameRun.Find<TaskText> ("Pieces/Task").importCSVStreamReader ("id,name,description,reward\n//日常,,,\n4,每日签到,签到一次,50\n");
+		Assert.Equal ("每日签到", TaskMgr.getInstance._discreteInfo [4] [1]); // the comment row is skipped
 		Apply ("TaskState", "已完成", "ShowTask");
 		Apply ("TaskState", "未完成", "ShowTask");
 		Assert.StartsWith ("icon HasFinish;", Shows ("Task"));

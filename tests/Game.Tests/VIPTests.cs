@@ -210,7 +210,7 @@ public class VIPTests
 		Host.Frame ();
 		SingletonBehaviour<AssetUpdate>.instance.LoadDependencies ();
 		VIPManager tiers = Singleton<VIPManager>.instance;
-		Assert.Equal (new[] { 0, 30, 60, 100, -1 }, tiers.byPrice);
+		Assert.Equal (new[] { 0, 30, 60, 100, -1 }, tiers.byPrice.Take (5));
 		Assert.Equal ("vip2", tiers.strFoothalo [2]);
 		tiers.AddChannelInfo (0, 0, 2, 0, 3, new[] {
 			new VIPManager.ItemCode { nItemcode = 10001, nTimes = -1, nDays = -1 },
@@ -225,6 +225,12 @@ public class VIPTests
 		Assert.Equal (new[] { 0, 1, 2, 3 }, new[] { 5, 10, 499, 500 }.Select (levels.GetVIPLevle));
 		levels.AddRewardInfo (2, new VIPNewManager.RewardInfo ());
 		Assert.Equal (Text (LanguageKey.VIPNEW_DES_02).Split (';').Concat (new[] { "", "", "", "" }), levels.getRewardInfo (2).strDes);
+		levels.streamReader = ((TextAsset)Resources.Load ("Data/VIPNew")).text.TrimEnd ('\n'); // no newline after the last level
+		Assert.Equal (3, levels.GetVIPLevle (500));
+
+		string row = ((TextAsset)Resources.Load ("Data/VIP")).text.Split ('\n') [1] + "\n";
+		tiers.streamReader = "header\n" + string.Concat (Enumerable.Repeat (row, 10)); // one row for each VIP level 0-9
+		Assert.Equal ("无特权", tiers.strDes [9]);
 	}
 
 	[Fact]
