@@ -172,6 +172,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
 				// LoadAsync is read at once without waiting, so the atlas may not be ready yet.
 				UnityEngine.AssetBundleRequest request = www.assetBundle.LoadAsync(_AnnounceInfo[_curLoadPicIndex].picName, typeof(UIAtlas));
 				_AnnounceInfo[_curLoadPicIndex].atlas = request.asset as UIAtlas;
+				www.assetBundle.Unload(false); // 图集已取出，释放包，下次可再加载
 			}
 			else {
 				LoadFileError();

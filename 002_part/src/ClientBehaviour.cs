@@ -130,7 +130,7 @@ public class ClientBehaviour : MonoBehaviour
 		}
 
 		if (Singleton<ClientSocket>.instance.requestList.Count > 0) {
-			this.StartCoroutine (this.CheckRequestResponse (new List<int> (Singleton<ClientSocket>.instance.requestList)));
+			this.StartCoroutine ("CheckRequestResponse", new List<int> (Singleton<ClientSocket>.instance.requestList)); // 按名字启动，OnDisable才能按名字停止
 		}
 
 		if (this._postMessage == null || !Singleton<ClientSocket>.instance.IsConnected ()) {
@@ -197,7 +197,9 @@ public class ClientBehaviour : MonoBehaviour
 				eventHandler = Delegate.Combine (eventHandler, eventMethod); // 将同一个协议的多个事件处理函数串联
 			}
 
-			eventInfos [protocol] = eventHandler as Message.EventHandler;
+			if (eventHandler != null) { // 一个处理函数也没绑定上时不登记该协议
+				eventInfos [protocol] = eventHandler as Message.EventHandler;
+			}
 		}
 
 		return eventInfos;

@@ -182,6 +182,7 @@ public class ClientSocket : Singleton<ClientSocket>
 		this.debug = "Start Connect";
 		this.canSend = true;
 		this._recieveType = RecieveType.Length;
+		this.bytesTransferred = 0; // 断开前未收完的消息不再接着收
 		this.Close ();
 		this._recieveAsyncEventArgs = null; // 旧socket未完成的接收仍占用旧的SocketAsyncEventArgs
 		this._socket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -208,6 +209,7 @@ public class ClientSocket : Singleton<ClientSocket>
 		this.debug = "Start Connect";
 		this.canSend = true;
 		this._recieveType = RecieveType.Length;
+		this.bytesTransferred = 0; // 断开前未收完的消息不再接着收
 		this.Close ();
 		this._recieveAsyncEventArgs = null; // 旧socket未完成的接收仍占用旧的SocketAsyncEventArgs
 		this._socket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);

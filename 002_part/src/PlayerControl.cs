@@ -315,7 +315,7 @@ public class PlayerControl : MonoBehaviour
                 player.animation.CrossFade(vipMotion);
                 player.animation[vipMotion].wrapMode = WrapMode.Once;
                 player.animation.clip = player.animation.GetClip(vipMotion);
-                StartCoroutine(hideOthers());
+                StartCoroutine("hideOthers"); // 按名字启动，showOthers才能按名字停止
                 StartCoroutine(showOthers(player.animation[vipMotion].length));
 
                 vipMotion = string.Empty;
@@ -348,8 +348,7 @@ public class PlayerControl : MonoBehaviour
     IEnumerator showOthers(float time)
     {
         yield return new WaitForSeconds(time);
-        // Stopping by name only affects coroutines started by name, not the one started here by
-        // reference.
+        // Stops a hideOthers still waiting for the siblings, so it cannot hide them after this.
         StopCoroutine("hideOthers");
         if (player == null)
         {
@@ -433,8 +432,8 @@ public class PlayerControl : MonoBehaviour
                     player.animation.clip = player.animation.GetClip(animation);
                     player.animation[animation].wrapMode = WrapMode.Once;
                 }
+                www.assetBundle.Unload(false); // 下载失败时没有包可卸载
             }
-            www.assetBundle.Unload(false);
         }
     }
     public void IsPlayingAnim()

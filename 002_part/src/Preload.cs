@@ -201,6 +201,7 @@ public class Preload : MonoBehaviour
 			{
 				Singleton<LogManager>.instance.DebugLog(www.error);
 				// Clearing www lets OnGUI switch to showing level progress only.
+				www.Dispose();
 				www = null;
 			}
 			// Recorded even after a failed download, so the next load with the same state does not
@@ -401,6 +402,7 @@ public class Preload : MonoBehaviour
             Singleton<LogManager>.instance.DebugLog(wwwPreload.error);
         }
         // Cleared on success or failure so a later preload can start.
+        wwwPreload.Dispose();
         wwwPreload = null;
 
         //  打开过场场景
@@ -485,6 +487,7 @@ public class Preload : MonoBehaviour
         {
             Singleton<LogManager>.instance.DebugLog(wwwPreload.error);
         }
+        wwwPreload.Dispose();
         wwwPreload = null;
 
         //  打开过场场景

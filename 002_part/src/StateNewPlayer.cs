@@ -652,9 +652,9 @@ public class StateNewPlayer : EventBehaviour {
     {
         this.paraseRandName();
 
-        // Range(1, 12) on ints gives 1 to 11, so pattern row 0 is never picked. The part indices
-        // likewise give 1 to 299.
-        int index = UnityEngine.Random.Range(1, 12);
+        // Range(0, 12) on ints gives one of the 12 pattern rows; the part indices give the name
+        // table's rows 1 to 299.
+        int index = UnityEngine.Random.Range(0, 12);
         int C1Index = UnityEngine.Random.Range(1, 300);
         int C2Index = UnityEngine.Random.Range(1, 300);
         int C3Index = UnityEngine.Random.Range(1, 300);

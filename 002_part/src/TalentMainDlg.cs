@@ -411,7 +411,7 @@ public class TalentMainDlg : EventBehaviour
 		         user2.strNick = name;
 		         user2.bySex = sex;
 		         user2.byVIP = headvip;
-		        user.byPlatformVIP = platv;
+		        user2.byPlatformVIP = platv;
                 user2.defaultavatar[1] = defaultPart1;
                 user2.defaultavatar[0] = defaultPart0;
                 user2.defaultavatar[(int)PlayerPart.Coat] = defaultCoat;

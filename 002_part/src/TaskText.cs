@@ -38,12 +38,11 @@ public class TaskText : MonoBehaviour {
 	{
 		if (str != string.Empty) 
 		{
-		    // Lines split on '\n' keep any '\r' in their last field.
-		    string[] messageByLine = str.Split('\n');
+		    // Lines split on '\n' keep any '\r' in their last field; empty lines are dropped.
+		    string[] messageByLine = str.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 		
-			// Row 0 is skipped as the header, and the last piece is skipped because text ending in
-			// a newline leaves an empty piece.
-			for (int i = 0; i < messageByLine.Length - 1; i++) 
+			// Row 0 is skipped as the header.
+			for (int i = 0; i < messageByLine.Length; i++) 
 			{
 				// A comment row ("//" in its first cell) is skipped before its id is parsed.
 				if (i > 0 && messageByLine[i].Split(',')[0].IndexOf("//") < 0) 

@@ -36,7 +36,7 @@ public class UIExTexture : UITexture
 				return;
 			
 			// While a file load is in progress, every new name is ignored until LoadTexture
-			// finishes and replaces the marker.
+			// finishes and replaces the marker, or the object is deactivated.
 			if(mTextureName == "httpLoading")
 				return;
 			
@@ -116,6 +116,13 @@ public class UIExTexture : UITexture
 				mTextureName = null;
 			}
 		}
+	}
+
+	void OnDisable()
+	{
+		// Deactivation stops LoadTexture; the marker goes with it so a later set loads again.
+		if(mTextureName == "httpLoading")
+			mTextureName = null;
 	}
 
 	void OnDestroy()

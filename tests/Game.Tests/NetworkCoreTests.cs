@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -48,6 +49,15 @@ public class NetworkCoreTests
 	public void KeepsTheLinkAlive ()
 	{
 		GameRun.Start ("StateGarden");
+		TcpListener dropping = new TcpListener (IPAddress.Loopback, 0); // a link that drops in the middle of a reply
+		dropping.Start ();
+		Singleton<ClientSocket>.instance.ConnectAsync ("127.0.0.1", ((IPEndPoint)dropping.LocalEndpoint).Port);
+		using (TcpClient link = dropping.AcceptTcpClient ()) {
+			GameRun.Until (() => Singleton<ClientSocket>.instance.IsConnected (), "the first link");
+			link.GetStream ().Write (new byte[] { 20, 0, 0, 0, 1, 2, 3, 4, 5, 6 }, 0, 10);
+		}
+		GameRun.Until (() => !Singleton<ClientSocket>.instance.IsConnected (), "the drop");
+		dropping.Stop ();
 		int answered = GameRun.server.Count (151);
 		Singleton<TimeUtils>.instance.serverTime = default(DateTime);
 		Connect ();

@@ -150,6 +150,14 @@ public class UiPiecesTests
 		File.WriteAllBytes (PictureModel.selfIconPathNoName + "me.png", png);
 		Apply ("IconName", "me.png", "ShowIcon");
 		Assert.Equal ("me.png, me", Shows ("Icon"));
+		File.WriteAllBytes (PictureModel.selfIconPathNoName + "you.png", png);
+		GameObject icon = GameObject.Find ("Pieces/Icon");
+		GameRun.Type ("IconName", "you.png");
+		GameObject.Find ("Pieces").SendMessage ("ShowIcon");
+		icon.SetActive (false); // closed while the picture loads, then shown again
+		icon.SetActive (true);
+		Send ("ShowIcon");
+		Assert.Equal ("you.png, you", Shows ("Icon"));
 	}
 
 	[Fact]
