@@ -44,12 +44,13 @@ public class TaskText : MonoBehaviour {
 			// Row 0 is skipped as the header.
 			for (int i = 0; i < messageByLine.Length; i++) 
 			{
+				string[] row = messageByLine[i].Split(',');
 				// A comment row ("//" in its first cell) is skipped before its id is parsed.
-				if (i > 0 && messageByLine[i].Split(',')[0].IndexOf("//") < 0) 
+				if (i > 0 && row[0].IndexOf("//") < 0) 
 				{
 					// int.Parse throws on a non-numeric first column, which stops the import at
 					// that row.
-					readLine(messageByLine[i].Split(','), int.Parse(messageByLine[i].Split(',')[0]));
+					readLine(row, int.Parse(row[0]));
 				}
 			}
 		}
