@@ -58,8 +58,8 @@ public class TaskText : MonoBehaviour {
 	
 	void readLine(string[] discreteInfo, int index)
 	{
-        // Rows whose first cell contains "//" are comments; if an id repeats, the first row wins.
-        if (discreteInfo[0].IndexOf("//") < 0 && !TaskMgr.getInstance._discreteInfo.ContainsKey(index))
+        // Comment rows are skipped by the caller; if an id repeats, the first row wins.
+        if (!TaskMgr.getInstance._discreteInfo.ContainsKey(index))
 		{
 			TaskMgr.getInstance._discreteInfo.Add(index, discreteInfo);
 		}
