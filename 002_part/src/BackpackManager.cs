@@ -31,7 +31,7 @@ public class BackpackManager : Singleton<BackpackManager>
 	/// Sends one flower from the backpack to UserMgr.PlayerInfoName; the server answers whether the
 	/// backpack had it.
 	/// </summary>
-	public void OnHoWardrobeItemReq ()
+	public void OnSendFlowerReq ()
 	{
 		Singleton<ClientSocket>.instance.SendMessage ((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SEND_FLOWER_REQ, UserMgr.getInstance.PlayerInfoName, FlowerCode, 1);
 	}

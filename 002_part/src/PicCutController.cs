@@ -7,7 +7,7 @@ public class PicCutController : MonoBehaviour
 {
 	private static PicCutController instance;
 
-	public static PicCutController getSenglen ()
+	public static PicCutController GetInstance ()
 	{
 		return instance;
 	}

@@ -20,7 +20,7 @@ public class PictureChatManager
 		using (WWW www = new WWW (Singleton<Config>.instance.socialUrl + "/HeadIcon/" + name)) {
 			yield return www;
 			if (www.error == null) {
-				PictureModel.singlen ();
+				PictureModel.GetInstance ();
 				File.WriteAllBytes (PictureModel.selfIconPathNoName + name, www.bytes);
 			} else {
 				Debug.Log (www.error);

@@ -14,7 +14,7 @@ public class PictureModel
 	}
 
 	/// <summary>The one model; makes the picture folder.</summary>
-	public static PictureModel singlen ()
+	public static PictureModel GetInstance ()
 	{
 		if (instance == null) {
 			instance = new PictureModel ();

@@ -170,7 +170,7 @@ public class PlayerInfo : EventBehaviour
     private readonly string[] CHARM_VALUE = { string.Empty, "10", "20", "60", "120", "300", "60", "120", "300" };
 
     private static PlayerInfo m_PlayerInfo;
-    public static PlayerInfo senglen()
+    public static PlayerInfo GetInstance()
     {
         return m_PlayerInfo;
     }
@@ -244,7 +244,7 @@ public class PlayerInfo : EventBehaviour
     private void CutWindowClose()
     {
         // 用户退出Croper
-        PicCutController.getSenglen().SendMessage("OnClick");
+        PicCutController.GetInstance().SendMessage("OnClick");
     }
 
     /// <summary>
@@ -1219,9 +1219,9 @@ public class PlayerInfo : EventBehaviour
 
                 user.defaultavatar[0] = defaultFace;
 
-                user.defaultavatar[2] = defaultCoats;                           // 默认的上衣
+                user.defaultavatar[AvatarPart.Coat] = defaultCoats;             // 默认的上衣
 
-                user.defaultavatar[3] = defaultPants;                           // 默认的裤子
+                user.defaultavatar[AvatarPart.Pants] = defaultPants;            // 默认的裤子
 
                 user.defaultavatar[4] = defaultShoes;							// 默认的鞋子
 
@@ -1334,11 +1334,11 @@ public class PlayerInfo : EventBehaviour
                     // The item's small type modulo 100 is the slot in the 20-entry outfit arrays,
                     // so a small type of 203 fills slot 3. A remainder of 20 or more would fall
                     // outside the arrays.
-                    int itemSmallType = Singleton<ItemInformationManager>.instance[itemCode].smallType % 100;
+                    int itemSmallType = Singleton<ItemInformationManager>.instance[itemCode].smallType % AvatarPart.MaxPerPart;
 
                     // Once a listed whole-body coat has emptied the pants slot, later pants items
                     // are skipped so they cannot refill it.
-                    if (HadChangeWardrobe && itemSmallType == 3)
+                    if (HadChangeWardrobe && itemSmallType == AvatarPart.Pants)
                     {
                         continue;
                     }
@@ -1348,22 +1348,22 @@ public class PlayerInfo : EventBehaviour
 
                     // A whole-body coat clears both pants slots and sets the skip flag for the
                     // rest of the list.
-                    if (itemSmallType == 2 && UserMgr.getInstance.IsWholeCoat(itemCode))
+                    if (itemSmallType == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(itemCode))
                     {
-                        user.defaultavatar[3] = 0;
-                        user.defaultavatarEft[3] = 0;
+                        user.defaultavatar[AvatarPart.Pants] = EquipNum.None;
+                        user.defaultavatarEft[AvatarPart.Pants] = 0;
                         HadChangeWardrobe = true;
                     }
-                    else if (itemSmallType == 3 && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+                    else if (itemSmallType == AvatarPart.Pants && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
                     {
                         // This is reached only when the whole coat came from the default outfit,
                         // because a listed whole coat makes later pants skip above. The pants win,
                         // and the coat slot falls back to the default coat from this reply.
-                        user.defaultavatar[2] = m_ndefaultCoats;
+                        user.defaultavatar[AvatarPart.Coat] = m_ndefaultCoats;
                     }
-                    else if (itemSmallType == 2 && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+                    else if (itemSmallType == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
                     {
-                        user.defaultavatar[3] = m_ndefaultPants;
+                        user.defaultavatar[AvatarPart.Pants] = m_ndefaultPants;
                     }
                 }
 
@@ -1670,9 +1670,9 @@ public class PlayerInfo : EventBehaviour
 
                 user2.defaultavatar[0] = defaultFace;
 
-                user2.defaultavatar[2] = defaultCoats;                          // 默认的上衣
+                user2.defaultavatar[AvatarPart.Coat] = defaultCoats;            // 默认的上衣
 
-                user2.defaultavatar[3] = defaultPants;                          // 默认的裤子
+                user2.defaultavatar[AvatarPart.Pants] = defaultPants;           // 默认的裤子
 
                 user2.defaultavatar[4] = defaultShoes;						    // 默认的鞋子
 
@@ -1683,9 +1683,9 @@ public class PlayerInfo : EventBehaviour
                 for (int index = 0; index < widgetNum; index++)
                 {
                     msg.Pop(ref itemCode).Pop(ref itemKind);
-                    int itemSmallType = Singleton<ItemInformationManager>.instance[itemCode].smallType % 100;
+                    int itemSmallType = Singleton<ItemInformationManager>.instance[itemCode].smallType % AvatarPart.MaxPerPart;
 
-                    if (HadChangeWardrobe && itemSmallType == 3)
+                    if (HadChangeWardrobe && itemSmallType == AvatarPart.Pants)
                     {
                         continue;
                     }
@@ -1693,19 +1693,19 @@ public class PlayerInfo : EventBehaviour
                     user2.defaultavatar[itemSmallType] = itemCode;
                     user2.defaultavatarEft[itemSmallType] = itemKind;
 
-                    if (itemSmallType == 2 && UserMgr.getInstance.IsWholeCoat(itemCode))
+                    if (itemSmallType == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(itemCode))
                     {
-                        user2.defaultavatar[3] = 0;
-                        user2.defaultavatarEft[3] = 0;
+                        user2.defaultavatar[AvatarPart.Pants] = EquipNum.None;
+                        user2.defaultavatarEft[AvatarPart.Pants] = 0;
                         HadChangeWardrobe = true;
                     }
-                    else if (itemSmallType == 3 && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+                    else if (itemSmallType == AvatarPart.Pants && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
                     {
-                        user2.defaultavatar[2] = m_ndefaultCoats;
+                        user2.defaultavatar[AvatarPart.Coat] = m_ndefaultCoats;
                     }
-                    else if (itemSmallType == 2 && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+                    else if (itemSmallType == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
                     {
-                        user2.defaultavatar[3] = m_ndefaultPants;
+                        user2.defaultavatar[AvatarPart.Pants] = m_ndefaultPants;
                     }
                 }
 
@@ -1955,15 +1955,15 @@ public class PlayerInfo : EventBehaviour
     }
 
     /// <summary>
-    /// temp 0 builds the viewed player on playerControl, and any other value builds the partner on
-    /// playerControl2. The "back" suffix on the avatar name is what OpenPanelListView strips to
-    /// tell whose avatar is shown.
+    /// playerIndex 0 builds the viewed player on playerControl, and any other value builds the
+    /// partner on playerControl2. The "back" suffix on the avatar name is what OpenPanelListView
+    /// strips to tell whose avatar is shown.
     /// </summary>
-    void CreatePlayer(int temp, string doubleMotion)
+    void CreatePlayer(int playerIndex, string doubleMotion)
     {
         // Pants fall back to the default pants whenever no whole coat is worn and the pants slot
         // is empty.
-        if (temp == 0)
+        if (playerIndex == 0)
         {
             PlayerField pField = new PlayerField();
             pField.PlayerName = user.strNick + "back";
@@ -1975,15 +1975,15 @@ public class PlayerInfo : EventBehaviour
             }
 
             // 如果没有穿整身服装，并且裤子为空，则使用默认裤子
-            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]) && user.defaultavatar[3] == 0)
+            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]) && user.defaultavatar[AvatarPart.Pants] == EquipNum.None)
             {
-                pField.parts[3] = m_ndefaultPants;
+                pField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
 
             // 如果没穿裤子，而且穿的是分体服，则使用默认裤子
-            if (user.defaultavatar[3] == 0 && !UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+            if (user.defaultavatar[AvatarPart.Pants] == EquipNum.None && !UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
             {
-                pField.parts[3] = m_ndefaultPants;
+                pField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
 
             playerControl.SendMessage("SetSex", user.bySex);
@@ -2026,15 +2026,15 @@ public class PlayerInfo : EventBehaviour
             }
 
             // 如果没有穿整身服装，并且裤子为空，则使用默认裤子
-            if (!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]) && user2.defaultavatar[3] == 0)
+            if (!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]) && user2.defaultavatar[AvatarPart.Pants] == EquipNum.None)
             {
-                pField.parts[3] = m_ndefaultPants;
+                pField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
 
             // 如果没穿裤子，而且穿的是分体服，则使用默认裤子
-            if (user2.defaultavatar[3] == 0 && !UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+            if (user2.defaultavatar[AvatarPart.Pants] == EquipNum.None && !UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
             {
-                pField.parts[3] = m_ndefaultPants;
+                pField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
 
             playerControl2.SendMessage("SetSex", user2.bySex);
@@ -2218,7 +2218,7 @@ public class PlayerInfo : EventBehaviour
     void SendFlower()
     {
         UserMgr.getInstance.PlayerInfoName = user.strNick;
-        Singleton<BackpackManager>.instance.OnHoWardrobeItemReq();
+        Singleton<BackpackManager>.instance.OnSendFlowerReq();
     }
 
     #region 赠送玫瑰
@@ -2232,11 +2232,11 @@ public class PlayerInfo : EventBehaviour
         msg.Clear();
 
         string nickName = string.Empty;  // 昵称
-        int nDamageID = 0;               // 物品ID
+        int nItemID = 0;                 // 物品ID
         int Num = 0;                     // 数量
         int nResult = 0;                 // 结果
 
-        msg.Pop(ref nickName).Pop(ref nDamageID).Pop(ref Num).Pop(ref nResult);
+        msg.Pop(ref nickName).Pop(ref nItemID).Pop(ref Num).Pop(ref nResult);
 
         switch (nResult)
         {
@@ -2252,13 +2252,13 @@ public class PlayerInfo : EventBehaviour
                 Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_RANKINGLIST_REQ);
                 // The prompt shows the flower count times the per-flower charm. Five flowers whose
                 // ID ends in 4 give 5 × 120 = 600.
-                PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.PLAYER_INFO_XG_SEND_FLOWER_ACK_TIP] + (Num * int.Parse(CHARM_VALUE[nDamageID % 10])).ToString(), new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);  // 提示信息              
+                PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.PLAYER_INFO_XG_SEND_FLOWER_ACK_TIP] + (Num * int.Parse(CHARM_VALUE[nItemID % 10])).ToString(), new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);  // 提示信息              
                 break;
             case 1:
-                PromptDlg.getInstance.init(Singleton<ItemInformationManager>.instance[nDamageID].itemName + UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_281], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
+                PromptDlg.getInstance.init(Singleton<ItemInformationManager>.instance[nItemID].itemName + UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_281], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
                 break;
             case 2:
-                PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_282] + Singleton<ItemInformationManager>.instance[nDamageID].itemName + UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_283], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
+                PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_282] + Singleton<ItemInformationManager>.instance[nItemID].itemName + UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_283], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
                 break;
             case 3:
                 PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_284], new Vector3(0, 90, -300), transform.parent.gameObject, -300, 0);
@@ -2766,10 +2766,10 @@ public class PlayerInfo : EventBehaviour
     public void delPhoto()
     {
         Singleton<LogManager>.instance.DebugLog(" del Photo ~~~~~~  " + Singleton<SocialInfoManager>.instance.selectedItem);
-        string photoVersion = string.Empty;
-        photoVersion = Singleton<SocialInfoManager>.instance[Singleton<SocialInfoManager>.instance.selectedItem].showPhotoURl;
-        Singleton<LogManager>.instance.DebugLog(" del Photo ~~~~~~  " + photoVersion);
-        Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_OTHER, (byte)SubMSG.MSG_OTHER_DELETE_PHOTO_REQ, photoVersion);
+        string photoURL = string.Empty;
+        photoURL = Singleton<SocialInfoManager>.instance[Singleton<SocialInfoManager>.instance.selectedItem].showPhotoURl;
+        Singleton<LogManager>.instance.DebugLog(" del Photo ~~~~~~  " + photoURL);
+        Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_OTHER, (byte)SubMSG.MSG_OTHER_DELETE_PHOTO_REQ, photoURL);
     }
 
     public void InitPhoto()

@@ -13,8 +13,7 @@ public class UIExTexture : UITexture
 		set
 		{
 			// Each instance gets its own material copy. Null passes through unchanged.
-			Material m = (value == null) ? value :new Material(value);
-			base.material = m;
+			base.material = (value == null) ? value :new Material(value);
 		}
 		get
 		{
@@ -96,7 +95,7 @@ public class UIExTexture : UITexture
 			yield break;
 		}
 		
-		PictureModel.singlen();
+		PictureModel.GetInstance();
 		mTextureName = "httpLoading";
 		string url = "file:///"+PictureModel.selfIconPathNoName + name;
 		using (WWW www = new WWW(url))
