@@ -11,7 +11,7 @@ using cn.sharesdk.unity3d;
 public class StateLogin : EventBehaviour
 {
 	public GameObject[] StateLoginObject;
-	private GameObject RootUI;
+	private GameObject netControl;
 	public UILabel ResourcesLabel;
 	public GameObject PanelLogin;
 	public GameObject PanelNotice;
@@ -216,9 +216,7 @@ public class StateLogin : EventBehaviour
 	private void OnTextLoadFinish(TextAsset asset, params object[] args) 
 	{
 		// 赋值
-		TextAsset charmTextAsset = asset;
-		TitleInfoManager.instance.streamReader = charmTextAsset.text;
-		charmTextAsset = null;
+		TitleInfoManager.instance.streamReader = asset.text;
 		AssetManager<TextAsset>.instance.Unload("Charm", OnTextLoadFinish);
 	}
 
@@ -260,12 +258,10 @@ public class StateLogin : EventBehaviour
 				Msg.address = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer).address;
 				Msg.port = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer).port[0];
 				Msg.serverID = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer).serverID;
-				string content = www.text;
-				string[] eventPatch = content.Split('/');
+				string[] eventPatch = www.text.Split('/');
 				web.text = eventPatch[0].Split('-')[0];
 				web.text = Msg.name;
-				string path = Application.persistentDataPath;
-				string filename =  path + "/MyPatch.txt";
+				string filename =  Application.persistentDataPath + "/MyPatch.txt";
 				FileInfo file = new FileInfo(filename);
 				if (file.Exists)
 				{
@@ -350,7 +346,7 @@ public class StateLogin : EventBehaviour
 	{
 		isServerCloseTipShow = false;
 		isServerCloseTip = false;
-		RootUI.SendMessage("OnDestroy");
+		netControl.SendMessage("OnDestroy");
 	}
 	void OnGUI () 
 	{
@@ -496,26 +492,26 @@ public class StateLogin : EventBehaviour
 		else if(ret == 1)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_176], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 2)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_177], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 3)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_178], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 4)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_179], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 5)
 		{
@@ -528,21 +524,21 @@ public class StateLogin : EventBehaviour
 			}
 			else
 			{
-				RootUI.SendMessage("OnDestroy");
-				RootUI.SendMessage("ConnectNetUntilSuccess");
+				netControl.SendMessage("OnDestroy");
+				netControl.SendMessage("ConnectNetUntilSuccess");
 			}
 		}
 		else if(ret == 6)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_181], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 7)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_182], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		else if(ret == 8)
 		{
@@ -553,8 +549,8 @@ public class StateLogin : EventBehaviour
 		else if(ret == 9)
 		{
 			PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.STATE_LOGIN_LOGIN_ACK_TIP2], new Vector3(0, 90, -250), PanelNotice.transform.parent.gameObject, 0, 0, null);
-			RootUI.SendMessage("OnDestroy");
-			RootUI.SendMessage("ConnectNetUntilSuccess");
+			netControl.SendMessage("OnDestroy");
+			netControl.SendMessage("ConnectNetUntilSuccess");
 		}
 		
 		foreach(GameObject btnFunc in PanelLoginBtns)
@@ -568,7 +564,7 @@ public class StateLogin : EventBehaviour
 
 	void ReLoginServer()
 	{
-		RootUI.SendMessage("OnDestroy");
+		netControl.SendMessage("OnDestroy");
 		StartCoroutine(LinkSocket());
 	}
 	IEnumerator LinkSocket()
@@ -579,7 +575,7 @@ public class StateLogin : EventBehaviour
 		Msg.address = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer2).address;
 		Msg.port = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer2).port[0];
 		Msg.serverID = UserMgr.getInstance.ReadPatchInfo(UserMgr.getInstance.RecommendServer2).serverID;
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
@@ -756,16 +752,13 @@ public class StateLogin : EventBehaviour
 			yield break;
 		}
 
-		RootUI = GameObject.Find("NetControl");
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+		netControl = GameObject.Find("NetControl");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
 		}
-		string uniqueIdentifier = string.Empty;
-
-		uniqueIdentifier = UnityEngine.SystemInfo.deviceUniqueIdentifier;
-		Singleton<ClientSocket>.instance.SendMessage(600, 2, new object[]{Singleton<Platform>.instance.platform.userId, Singleton<Platform>.instance.platform.token, UserMgr.getInstance.MVersion, UserMgr.getInstance.SVersion, Singleton<Platform>.instance.platform.appId, Singleton<Platform>.instance.platform.userId, uniqueIdentifier});
+		Singleton<ClientSocket>.instance.SendMessage(600, 2, new object[]{Singleton<Platform>.instance.platform.userId, Singleton<Platform>.instance.platform.token, UserMgr.getInstance.MVersion, UserMgr.getInstance.SVersion, Singleton<Platform>.instance.platform.appId, Singleton<Platform>.instance.platform.userId, UnityEngine.SystemInfo.deviceUniqueIdentifier});
 	}
 
 	void Login()
@@ -807,8 +800,8 @@ public class StateLogin : EventBehaviour
 	
 	IEnumerator RegisterOKYield()
 	{
-		RootUI = GameObject.Find("NetControl");
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+		netControl = GameObject.Find("NetControl");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
@@ -856,14 +849,13 @@ public class StateLogin : EventBehaviour
         }
 
         EmailTime = Time.time;
-        RootUI = GameObject.Find("NetControl");
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+        netControl = GameObject.Find("NetControl");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
 		}
 		UserMgr.getInstance.MsgCount = 0;
-		string uniqueIdentifier = string.Empty;
 		Singleton<ClientSocket>.instance.SendMessage(600, 2, new object[]{UserNameLogin.text, PasswordLogin.text, UserMgr.getInstance.MVersion, UserMgr.getInstance.SVersion, Singleton<Platform>.instance.platform.appId, UserNameLogin.text, SystemInfo.deviceUniqueIdentifier});
 	}
 	
@@ -927,15 +919,14 @@ public class StateLogin : EventBehaviour
 	IEnumerator GoToStateTeach()
 	{
 		GoToGarden = true;
-		RootUI = GameObject.Find("NetControl");
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+		netControl = GameObject.Find("NetControl");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
 		}
 		
-		string path = Application.persistentDataPath;
-		string filename =  path + "/UserInfo.txt";
+		string filename =  Application.persistentDataPath + "/UserInfo.txt";
 		FileInfo file = new FileInfo(filename);
 		if(file.Exists)
 		{
@@ -975,8 +966,8 @@ public class StateLogin : EventBehaviour
 	
 	IEnumerator StartTryPlay()
 	{
-		RootUI = GameObject.Find("NetControl");
-		RootUI.SendMessage("ConnectNetUntilSuccess");
+		netControl = GameObject.Find("NetControl");
+		netControl.SendMessage("ConnectNetUntilSuccess");
 		while (!Singleton<ClientSocket>.instance.IsConnected())
 		{
 			yield return (1);
@@ -1115,123 +1106,123 @@ public class StateLogin : EventBehaviour
 
 
 	public void loadLocalMotionFromResources(){
-		AnimationClip up = Resources.Load("OtherAnimations/upmtauto") as AnimationClip;
-		AnimationClip uv = Resources.Load("OtherAnimations/downmtauto") as AnimationClip;
-		AnimationClip uaa = Resources.Load("OtherAnimations/down180mt") as AnimationClip;
-		AnimationClip uab = Resources.Load("OtherAnimations/down270mt") as AnimationClip;
-		AnimationClip uac = Resources.Load("OtherAnimations/down630mt") as AnimationClip;
-		AnimationClip uad = Resources.Load("OtherAnimations/down900mt") as AnimationClip;
-		AnimationClip uae = Resources.Load("OtherAnimations/down1080mt") as AnimationClip;
-		AnimationClip uaf = Resources.Load("OtherAnimations/down1170mt") as AnimationClip;
-		AnimationClip uag = Resources.Load("OtherAnimations/down1530mt") as AnimationClip;
-		AnimationClip uah = Resources.Load("OtherAnimations/down1890mt") as AnimationClip;
-		AnimationClip uai = Resources.Load("OtherAnimations/back03mt") as AnimationClip;
-		AnimationClip uaj = Resources.Load("OtherAnimations/back1mt") as AnimationClip;
-		AnimationClip uak = Resources.Load("OtherAnimations/back5mt") as AnimationClip;
-		AnimationClip ual = Resources.Load("OtherAnimations/studyup03mt") as AnimationClip;
-		AnimationClip uam = Resources.Load("OtherAnimations/charmup3mt") as AnimationClip;
-		AnimationClip uan = Resources.Load("OtherAnimations/charmup7mt") as AnimationClip;
-		AnimationClip uao = Resources.Load("OtherAnimations/charmup13mt") as AnimationClip;
-		AnimationClip uap = Resources.Load("OtherAnimations/charmup17mt") as AnimationClip;
-		AnimationClip uaq = Resources.Load("OtherAnimations/charmup23mt") as AnimationClip;
-		AnimationClip uar = Resources.Load("OtherAnimations/hiphopup03mt") as AnimationClip;
-		AnimationClip uas = Resources.Load("OtherAnimations/hiphopup3mt") as AnimationClip;
-		AnimationClip uat = Resources.Load("OtherAnimations/hiphopup7mt") as AnimationClip;
-		AnimationClip uau = Resources.Load("OtherAnimations/hiphopup13mt") as AnimationClip;
-		AnimationClip uav = Resources.Load("OtherAnimations/hiphopup17mt") as AnimationClip;
-		AnimationClip uaw = Resources.Load("OtherAnimations/hiphopup23mt") as AnimationClip;
-		AnimationClip uax = Resources.Load("OtherAnimations/sexyup03mt") as AnimationClip;
-		AnimationClip uay = Resources.Load("OtherAnimations/sexyup3mt") as AnimationClip;	
+		AnimationClip upmtauto = Resources.Load("OtherAnimations/upmtauto") as AnimationClip;
+		AnimationClip downmtauto = Resources.Load("OtherAnimations/downmtauto") as AnimationClip;
+		AnimationClip down180mt = Resources.Load("OtherAnimations/down180mt") as AnimationClip;
+		AnimationClip down270mt = Resources.Load("OtherAnimations/down270mt") as AnimationClip;
+		AnimationClip down630mt = Resources.Load("OtherAnimations/down630mt") as AnimationClip;
+		AnimationClip down900mt = Resources.Load("OtherAnimations/down900mt") as AnimationClip;
+		AnimationClip down1080mt = Resources.Load("OtherAnimations/down1080mt") as AnimationClip;
+		AnimationClip down1170mt = Resources.Load("OtherAnimations/down1170mt") as AnimationClip;
+		AnimationClip down1530mt = Resources.Load("OtherAnimations/down1530mt") as AnimationClip;
+		AnimationClip down1890mt = Resources.Load("OtherAnimations/down1890mt") as AnimationClip;
+		AnimationClip back03mt = Resources.Load("OtherAnimations/back03mt") as AnimationClip;
+		AnimationClip back1mt = Resources.Load("OtherAnimations/back1mt") as AnimationClip;
+		AnimationClip back5mt = Resources.Load("OtherAnimations/back5mt") as AnimationClip;
+		AnimationClip studyup03mt = Resources.Load("OtherAnimations/studyup03mt") as AnimationClip;
+		AnimationClip charmup3mt = Resources.Load("OtherAnimations/charmup3mt") as AnimationClip;
+		AnimationClip charmup7mt = Resources.Load("OtherAnimations/charmup7mt") as AnimationClip;
+		AnimationClip charmup13mt = Resources.Load("OtherAnimations/charmup13mt") as AnimationClip;
+		AnimationClip charmup17mt = Resources.Load("OtherAnimations/charmup17mt") as AnimationClip;
+		AnimationClip charmup23mt = Resources.Load("OtherAnimations/charmup23mt") as AnimationClip;
+		AnimationClip hiphopup03mt = Resources.Load("OtherAnimations/hiphopup03mt") as AnimationClip;
+		AnimationClip hiphopup3mt = Resources.Load("OtherAnimations/hiphopup3mt") as AnimationClip;
+		AnimationClip hiphopup7mt = Resources.Load("OtherAnimations/hiphopup7mt") as AnimationClip;
+		AnimationClip hiphopup13mt = Resources.Load("OtherAnimations/hiphopup13mt") as AnimationClip;
+		AnimationClip hiphopup17mt = Resources.Load("OtherAnimations/hiphopup17mt") as AnimationClip;
+		AnimationClip hiphopup23mt = Resources.Load("OtherAnimations/hiphopup23mt") as AnimationClip;
+		AnimationClip sexyup03mt = Resources.Load("OtherAnimations/sexyup03mt") as AnimationClip;
+		AnimationClip sexyup3mt = Resources.Load("OtherAnimations/sexyup3mt") as AnimationClip;	
 		AnimationState upstate = null;
 		for(int i = 0; i < 5; i++)
 		{
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(up, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 2);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(upmtauto, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 2);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uv, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 3);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(downmtauto, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 3);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uaa, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 11);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down180mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 11);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uab, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 14);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down270mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 14);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uac, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 23);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down630mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 23);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uad, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 30);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down900mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 30);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uae, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 36);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down1080mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 36);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uaf, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 39);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down1170mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 39);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uag, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 51);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down1530mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 51);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uah, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 63);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(down1890mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 63);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uai, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 50);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(back03mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 50);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uaj, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 52);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(back1mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 52);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uak, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 54);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(back5mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 54);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(ual, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 41);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(studyup03mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 41);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uam, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 61);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(charmup3mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 61);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uan, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 62);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(charmup7mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 62);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uao, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 63);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(charmup13mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 63);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uap, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 64);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(charmup17mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 64);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uaq, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 65);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(charmup23mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 65);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uar, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 71);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup03mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 71);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uas, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 72);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup3mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 72);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uat, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 73);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup7mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 73);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uau, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 74);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup13mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 74);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uav, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 75);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup17mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 75);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uaw, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 76);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(hiphopup23mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 76);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uax, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 81);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(sexyup03mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 81);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 			
-			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(uay, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 82);
+			upstate = UserMgr.getInstance.nakedstate[i].gameObject.animation.AddClip(sexyup3mt, Singleton<AssetManager<AnimationClip>>.instance.GetDecoName(99000002) + 82);
 			Singleton<AssetManager<AnimationClip>>.instance.SetTrunkAndWaist(upstate);
 		}
 		for(int i = 0; i < 7; i++)
 		{	
-			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[0, i] = up;
+			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[0, i] = upmtauto;
 			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[1, i] = Resources.Load("OtherAnimations/down03mtauto") as AnimationClip;
 			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[2, i] = Resources.Load("OtherAnimations/down15mtauto") as AnimationClip;
-			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[3, i] = uv;
+			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[3, i] = downmtauto;
 			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[4, i] = Resources.Load("OtherAnimations/study01upmt") as AnimationClip;
 			Singleton<AssetManager<AnimationClip>>.instance.girlSingleAndDanceAnimations[5, i] = Resources.Load("OtherAnimations/charm01upmt") as AnimationClip;
 			Singleton<AssetManager<AnimationClip>>.instance.boySingleAndDanceAnimations[0, i] = Resources.Load("OtherAnimations/downmtboyauto") as AnimationClip;

@@ -122,7 +122,7 @@ public class StateMarry : EventBehaviour
             coupleName.text = UserMgr.getInstance.strCoupleNick;
             MG_CHECK_ROOM_REQ();             // 发包给游戏，判断夫妻是否有房间
             Singleton<ClientSocket>.instance.SendMessage(700, Protocol.MG_COUPLE_WHOLIST_REQ, UserMgr.getInstance.strCoupleNick);
-            if (UserMgr.getInstance.Gender == 0)
+            if (UserMgr.getInstance.Gender == (int)Gender.Female)
             {
                 womanName.text = UserMgr.getInstance.UserName;
                 manName.text = UserMgr.getInstance.strCoupleNick;
@@ -156,7 +156,7 @@ public class StateMarry : EventBehaviour
                 }
             }
             // nRingLevel indexes CoupleRingName directly, so it must be between 0 and 14.
-            RingName.text = CoupleRingName[(int)UserMgr.getInstance.nRingLevel];
+            RingName.text = CoupleRingName[UserMgr.getInstance.nRingLevel];
             for (int i = 0; i < nCoupleLevelTab.Length; i++)
             {
                 if (UserMgr.getInstance.nCoupleValue < nCoupleLevelTab[i])
@@ -286,7 +286,7 @@ public class StateMarry : EventBehaviour
                 {
                     // Otherwise both avatars play the paired item's motion with the same action
                     // number, each picking the variant for its own gender.
-                    if (UserMgr.getInstance.Gender == 0)
+                    if (UserMgr.getInstance.Gender == (int)Gender.Female)
                     {
                         string strName = avtInfo.femaleMotion + "_" + action.ToString().PadLeft(2, '0');
                         playerControl1.SendMessage("AnimationCrossFade", strName);
@@ -296,7 +296,7 @@ public class StateMarry : EventBehaviour
                         string strName = avtInfo.maleMotion + "_" + action.ToString().PadLeft(2, '0');
                         playerControl1.SendMessage("AnimationCrossFade", strName);
                     }
-                    if (user.bySex == 0)
+                    if (user.bySex == (int)Gender.Female)
                     {
                         string strName = avtInfo.femaleMotion + "_" + action.ToString().PadLeft(2, '0');
                         playerControl2.SendMessage("AnimationCrossFade", strName);
@@ -367,19 +367,19 @@ public class StateMarry : EventBehaviour
     {
         // Same-sex pairs get a mirrored _R/_L pose, and mixed pairs each get their own gender's
         // "qing" pose. A sex value other than 0 or 1 leaves both animations unchanged.
-        if (playerControl1.GetComponent<PlayerControl>().GetSex() == 0 && playerControl2.GetComponent<PlayerControl>().GetSex() == 0)
+        if (playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN && playerControl2.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN)
         {
             playerControl1.SendMessage("AnimationCrossFade", "pose_WW_R");
             playerControl2.SendMessage("AnimationCrossFade", "pose_WW_L");
         }
-        else if (playerControl1.GetComponent<PlayerControl>().GetSex() == 1 && playerControl2.GetComponent<PlayerControl>().GetSex() == 1)
+        else if (playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.MAN && playerControl2.GetComponent<PlayerControl>().GetSex() == (byte)Sex.MAN)
         {
             playerControl1.SendMessage("AnimationCrossFade", "pose_MM_R");
             playerControl2.SendMessage("AnimationCrossFade", "pose_MM_L");
         }
-        else if ((playerControl1.GetComponent<PlayerControl>().GetSex() == 0 && playerControl2.GetComponent<PlayerControl>().GetSex() == 1) || (playerControl1.GetComponent<PlayerControl>().GetSex() == 1 && playerControl2.GetComponent<PlayerControl>().GetSex() == 0))
+        else if ((playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN && playerControl2.GetComponent<PlayerControl>().GetSex() == (byte)Sex.MAN) || (playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.MAN && playerControl2.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN))
         {
-            if (playerControl1.GetComponent<PlayerControl>().GetSex() == 0)
+            if (playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN)
             {
                 playerControl1.SendMessage("AnimationCrossFade", "pose_woman_qing");
             }
@@ -387,7 +387,7 @@ public class StateMarry : EventBehaviour
             {
                 playerControl1.SendMessage("AnimationCrossFade", "pose_man_qing");
             }
-            if (playerControl2.GetComponent<PlayerControl>().GetSex() == 0)
+            if (playerControl2.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN)
             {
                 playerControl2.SendMessage("AnimationCrossFade", "pose_woman_qing");
             }
@@ -594,7 +594,7 @@ public class StateMarry : EventBehaviour
     {
         // Levels above 13 (Length - 2) have no next name. Stopping here keeps nRingLevel + 1
         // inside CoupleRingName further down.
-        if ((int)UserMgr.getInstance.nRingLevel > (CoupleRingName.Length - 2))
+        if (UserMgr.getInstance.nRingLevel > (CoupleRingName.Length - 2))
         {
             PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_CHANGERING_REQ_TIP], new Vector3(0f, 90f, -250f), PanelNotice.transform.parent.gameObject);
             return;
@@ -605,15 +605,13 @@ public class StateMarry : EventBehaviour
         RingCash.text = strPrice.Split(';')[0];
         string strRingPic = strPrice.Split(';')[1];
 
-        string str = strRingPic.Substring(0, 1);
-
-        RingPrice.spriteName = str;
+        RingPrice.spriteName = strRingPic.Substring(0, 1);
         PanelRingUp.SetActive(true);
         // Both sprite names are two-digit levels; for example, level 3 shows "03" and "04".
         // ShowRing1 and ShowRing2 parse these back to index RingEft.
         ShowRing1(UserMgr.getInstance.nRingLevel.ToString().PadLeft(2, '0'));
         ShowRing2((UserMgr.getInstance.nRingLevel + 1).ToString().PadLeft(2, '0'));
-        RingNameBefore.text = CoupleRingName[(int)UserMgr.getInstance.nRingLevel];
+        RingNameBefore.text = CoupleRingName[UserMgr.getInstance.nRingLevel];
         RingNameAfter.text = CoupleRingName[UserMgr.getInstance.nRingLevel + 1];
     }
 
@@ -622,9 +620,9 @@ public class StateMarry : EventBehaviour
     /// - 1, so (1, 2) clears slots 1 and 2, and (0, 3) clears all three. Each slot's instance is
     /// destroyed, and its asset is released with the same callback it was loaded with.
     /// </summary>
-    private void UnloadRingEft(int start, int end)
+    private void UnloadRingEft(int start, int count)
     {
-        for (int i = start; i != end + start; ++i)
+        for (int i = start; i != count + start; ++i)
         {
             if (RingEftGo[i] != null)
             {
@@ -657,28 +655,28 @@ public class StateMarry : EventBehaviour
     {
         msg.Clear();
         int err = 0;
-        byte RingType = 0;
+        byte byRingLevel = 0;
         int MCash = 0;
         int GCash = 0;
         // The cash fields follow only on success, so they are popped inside that branch, after err
-        // and RingType.
-        msg.Pop(ref err).Pop(ref RingType);
+        // and byRingLevel.
+        msg.Pop(ref err).Pop(ref byRingLevel);
         if (err == 0)
         {
             msg.Pop(ref MCash).Pop(ref GCash);
             UserMgr.getInstance.MCash = MCash;
             UserMgr.getInstance.GCash = GCash;
-            // RingType is the new level, and the picture, nRingLevel and the name label all move
+            // byRingLevel is the new level, and the picture, nRingLevel and the name label all move
             // to it.
-            PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP1] + CoupleRingName[(int)RingType], new Vector3(0f, 90f, -250f), PanelNotice.transform.parent.gameObject);
-            ChangePicture((RingType).ToString().PadLeft(2, '0'));
-            UserMgr.getInstance.nRingLevel = RingType;
-            RingName.text = CoupleRingName[(int)UserMgr.getInstance.nRingLevel];
+            PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP1] + CoupleRingName[byRingLevel], new Vector3(0f, 90f, -250f), PanelNotice.transform.parent.gameObject);
+            ChangePicture((byRingLevel).ToString().PadLeft(2, '0'));
+            UserMgr.getInstance.nRingLevel = byRingLevel;
+            RingName.text = CoupleRingName[UserMgr.getInstance.nRingLevel];
         }
         else if (err == 1)
         {
-            // The prompt is formatted with (RingType + 1) * 5; for example, RingType 3 gives 20.
-            PromptDlg.getInstance.init(string.Format(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP2], (RingType + 1) * 5), new Vector3(0f, 90f, -250f), PanelNotice.transform.parent.gameObject);
+            // The prompt is formatted with (byRingLevel + 1) * 5; for example, byRingLevel 3 gives 20.
+            PromptDlg.getInstance.init(string.Format(UserMgr.getInstance.languageReader[LanguageKey.STATE_MARRY_MG_CHANGERING_ACK_TIP2], (byRingLevel + 1) * 5), new Vector3(0f, 90f, -250f), PanelNotice.transform.parent.gameObject);
         }
         else if (err == 2)
         {
@@ -817,7 +815,7 @@ public class StateMarry : EventBehaviour
         playerControl1.SendMessage("Create", player);
 
         // Idle motion by gender, used when no paired or outfit motion is passed.
-        string motion = UserMgr.getInstance.Gender == 1 ? "man_daiji" : "woman_daiji";
+        string motion = UserMgr.getInstance.Gender == (int)Gender.Male ? "man_daiji" : "woman_daiji";
         motion = string.IsNullOrEmpty(avatarMotion) ? motion : avatarMotion;
         SetPlayerMotion(1, UserMgr.getInstance.Gender, motion);
         if (avtShow1 != null)
@@ -863,7 +861,7 @@ public class StateMarry : EventBehaviour
         byte nRingLevel = 3;
         byte byRoomCost = 0;
         ushort wCoupleRank = 1;
-        byte bytCoupleFreeState = 0;
+        byte byCoupleFreeState = 0;
         byte bySafeType = 0;
         byte byHaveRingCount = 0;
         int dwDJItemcode = 0;
@@ -890,7 +888,7 @@ public class StateMarry : EventBehaviour
             UserMgr.getInstance.SetAvatar(AvatarPart.Pants, nPants);
             UserMgr.getInstance.SetAvatar(AvatarPart.Weapon, nWeapon);
 
-            if (UserMgr.getInstance.Gender == 0)
+            if (UserMgr.getInstance.Gender == (int)Gender.Female)
             {
                 iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, coupuPicIcon);   // 自己的头像放在自己的位置，与开始界面一致
             }
@@ -935,13 +933,13 @@ public class StateMarry : EventBehaviour
             UserMgr.getInstance.byCoupleState = nCoupleState;
             if (nCoupleState > 0)
             {
-                msg.Pop(ref strCoupleNick).Pop(ref nCoupleValue).Pop(ref nRingLevel).Pop(ref wCoupleRank).Pop(ref byRoomCost).Pop(ref bytCoupleFreeState);
+                msg.Pop(ref strCoupleNick).Pop(ref nCoupleValue).Pop(ref nRingLevel).Pop(ref wCoupleRank).Pop(ref byRoomCost).Pop(ref byCoupleFreeState);
                 UserMgr.getInstance.strCoupleNick = strCoupleNick;
                 UserMgr.getInstance.nCoupleValue = nCoupleValue;
                 UserMgr.getInstance.nRingLevel = nRingLevel;
                 UserMgr.getInstance.wCoupleRank = wCoupleRank;
                 UserMgr.getInstance.byRoomCost = byRoomCost;
-                UserMgr.getInstance.byCoupleFreeState = bytCoupleFreeState;
+                UserMgr.getInstance.byCoupleFreeState = byCoupleFreeState;
             }
             
             // These trailing fields come after the couple block, so whether that block is present
@@ -1029,7 +1027,7 @@ public class StateMarry : EventBehaviour
             m_ndefaultPants = nPants;
             m_ndefaultCoats = nCoat;
             UserMgr.getInstance.strCoupleHeadTime = strHeadTime;     // 伴侣的详情不覆盖自己的金钱、经验、等级和编号
-            if (UserMgr.getInstance.Gender == 0)
+            if (UserMgr.getInstance.Gender == (int)Gender.Female)
             {
                 iconSpriteInit.checkAndDownImage(strHeadTime, nUserIndex, picIcon);
             }
@@ -1097,16 +1095,16 @@ public class StateMarry : EventBehaviour
             {
                 avtInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(UserMgr.getInstance.GetAvatarPart());
 
-                AvatarInformationManager.AvatarInformation tmpInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user.defaultavatar);
+                AvatarInformationManager.AvatarInformation partnerInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user.defaultavatar);
 
-                if (tmpInfo != null)
+                if (partnerInfo != null)
                 {
                     // The smaller priority number wins, and on a tie the local user's item stays.
                     // For example, an own priority of 3 against a partner's 1 picks the partner's
                     // item.
-                    if (avtInfo == null || tmpInfo.priority < avtInfo.priority)
+                    if (avtInfo == null || partnerInfo.priority < avtInfo.priority)
                     {
-                        avtInfo = tmpInfo;
+                        avtInfo = partnerInfo;
                     }
                 }
 
@@ -1122,9 +1120,9 @@ public class StateMarry : EventBehaviour
                 else
                 {
                     SetPlayerInfo(avtInfo != null ? 
-                            ((UserMgr.getInstance.Gender == 0) ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                            ((UserMgr.getInstance.Gender == (int)Gender.Female) ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
                     CreatePlayer( avtInfo != null ? 
-                            ((user.bySex == 0) ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                            ((user.bySex == (int)Gender.Female) ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
                 }
 
                 #region
@@ -1152,7 +1150,7 @@ public class StateMarry : EventBehaviour
                 }
                 else if (playerControl1.GetComponent<PlayerControl>().GetSex() != playerControl2.GetComponent<PlayerControl>().GetSex())
                 {
-                    if (playerControl1.GetComponent<PlayerControl>().GetSex() == 0)
+                    if (playerControl1.GetComponent<PlayerControl>().GetSex() == (byte)Sex.WOMAN)
                     {
                         player2.transform.localPosition = new Vector3(-2.56f, -155f, -100f);
                         player1.transform.localPosition = new Vector3(4.57f, -148f, -100f);
@@ -1201,11 +1199,11 @@ public class StateMarry : EventBehaviour
         {
             player.parts[AvatarPart.Pants] = m_ndefaultPants;
         }
-        playerControl2.SendMessage("SetSex", (byte)user.bySex);
+        playerControl2.SendMessage("SetSex", user.bySex);
         playerControl2.SendMessage("SetVIPNewLevel", Singleton<VIPNewManager>.instance.GetVIPLevle(user.diamondvip));
         playerControl2.SendMessage("Create", player);
 
-        string motion = user.bySex == 1 ? "man_daiji" : "woman_daiji";
+        string motion = user.bySex == (int)Gender.Male ? "man_daiji" : "woman_daiji";
         motion = string.IsNullOrEmpty(avatarMotion) ? motion : avatarMotion;
         SetPlayerMotion(2, user.bySex, motion );
         if (avtShow2 != null)
@@ -1222,7 +1220,7 @@ public class StateMarry : EventBehaviour
     /// <param name="motion">当前动作名</param>
     void SetPlayerMotion(int idx, byte sex, string motion)
     {
-        if (sex == 1)
+        if (sex == (int)Gender.Male)
         {
             // The motion set is loaded into MotionMgr first; the coroutine then passes its first 9
             // clips to the chosen controller.
@@ -1323,7 +1321,7 @@ public class StateMarry : EventBehaviour
         int err = 0;
         byte byRoomNo = 0;
         byte byCreateFlag = 0;
-        int dwJJItemcode = 0;
+        int dwDJItemcode = 0;
         string strRoom = string.Empty;
         byte byNickFlg = 0;
         ushort wPlanetID = 0;
@@ -1333,14 +1331,14 @@ public class StateMarry : EventBehaviour
         msg.Pop(ref err);
         if (err == 0)           // 表示成功
         {
-            msg.Pop(ref byRoomNo).Pop(ref byCreateFlag).Pop(ref strRoom).Pop(ref dwJJItemcode).Pop(ref byNickFlg).Pop(ref byRoomType);
+            msg.Pop(ref byRoomNo).Pop(ref byCreateFlag).Pop(ref strRoom).Pop(ref dwDJItemcode).Pop(ref byNickFlg).Pop(ref byRoomType);
             UserMgr.getInstance.strRoomName = strRoom;
             UserMgr.getInstance.strRoomNum = byRoomNo.ToString();
             // Marks this client as the room's creator; MSG_INTO_BEFORE_ACK sets it back to false
             // when joining instead.
             ModelLocator.getInstance.MyCreateRoom = true;
             ModelLocator.getInstance.MyRoomName = strRoom;
-            UserMgr.getInstance.dwDJItemcode = dwJJItemcode;
+            UserMgr.getInstance.dwDJItemcode = dwDJItemcode;
             ModelLocator.getInstance.PreState = State.StateMarry;
             ModelLocator.getInstance.CurState = State.StateRoom;
             ModelLocator.getInstance.LoadName = "StateRoom";
@@ -1356,11 +1354,11 @@ public class StateMarry : EventBehaviour
         }
         else if (err == 4)
         {
-            byte byState = 0;
-            msg.Pop(ref wPlanetID).Pop(ref wChannelID).Pop(ref byState);
+            byte byCoupleRoomNo = 0;
+            msg.Pop(ref wPlanetID).Pop(ref wChannelID).Pop(ref byCoupleRoomNo);
             // For err 4 the couple already has a room elsewhere. Its number is stored before the
             // channel switch so that MSG_GW_CHANNELSEL_ACK can ask to enter it.
-            m_byRoomNo = byState;
+            m_byRoomNo = byCoupleRoomNo;
             Singleton<ClientSocket>.instance.SendMessage(700, Protocol.MG_COUPLEROOM_INFO_REQ);           // 发包给游戏，请求夫妻房信息
             Singleton<ClientSocket>.instance.SendMessage(SocketHeadInfo.CliGameWorld_MessagePack, Protocol.GW_CHANNELSEL_REQ, wPlanetID, wChannelID);
         }

@@ -34,9 +34,9 @@ public class StateTalent : EventBehaviour
 	}
 
 	/// <summary>A podium name: the profile, in the podium's place, asks for that player's detail.</summary>
-	void OpenTalentInfo (GameObject name)
+	void OpenTalentInfo (GameObject nameLabel)
 	{
-		UserMgr.getInstance.TargetName = name.GetComponent<UILabel> ().text;
+		UserMgr.getInstance.TargetName = nameLabel.GetComponent<UILabel> ().text;
 		TalentMainDlg.SetActive (false);
 		PlayerInfoTalent.SetActive (true);
 		Singleton<ClientSocket>.instance.SendMessage ((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SOCIAL_USERDETAIL_REQ, UserMgr.getInstance.TargetName);
