@@ -200,22 +200,22 @@ public class HtmlContainer : MonoBehaviour
         HTMLEngine.HtEngine.RegisterDevice(new HTMLEngine.NGUI.NGUIDevice());
     }
 
-    public GameObject AddElement(byte vip, byte vipNew, byte snedColor, string text, bool inProgress = false)
+    public GameObject AddElement(byte vip, byte vipNew, byte sendColor, string text, bool inProgress = false)
     {
-        return AddElement(vip, vipNew, snedColor, text, Align.Left, inProgress);
+        return AddElement(vip, vipNew, sendColor, text, Align.Left, inProgress);
     }
 
-    public GameObject AddElement(byte vip, byte vipNew, byte snedColor, string text, Align align, bool inProgress = false)
+    public GameObject AddElement(byte vip, byte vipNew, byte sendColor, string text, Align align, bool inProgress = false)
     {
-        return AddElement(vip, vipNew, snedColor, text, align, (string)null, inProgress);
+        return AddElement(vip, vipNew, sendColor, text, align, null, inProgress);
     }
 
-    public GameObject AddElement(byte vip, byte vipNew, byte snedColor, string text, string message, bool inProgress = false)
+    public GameObject AddElement(byte vip, byte vipNew, byte sendColor, string text, string message, bool inProgress = false)
     {
-        return AddElement(vip, vipNew, snedColor, text, Align.Left, message, inProgress);
+        return AddElement(vip, vipNew, sendColor, text, Align.Left, message, inProgress);
     }
 
-    public GameObject AddElement(byte vip, byte vipNew, byte snedColor, string text, Align align, string message, bool inProgress = false)
+    public GameObject AddElement(byte vip, byte vipNew, byte sendColor, string text, Align align, string message, bool inProgress = false)
     {
         string nickname = null;
         int colonIndex = text.IndexOf(':');
@@ -232,14 +232,14 @@ public class HtmlContainer : MonoBehaviour
             text = text.Substring(colonIndex + 1, text.Length - colonIndex - 1);
         }
 
-        string content = htmlParse == null ? text : htmlParse(text, fontColor, vip, 0, (byte)(snedColor + 1)); // 没有昵称时气泡也要显示文字
+        string content = htmlParse == null ? text : htmlParse(text, fontColor, vip, 0, (byte)(sendColor + 1)); // 没有昵称时气泡也要显示文字
         if (!string.IsNullOrEmpty(nickname))
         {
             // Without a nickname board the colon is put back, so the line still reads as name,
             // colon, text.
             string body = HasSprite(boardAtlas, nicknameBoard) ? text : ":" + text;
             // The sender color is passed shifted up by one.
-            content = htmlParse == null ? text : htmlParse(body, fontColor, vip, 0, (byte)(snedColor + 1));
+            content = htmlParse == null ? text : htmlParse(body, fontColor, vip, 0, (byte)(sendColor + 1));
         }
 
         Rect clipRect = GetClipRect();
@@ -522,7 +522,7 @@ public class HtmlContainer : MonoBehaviour
 
     public void ChangeElement(GameObject child, string text, Align align, bool inProgress = false)
     {
-        ChangeElement(child, text, align, (string)null, inProgress);
+        ChangeElement(child, text, align, null, inProgress);
     }
 
     public void ChangeElement(GameObject child, string text, string message, bool inProgress = false)

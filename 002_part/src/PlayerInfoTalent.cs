@@ -62,20 +62,20 @@ public class PlayerInfoTalent : EventBehaviour
                     playerControl2.SendMessage("IsPlayingAnim");
                     if (string.IsNullOrEmpty(avtInfo.femaleMotion) || string.IsNullOrEmpty(avtInfo.maleMotion))
                     {
-                        AvatarInformationManager.AvatarInformation temp = Singleton<AvatarInformationManager>.instance.MotionAvatar(user.defaultavatar);
-                        if (temp != null && temp.isDoubleMotion)
-                            playerControl.SendMessage("AnimationCrossFade", temp.motion + "_" + index.ToString().PadLeft(2, '0'));
+                        AvatarInformationManager.AvatarInformation motionInfo = Singleton<AvatarInformationManager>.instance.MotionAvatar(user.defaultavatar);
+                        if (motionInfo != null && motionInfo.isDoubleMotion)
+                            playerControl.SendMessage("AnimationCrossFade", motionInfo.motion + "_" + index.ToString().PadLeft(2, '0'));
                         else
                             playerControl.SendMessage("AnimationCrossFade", index);
-                        temp = Singleton<AvatarInformationManager>.instance.MotionAvatar(user2.defaultavatar);
-                        if (temp != null && temp.isDoubleMotion)
-                            playerControl2.SendMessage("AnimationCrossFade", temp.motion + "_" + index.ToString().PadLeft(2, '0'));
+                        motionInfo = Singleton<AvatarInformationManager>.instance.MotionAvatar(user2.defaultavatar);
+                        if (motionInfo != null && motionInfo.isDoubleMotion)
+                            playerControl2.SendMessage("AnimationCrossFade", motionInfo.motion + "_" + index.ToString().PadLeft(2, '0'));
                         else
                             playerControl2.SendMessage("AnimationCrossFade", index);
                     }
                     else
                     {
-                        if (user.bySex == 0)
+                        if (user.bySex == (int)Gender.Female)
                         {
                             string name = avtInfo.femaleMotion + "_" + index.ToString().PadLeft(2, '0');
                             playerControl.SendMessage("AnimationCrossFade", name);
@@ -85,7 +85,7 @@ public class PlayerInfoTalent : EventBehaviour
                             string name = avtInfo.maleMotion + "_" + index.ToString().PadLeft(2, '0');
                             playerControl.SendMessage("AnimationCrossFade", name);
                         }
-                        if (user2.bySex == 0)
+                        if (user2.bySex == (int)Gender.Female)
                         {
                             string name = avtInfo.femaleMotion + "_" + index.ToString().PadLeft(2, '0');
                             playerControl2.SendMessage("AnimationCrossFade", name);
@@ -251,22 +251,22 @@ public class PlayerInfoTalent : EventBehaviour
         yield return 1;
         // Sex 0 is female and 1 is male, matching the woman_ and man_ idle names. Any other value
         // plays no pose.
-        if ((playerControl.GetComponent<PlayerControl>().GetSex() == 0) && (playerControl2.GetComponent<PlayerControl>().GetSex() == 0))
+        if ((playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female) && (playerControl2.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female))
         {
             playerControl.SendMessage("AnimationCrossFade", "pose_WW_R");
             yield return 1;
             playerControl2.SendMessage("AnimationCrossFade", "pose_WW_L");
         }
-        else if ((playerControl.GetComponent<PlayerControl>().GetSex() == 1) && (playerControl2.GetComponent<PlayerControl>().GetSex() == 1))
+        else if ((playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Male) && (playerControl2.GetComponent<PlayerControl>().GetSex() == (int)Gender.Male))
         {
             playerControl.SendMessage("AnimationCrossFade", "pose_MM_R");
             yield return 1;
             playerControl2.SendMessage("AnimationCrossFade", "pose_MM_L");
         }
-        else if ((playerControl.GetComponent<PlayerControl>().GetSex() == 0) && (playerControl2.GetComponent<PlayerControl>().GetSex() == 1)
-            || (playerControl.GetComponent<PlayerControl>().GetSex() == 1) && (playerControl2.GetComponent<PlayerControl>().GetSex() == 0))
+        else if ((playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female) && (playerControl2.GetComponent<PlayerControl>().GetSex() == (int)Gender.Male)
+            || (playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Male) && (playerControl2.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female))
         {
-            if (playerControl.GetComponent<PlayerControl>().GetSex() == 0)
+            if (playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female)
             {
                 playerControl.SendMessage("AnimationCrossFade", "pose_woman_qing");
             }
@@ -274,7 +274,7 @@ public class PlayerInfoTalent : EventBehaviour
             {
                 playerControl.SendMessage("AnimationCrossFade", "pose_man_qing");
             }
-            if (playerControl2.GetComponent<PlayerControl>().GetSex() == 0)
+            if (playerControl2.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female)
             {
                 playerControl2.SendMessage("AnimationCrossFade", "pose_woman_qing");
             }
@@ -292,8 +292,8 @@ public class PlayerInfoTalent : EventBehaviour
     {
         msg.Clear();
 
-        bool tempFlag = false;	//为true的时候为全身装
-        int ndata = 0;
+        bool hasWholeCoat = false;	//为true的时候为全身装
+        int result = 0;
         int nUserIndex = 0;           //index
 
         int nAvatar = 0;
@@ -336,11 +336,11 @@ public class PlayerInfoTalent : EventBehaviour
         int defaultPants = 0;
         int defaultGlove = 0;
         // Every Pop below must match the server's field order and types, since reading one field
-        // out of place shifts all later ones. ndata 0 carries a player, 1 shows a prompt, and any
+        // out of place shifts all later ones. result 0 carries a player, 1 shows a prompt, and any
         // other value is ignored.
-        msg.Pop(out ndata);
+        msg.Pop(out result);
 
-        if (ndata == 0)
+        if (result == 0)
         {
             // A state of 0 means this reply describes player one or a single player. Any other
             // value means it describes the partner named in the previous reply.
@@ -424,8 +424,8 @@ public class PlayerInfoTalent : EventBehaviour
                 user.bySex = sex;                 	//性别
                 user.defaultavatar[1] = defaultHead;
                 user.defaultavatar[0] = defaultHat;
-                user.defaultavatar[2] = defaultCoat;
-                user.defaultavatar[3] = defaultPants;
+                user.defaultavatar[AvatarPart.Coat] = defaultCoat;
+                user.defaultavatar[AvatarPart.Pants] = defaultPants;
                 user.defaultavatar[4] = defaultGlove;
                 // Effects from the previous player are destroyed and their pending load callbacks
                 // unregistered before a new load may be requested.
@@ -442,7 +442,6 @@ public class PlayerInfoTalent : EventBehaviour
                 // strFoothalo is indexed by the VIP level, so byVIP must be a valid index, and "0"
                 // means that level has no halo. The effect loads only when isEquipFootHalo reports
                 // false for this player.
-                string level = Singleton<VIPManager>.instance.strFoothalo[byVIP];
                 if (Singleton<VIPManager>.instance.strFoothalo[byVIP] != "0" && !UserMgr.getInstance.isEquipFootHalo(user))
                 {
 					Singleton<AssetManager<GameObject>>.instance.folder = "EffectPrefab";
@@ -474,26 +473,26 @@ public class PlayerInfoTalent : EventBehaviour
                     msg.Pop(out nEffect);
                     // The slot is smallType % 100, so smallType 203 fills slot 3. The result must
                     // stay below 20, the length of defaultavatar and defaultavatarEft.
-                    int type = Singleton<ItemInformationManager>.instance[nAvatar].smallType % 100;
-                    if (tempFlag && type == 3) continue;
+                    int type = Singleton<ItemInformationManager>.instance[nAvatar].smallType % AvatarPart.MaxPerPart;
+                    if (hasWholeCoat && type == AvatarPart.Pants) continue;
                     user.defaultavatar[type] = nAvatar;
                     user.defaultavatarEft[type] = nEffect;
-                    // A whole-body coat in slot 2 clears the pants slot and sets tempFlag, so
+                    // A whole-body coat in slot 2 clears the pants slot and sets hasWholeCoat, so
                     // pants entries later in the list are skipped. Pants listed before the coat
                     // are cleared here as well.
-                    if (type == 2 && UserMgr.getInstance.IsWholeCoat(nAvatar))
+                    if (type == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(nAvatar))
                     {
-                        user.defaultavatar[3] = 0;
-                        user.defaultavatarEft[3] = 0;
-                        tempFlag = true;
+                        user.defaultavatar[AvatarPart.Pants] = 0;
+                        user.defaultavatarEft[AvatarPart.Pants] = 0;
+                        hasWholeCoat = true;
                     }
-                    else if (type == 3 && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+                    else if (type == AvatarPart.Pants && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
                     {
-                        user.defaultavatar[2] = m_ndefaultCoats;
+                        user.defaultavatar[AvatarPart.Coat] = m_ndefaultCoats;
                     }
-                    else if (type == 2 && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+                    else if (type == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
                     {
-                        user.defaultavatar[3] = m_ndefaultPants;
+                        user.defaultavatar[AvatarPart.Pants] = m_ndefaultPants;
                     }
                 }
 				byte temp = 0;
@@ -512,7 +511,7 @@ public class PlayerInfoTalent : EventBehaviour
                 // takes the second branch, which resets the state to 0.
                 if (UserMgr.getInstance.byUserCoupleState == 2)
                 {
-                    Singleton<ClientSocket>.instance.SendMessage(700, 9, new object[] { coupleNick });
+                    Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SOCIAL_USERDETAIL_REQ, new object[] { coupleNick });
                 }
                 if (UserMgr.getInstance.byUserCoupleState != 2)
                 {
@@ -580,8 +579,8 @@ public class PlayerInfoTalent : EventBehaviour
                 user2.byPlatformVIP = byPlatformVip;
                 user2.defaultavatar[1] = defaultHead;
                 user2.defaultavatar[0] = defaultHat;
-                user2.defaultavatar[2] = defaultCoat;
-                user2.defaultavatar[3] = defaultPants;
+                user2.defaultavatar[AvatarPart.Coat] = defaultCoat;
+                user2.defaultavatar[AvatarPart.Pants] = defaultPants;
                 user2.defaultavatar[4] = defaultGlove;
                 if (Singleton<VIPManager>.instance.strFoothalo[byVIP] != "0" && !UserMgr.getInstance.isEquipFootHalo(user2))
                 {
@@ -593,25 +592,25 @@ public class PlayerInfoTalent : EventBehaviour
                 {
                     msg.Pop(out nAvatar);
                     msg.Pop(out nEffect);
-                    int type = Singleton<ItemInformationManager>.instance[nAvatar].smallType % 100;
-                    // tempFlag is local to each call, so player one's whole coat does not skip
+                    int type = Singleton<ItemInformationManager>.instance[nAvatar].smallType % AvatarPart.MaxPerPart;
+                    // hasWholeCoat is local to each call, so player one's whole coat does not skip
                     // player two's pants.
-                    if (tempFlag && type == 3) continue;
+                    if (hasWholeCoat && type == AvatarPart.Pants) continue;
                     user2.defaultavatar[type] = nAvatar;
                     user2.defaultavatarEft[type] = nEffect;
-                    if (type == 2 && UserMgr.getInstance.IsWholeCoat(nAvatar))
+                    if (type == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(nAvatar))
                     {
-                        user2.defaultavatar[3] = 0;
-                        user2.defaultavatarEft[3] = 0;
-                        tempFlag = true;
+                        user2.defaultavatar[AvatarPart.Pants] = 0;
+                        user2.defaultavatarEft[AvatarPart.Pants] = 0;
+                        hasWholeCoat = true;
                     }
-                    else if (type == 3 && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+                    else if (type == AvatarPart.Pants && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
                     {
-                        user2.defaultavatar[2] = m_ndefaultCoats;
+                        user2.defaultavatar[AvatarPart.Coat] = m_ndefaultCoats;
                     }
-                    else if (type == 2 && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+                    else if (type == AvatarPart.Coat && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
                     {
-                        user2.defaultavatar[3] = m_ndefaultPants;
+                        user2.defaultavatar[AvatarPart.Pants] = m_ndefaultPants;
                     }
                 }
 				
@@ -623,9 +622,9 @@ public class PlayerInfoTalent : EventBehaviour
 				msg.Pop (out temp1).Pop (out Rk).Pop (out dir);
                 msg.Pop(out tempPlanetID).Pop(out tempChannelID).Pop(out gem);
                 user2.diamondvip = gem;
-                AvatarInformationManager.AvatarInformation tempAvatarInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user2.defaultavatar);
-                if (tempAvatarInfo != null)
-                    if (avtInfo == null || tempAvatarInfo.priority < avtInfo.priority) avtInfo = tempAvatarInfo;
+                AvatarInformationManager.AvatarInformation partnerInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user2.defaultavatar);
+                if (partnerInfo != null)
+                    if (avtInfo == null || partnerInfo.priority < avtInfo.priority) avtInfo = partnerInfo;
                 if (avtInfo != null)
                 {
                     // When the paired item lacks a female or male motion, each avatar takes the
@@ -633,39 +632,39 @@ public class PlayerInfoTalent : EventBehaviour
                     // motion.
                     if (string.IsNullOrEmpty(avtInfo.femaleMotion) || string.IsNullOrEmpty(avtInfo.maleMotion))
                     {
-                        AvatarInformationManager.AvatarInformation temp = Singleton<AvatarInformationManager>.instance.MotionAvatar(user.defaultavatar);
-                        CreatePlayer(0, temp != null && temp.isDoubleMotion ? temp.motionFullName : string.Empty);
-                        temp = Singleton<AvatarInformationManager>.instance.MotionAvatar(user2.defaultavatar);
-                        CreatePlayer(1, temp != null && temp.isDoubleMotion ? temp.motionFullName : string.Empty);
+                        AvatarInformationManager.AvatarInformation motionInfo = Singleton<AvatarInformationManager>.instance.MotionAvatar(user.defaultavatar);
+                        CreatePlayer(0, motionInfo != null && motionInfo.isDoubleMotion ? motionInfo.motionFullName : string.Empty);
+                        motionInfo = Singleton<AvatarInformationManager>.instance.MotionAvatar(user2.defaultavatar);
+                        CreatePlayer(1, motionInfo != null && motionInfo.isDoubleMotion ? motionInfo.motionFullName : string.Empty);
                     }
                     else
                     {
-                        CreatePlayer(0, avtInfo != null ? (user.bySex == 0 ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
-                        CreatePlayer(1, avtInfo != null ? (user2.bySex == 0 ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                        CreatePlayer(0, avtInfo != null ? (user.bySex == (int)Gender.Female ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                        CreatePlayer(1, avtInfo != null ? (user2.bySex == (int)Gender.Female ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
                     }
                 }
                 else
                 {
-                    CreatePlayer(0, avtInfo != null ? (user.bySex == 0 ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
-                    CreatePlayer(1, avtInfo != null ? (user2.bySex == 0 ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                    CreatePlayer(0, avtInfo != null ? (user.bySex == (int)Gender.Female ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
+                    CreatePlayer(1, avtInfo != null ? (user2.bySex == (int)Gender.Female ? avtInfo.femaleFullMotionName : avtInfo.maleFullMotionName) : string.Empty);
                 }
             }
         }
-        else if (ndata == 1)
+        else if (result == 1)
         {
-            // ndata 1 shows the prompt and resets the popup count.
+            // result 1 shows the prompt and resets the popup count.
             PromptDlg.getInstance.init(UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_272], new Vector3(0, 90.0f, -300), this.transform.parent.gameObject, -300, 0, null);
             PopupMask.popupCount = 0;
         }
     }
     /// <summary>
-    /// temp 0 builds player one through playerControl, and any other value builds player two
-    /// through playerControl2. Player two reads user and avtInfo, so it must be built after player
-    /// one's reply is parsed.
+    /// playerIndex 0 builds player one through playerControl, and any other value builds player
+    /// two through playerControl2. Player two reads user and avtInfo, so it must be built after
+    /// player one's reply is parsed.
     /// </summary>
-    void CreatePlayer(int temp, string doubleMotion)
+    void CreatePlayer(int playerIndex, string doubleMotion)
     {
-        if (temp == 0)
+        if (playerIndex == 0)
         {
             PlayerField tempPlayerField = new PlayerField();
             tempPlayerField.PlayerName = user.strNick + "back";
@@ -676,23 +675,23 @@ public class PlayerInfoTalent : EventBehaviour
             }
             // An empty pants slot without a whole coat falls back to the default pants from the
             // latest reply.
-            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]) && user.defaultavatar[3] == 0)
+            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]) && user.defaultavatar[AvatarPart.Pants] == 0)
             {
-                tempPlayerField.parts[3] = m_ndefaultPants;
+                tempPlayerField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
-            if (user.defaultavatar[3] == 0 && !UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]))
+            if (user.defaultavatar[AvatarPart.Pants] == 0 && !UserMgr.getInstance.IsWholeCoat(user.defaultavatar[AvatarPart.Coat]))
             {
-                tempPlayerField.parts[3] = m_ndefaultPants;
+                tempPlayerField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
             playerControl.SendMessage("SetSex", user.bySex);
             playerControl.SendMessage("SetVIPNewLevel", user.diamondvip);//设置vip等级
             playerControl.SendMessage("Create", tempPlayerField);
-            string dfMotion = user.bySex == 1 ? "man_daiji" : "woman_daiji";
-            string tfMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(tempPlayerField.parts);
+            string motion = user.bySex == (int)Gender.Male ? "man_daiji" : "woman_daiji";
+            string partMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(tempPlayerField.parts);
             // Motion order: the paired motion passed in, then the outfit's own motion, then the
             // default idle for the sex.
-            dfMotion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(tfMotion) ? dfMotion : tfMotion : doubleMotion;
-            SetPlayerMotion(1, user.bySex, dfMotion);
+            motion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(partMotion) ? motion : partMotion : doubleMotion;
+            SetPlayerMotion(1, user.bySex, motion);
             GameObject tempChild = playerControl.GetComponent<PlayerControl>().Player; tempChild.SetActive(true); // 舞者挂在playerControl下，不是根物体，"/"查找不到
             avtShow.avatar = tempChild;
             CanPlayMotin = true;
@@ -707,21 +706,21 @@ public class PlayerInfoTalent : EventBehaviour
                 tempPlayerField.parts[k] = user2.defaultavatar[k];
                 tempPlayerField.partsEft[k] = user2.defaultavatarEft[k];
             }
-            if (!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]) && user2.defaultavatar[3] == 0)
+            if (!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]) && user2.defaultavatar[AvatarPart.Pants] == 0)
             {
-                tempPlayerField.parts[3] = m_ndefaultPants;
+                tempPlayerField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
-            if (user2.defaultavatar[3] == 0 && !UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]))
+            if (user2.defaultavatar[AvatarPart.Pants] == 0 && !UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[AvatarPart.Coat]))
             {
-                tempPlayerField.parts[3] = m_ndefaultPants;
+                tempPlayerField.parts[AvatarPart.Pants] = m_ndefaultPants;
             }
             playerControl2.SendMessage("SetSex", user2.bySex);
             playerControl2.SendMessage("SetVIPNewLevel", user2.diamondvip);//设置vip等级
             playerControl2.SendMessage("Create", tempPlayerField);
-            string dfMotion = user2.bySex == 1 ? "man_daiji" : "woman_daiji";
-            string tfMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(tempPlayerField.parts);
-            dfMotion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(tfMotion) ? dfMotion : tfMotion : doubleMotion;
-            SetPlayerMotion(2, user2.bySex, dfMotion);
+            string motion = user2.bySex == (int)Gender.Male ? "man_daiji" : "woman_daiji";
+            string partMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(tempPlayerField.parts);
+            motion = string.IsNullOrEmpty(doubleMotion) ? string.IsNullOrEmpty(partMotion) ? motion : partMotion : doubleMotion;
+            SetPlayerMotion(2, user2.bySex, motion);
             avtShow2.avatar = playerControl2.GetComponent<PlayerControl>().Player;
             if (avtInfo != null && avtInfo.isDoubleMotion)
             {
@@ -749,7 +748,7 @@ public class PlayerInfoTalent : EventBehaviour
             {
                 // For a mixed pair, the female avatar always sits at (-225, -208) and the male at
                 // (-232, -215).
-                if (playerControl.GetComponent<PlayerControl>().GetSex() == 0)
+                if (playerControl.GetComponent<PlayerControl>().GetSex() == (int)Gender.Female)
                 {
                     player2.transform.localPosition = new Vector3(-232, -215f, -91);
                     player.transform.localPosition = new Vector3(-225, -208f, -91);
@@ -777,7 +776,7 @@ public class PlayerInfoTalent : EventBehaviour
     {
         if (idx == 1)
         {
-            if (sex == 1)
+            if (sex == (int)Gender.Male)
             {
                 MotionMgr.getInstance.LoadInfoMaleMotionFromResources(this, motion);
                 StartCoroutine(LoadPlayerMotion(playerControl, Gender.Male, 9));
@@ -790,7 +789,7 @@ public class PlayerInfoTalent : EventBehaviour
         }
         else
         {
-            if (sex == 1)
+            if (sex == (int)Gender.Male)
             {
                 MotionMgr.getInstance.LoadInfoMaleMotionFromResources(this, motion);
                 StartCoroutine(LoadPlayerMotion(playerControl2, Gender.Male, 9));

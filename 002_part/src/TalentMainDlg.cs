@@ -225,8 +225,8 @@ public class TalentMainDlg : EventBehaviour
 	{
          msg.Clear();
 
-		 bool flag = false;
-		 int ntemp = 0;
+		 bool hasWholeCoat = false;
+		 int result = 0;
 		 string name = string.Empty;
 		 byte sex = 0;
 		 ushort ushortValue = 0;
@@ -278,11 +278,11 @@ public class TalentMainDlg : EventBehaviour
 
          // The first int is a result code: 0 carries a user record, 1 closes the dialog with a
          // prompt, and any other value is ignored.
-         msg.Pop(ref ntemp);
+         msg.Pop(ref result);
 
 		// The Pop calls below must match the server's field order exactly, because every read
 		// advances the cursor; skipping or reordering one misreads everything after it.
-		if(ntemp == 0)					
+		if(result == 0)					
 		{
 			 // byUserCoupleState is 0 until the fifth record has been read, so the first five acks
 			 // fill slots 0 to 4 and only the next one is treated as the partner in user2.
@@ -327,7 +327,7 @@ public class TalentMainDlg : EventBehaviour
                     int smallType = 0;
                     if (Singleton<ItemInformationManager>.instance[eft] != null)
                     {
-                        smallType = Singleton<ItemInformationManager>.instance[eft].smallType % 100;
+                        smallType = Singleton<ItemInformationManager>.instance[eft].smallType % AvatarPart.MaxPerPart;
                     }
                     else
                     {
@@ -337,7 +337,7 @@ public class TalentMainDlg : EventBehaviour
 
                     // Once a whole coat has been seen, later slot-3 items are dropped, because a
                     // whole coat and slot 3 share the body.
-                    if (flag == true && smallType == 3)
+                    if (hasWholeCoat == true && smallType == (int)PlayerPart.Trousers)
                     {
                         continue;
                     }
@@ -347,17 +347,17 @@ public class TalentMainDlg : EventBehaviour
                     // A whole coat clears slot 3 so that separate trousers are not drawn under it.
                     if (smallType == (int)PlayerPart.Coat && UserMgr.getInstance.IsWholeCoat(eft))
                     {
-                        user.defaultavatar[3] = 0;
-                        user.defaultavatarEft[3] = 0;
-                        flag = true;
+                        user.defaultavatar[(int)PlayerPart.Trousers] = 0;
+                        user.defaultavatarEft[(int)PlayerPart.Trousers] = 0;
+                        hasWholeCoat = true;
                     }
-                    else if (smallType == 3 && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[(int)PlayerPart.Coat]))
+                    else if (smallType == (int)PlayerPart.Trousers && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[(int)PlayerPart.Coat]))
                     {
                         user.defaultavatar[(int)PlayerPart.Coat] = this.m_ndefaultCoats;
                     }
                     else if (smallType == (int)PlayerPart.Coat && UserMgr.getInstance.IsWholeCoat(user.defaultavatar[(int)PlayerPart.Coat]))
                     {
-                        user.defaultavatar[3] = this.m_ndefaultPants;
+                        user.defaultavatar[(int)PlayerPart.Trousers] = this.m_ndefaultPants;
                     }
                 }
 
@@ -387,7 +387,7 @@ public class TalentMainDlg : EventBehaviour
                 {
                     UserMgr.getInstance.byUserCoupleState = 2;
                 avtShow2 = player2.GetComponent<UIAvatarShow>();
-                    Singleton<ClientSocket>.instance.SendMessage(700, 9, Singleton<TalentManager>.instance.strTalentName[5]);	 
+                    Singleton<ClientSocket>.instance.SendMessage((int)MSG.MSG_SOCIAL, (byte)SubMSG.MSG_SOCIAL_USERDETAIL_REQ, Singleton<TalentManager>.instance.strTalentName[5]);	 
 		}
 			}
 			 else
@@ -428,8 +428,8 @@ public class TalentMainDlg : EventBehaviour
                         Singleton<LogManager>.instance.DebugLogError(eft);
                         continue;
                     }
-                    int smallType = Singleton<ItemInformationManager>.instance[eft].smallType % 100;
-                    if (flag == true && smallType == 3)
+                    int smallType = Singleton<ItemInformationManager>.instance[eft].smallType % AvatarPart.MaxPerPart;
+                    if (hasWholeCoat == true && smallType == (int)PlayerPart.Trousers)
                     {
                         continue;
                     }
@@ -438,19 +438,19 @@ public class TalentMainDlg : EventBehaviour
                     user2.defaultavatarEft[smallType] = eftTime;
                     if (smallType == (int)PlayerPart.Coat && UserMgr.getInstance.IsWholeCoat(eft))
                     {
-                        user2.defaultavatar[3] = 0;
-                        user2.defaultavatarEft[3] = 0;
-                        flag = true;
+                        user2.defaultavatar[(int)PlayerPart.Trousers] = 0;
+                        user2.defaultavatarEft[(int)PlayerPart.Trousers] = 0;
+                        hasWholeCoat = true;
                         continue;
                     }
-                    else if (smallType == 3 && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[(int)PlayerPart.Coat]))
+                    else if (smallType == (int)PlayerPart.Trousers && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[(int)PlayerPart.Coat]))
                     {
                         user2.defaultavatar[(int)PlayerPart.Coat] = this.m_ndefaultCoats;
                         continue;
                     }
                     else if (smallType == (int)PlayerPart.Coat && UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[(int)PlayerPart.Coat]))
                     {
-                        user2.defaultavatar[3] = this.m_ndefaultPants;
+                        user2.defaultavatar[(int)PlayerPart.Trousers] = this.m_ndefaultPants;
                         continue;
                     }
                 }
@@ -467,14 +467,14 @@ public class TalentMainDlg : EventBehaviour
                 user2.diamondvip = nVIP;
 
                 user2.defaultavatar[7] = 0;
-                AvatarInformationManager.AvatarInformation tempInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user2.defaultavatar);
-                if (tempInfo != null)
+                AvatarInformationManager.AvatarInformation partnerInfo = Singleton<AvatarInformationManager>.instance.DoubleMotionAvatar(user2.defaultavatar);
+                if (partnerInfo != null)
                 {
                     // A lower priority value wins, so the pair's shared motion comes from
                     // whichever of the two has the stronger item.
-                    if (avtInfo == null || tempInfo.priority < avtInfo.priority)
+                    if (avtInfo == null || partnerInfo.priority < avtInfo.priority)
                     {
-                        avtInfo = tempInfo;
+                        avtInfo = partnerInfo;
                     }
                 }
 
@@ -486,7 +486,7 @@ public class TalentMainDlg : EventBehaviour
                 HideSceneLoad.ShowScene = true;
 		 }
 		}
-		else if(ntemp == 1)
+		else if(result == 1)
 		{
 			// Failure hides the dialog and shows prompt 272; popupCount is reset so that the mask
 			// does not stay up.
@@ -499,12 +499,12 @@ public class TalentMainDlg : EventBehaviour
 	byte playTimes = 0;
 
     /// <summary>
-    /// temp 0 builds the current user into slot nTypeIndex; any other value builds user2 and forces
-    /// nTypeIndex to 4.
+    /// playerIndex 0 builds the current user into slot nTypeIndex; any other value builds user2 and
+    /// forces nTypeIndex to 4.
     /// </summary>
-    private void CreatePlayer(int temp, string doubleMotion)
+    private void CreatePlayer(int playerIndex, string doubleMotion)
     {
-		if(temp == 0)
+		if(playerIndex == 0)
 		{
 	        // 创建角色
 
@@ -523,7 +523,7 @@ public class TalentMainDlg : EventBehaviour
 
             // An empty trouser slot falls back to the default pants unless a whole coat covers the
             // body.
-            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[2]) && user.defaultavatar[(int)PlayerPart.Trousers] == 0)
+            if (!UserMgr.getInstance.IsWholeCoat(user.defaultavatar[(int)PlayerPart.Coat]) && user.defaultavatar[(int)PlayerPart.Trousers] == 0)
 			{
 				field.parts[(int)(PlayerPart.Trousers)] = m_ndefaultPants;
 			}
@@ -540,11 +540,11 @@ public class TalentMainDlg : EventBehaviour
 			// passes the base motions.
 			playerControl[nTypeIndex].GetComponent<PlayerControl>().Create(field, "man_talent", "woman_talent");
 
-            string motionName = user.bySex == 1 ? "man_talent" : "woman_talent";
-            string motionName1 = Singleton<AvatarInformationManager>.instance.GetMotionName(field.parts);
+            string motionName = user.bySex == (int)Gender.Male ? "man_talent" : "woman_talent";
+            string partMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(field.parts);
             // Priority order for the clip: the double motion, then an item-driven motion, then the
             // base motion for the player's sex.
-            motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(motionName1) ? motionName : motionName1) : doubleMotion;
+            motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(partMotion) ? motionName : partMotion) : doubleMotion;
 			
 			SetPlayerMotion(1, user.bySex, motionName);
 			avtShow[nTypeIndex].avatar = playerControl[nTypeIndex].GetComponent<PlayerControl>().Player; // the dancer sits under its holder, not at the root
@@ -555,7 +555,7 @@ public class TalentMainDlg : EventBehaviour
 			playTimes = 1;
 			// Sex 0 shifts the avatar by (35.5, 7.5), and the shift adds up each time this slot is
 			// rebuilt.
-			if(user.bySex == 0)
+			if(user.bySex == (int)Gender.Female)
 			{
 				player[nTypeIndex].transform.localPosition = player[nTypeIndex].transform.localPosition + new Vector3(35.5f,7.5f,0);
 			}
@@ -577,7 +577,7 @@ public class TalentMainDlg : EventBehaviour
 
             }
 			
-			if(!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[2]) && user2.defaultavatar[(int)PlayerPart.Trousers] == 0)
+			if(!UserMgr.getInstance.IsWholeCoat(user2.defaultavatar[(int)PlayerPart.Coat]) && user2.defaultavatar[(int)PlayerPart.Trousers] == 0)
 			{
 				field1.parts[(int)(PlayerPart.Trousers)] = m_ndefaultPants;
 			}
@@ -592,9 +592,9 @@ public class TalentMainDlg : EventBehaviour
 			playerControl2.SendMessage("Create", field1);
             playerControl2.GetComponent<PlayerControl>().Create(field1, "man_talent", "woman_talent");
 			
-            string motionName = user2.bySex == 1 ? "man_talent" : "woman_talent";
-            string motionName1 = Singleton<AvatarInformationManager>.instance.GetMotionName(field1.parts);
-            motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(motionName1) ? motionName : motionName1) : doubleMotion;
+            string motionName = user2.bySex == (int)Gender.Male ? "man_talent" : "woman_talent";
+            string partMotion = Singleton<AvatarInformationManager>.instance.GetMotionName(field1.parts);
+            motionName = string.IsNullOrEmpty(doubleMotion) ? (string.IsNullOrEmpty(partMotion) ? motionName : partMotion) : doubleMotion;
 						
 			SetPlayerMotion(2, user2.bySex, motionName);
 			avtShow2.avatar = playerControl2.GetComponent<PlayerControl>().Player;
@@ -657,7 +657,7 @@ public class TalentMainDlg : EventBehaviour
 	{
 		if(idx == 1)
 		{
-			if(sex == 1)
+			if(sex == (int)Gender.Male)
 			{
 				MotionMgr.getInstance.LoadTalentMaleMotionFromResources(this, motion);
 				StartCoroutine(LoadPlayerMotion(playerControl[nTypeIndex], Gender.Male, 4));
@@ -670,7 +670,7 @@ public class TalentMainDlg : EventBehaviour
 		}
 		else
 		{
-			if(sex == 1)
+			if(sex == (int)Gender.Male)
 			{
 				MotionMgr.getInstance.LoadTalentMaleMotionFromResources(this, motion);
 				StartCoroutine(LoadPlayerMotion(playerControl2, Gender.Male, 4));
