@@ -83,7 +83,7 @@ public class AchieveInformationManager : CollectionSingleton<AchieveInformationM
 					// the male list, 100 and up to the female list. Any other bigType goes to both
 					// lists.
 					if(itemInformation.bigType == 0) {
-						if(itemInformation.smallType < 100) {
+						if(itemInformation.smallType < AvatarPart.MaxPerPart) {
 							information.maleItems.Add(code);
 						}
 						else {

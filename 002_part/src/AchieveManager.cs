@@ -157,8 +157,8 @@ public class AchieveManager : CollectionSingleton<AchieveManager, AchieveManager
 		private Boolean IsCollected(int index) {
 			// An item counts as collected only when the backpack holds it and it is marked
 			// forever.
-			BackpackManager.BackpackInformation i = BackpackManager.instance[collections[index]];
-			return i != null && i.forever;
+			BackpackManager.BackpackInformation backpackInformation = BackpackManager.instance[collections[index]];
+			return backpackInformation != null && backpackInformation.forever;
 		}
 	}
 
@@ -269,7 +269,7 @@ public class AchieveManager : CollectionSingleton<AchieveManager, AchieveManager
 
 	public List<Int32> collections {
 		get { return selectedAchievement == null ? null :
-				UserMgr.getInstance.Gender == 1 ? selectedAchievement.maleItems : selectedAchievement.femaleItems; }
+				UserMgr.getInstance.Gender == (int)Gender.Male ? selectedAchievement.maleItems : selectedAchievement.femaleItems; }
 	}
 
 	public List<Int32> sixCollections {
@@ -294,18 +294,18 @@ public class AchieveManager : CollectionSingleton<AchieveManager, AchieveManager
 
 			// The part list has five entries, so it fills slots 0–4 and the rest keep their
 			// earlier values.
-			int[] p = UserMgr.getInstance.Gender == 1 ? femaleParts : maleParts;
-			for(Int32 i = 0x00; i != p.Length; i++) {
-				information.parts[i] = p[i];
+			int[] parts = UserMgr.getInstance.Gender == (int)Gender.Male ? femaleParts : maleParts;
+			for(Int32 i = 0x00; i != parts.Length; i++) {
+				information.parts[i] = parts[i];
 			}
 
-			List<Int32> collections = UserMgr.getInstance.Gender == 1 ? achieveInformation.maleItems : achieveInformation.femaleItems;
+			List<Int32> collections = UserMgr.getInstance.Gender == (int)Gender.Male ? achieveInformation.maleItems : achieveInformation.femaleItems;
 			for(Int32 i = 0x00; i != collections.Count; i++) {
 				Int32 itemCode = collections[i];
 
 				ItemInformationManager.ItemInformation itemInformation = ItemInformationManager.instance[itemCode];
 				if(itemInformation != null) {
-					Int32 index = itemInformation.smallType % 100;
+					Int32 index = itemInformation.smallType % AvatarPart.MaxPerPart;
 					information.parts[index] = itemCode;
 				}
 

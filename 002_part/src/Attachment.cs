@@ -59,7 +59,7 @@ public class Attachment : MonoBehaviour
         }
         itemCode = attachmentPoints[attachmentField.GetPoint()];
         // An empty slot still counts as finished, or Combine would never be sent.
-        if (itemCode == 0)
+        if (itemCode == EquipNum.None)
         {
             if (++attachmentPoints[attachmentPoints.Length - 1] == attachmentPoints.Length - 1)
             {
@@ -99,7 +99,7 @@ public class Attachment : MonoBehaviour
             DestroyImmediate(AvatarEft2.gameObject);
         }
         itemCode = playerField.parts[attachmentField.GetPoint()];
-        if (itemCode == 0)
+        if (itemCode == EquipNum.None)
         {
             if (++playerField.parts[playerField.parts.Length - 1] == playerField.parts.Length - 1)
             {
@@ -152,15 +152,14 @@ public class Attachment : MonoBehaviour
         attachment.transform.localScale = Vector3.one;
         // The loop re-reads GetChildCount every pass because reparenting a child removes it from
         // prefab and shifts later indices. That is why i is decremented after each move.
-        int length = prefab.transform.GetChildCount();
         for (int i = 0; i < prefab.transform.GetChildCount(); i++)
         {
-            string temp = prefab.transform.GetChild(i).name;
+            string childName = prefab.transform.GetChild(i).name;
             // A child whose name ends in "eft" is the avatar effect. The "new" prefix selects the
             // second effect slot. Both are pinned to boneRoot with the same fixed rotation.
-            if (temp.Substring(temp.Length - 3, 3) == "eft")
+            if (childName.Substring(childName.Length - 3, 3) == "eft")
             {
-                if (temp.Substring(0, 3) == "new")
+                if (childName.Substring(0, 3) == "new")
                 {
                     AvatarEft2 = prefab.transform.GetChild(i);
                 }
@@ -173,7 +172,7 @@ public class Attachment : MonoBehaviour
                 {
                     i--;
                 }
-                if (AvatarEft != null && temp.Substring(0, 3) != "new")
+                if (AvatarEft != null && childName.Substring(0, 3) != "new")
                 {
                     if (null != boneRoot)
                     {
@@ -198,7 +197,7 @@ public class Attachment : MonoBehaviour
                         }
                     }
                 }
-                if (AvatarEft2 != null && temp.Substring(0, 3) == "new" && null != boneRoot)
+                if (AvatarEft2 != null && childName.Substring(0, 3) == "new" && null != boneRoot)
                 {
                     AvatarEft2.gameObject.layer = gameObject.layer;
                     AvatarEft2.parent = boneRoot.transform;
@@ -212,13 +211,13 @@ public class Attachment : MonoBehaviour
             // Text after the last underscore names the target bone: "spark_Bip01 Head" goes to the
             // bone "Bip01 Head". If no bone has that name, the child stays in prefab and is
             // destroyed with it.
-            int cut = temp.LastIndexOf("_");
+            int cut = childName.LastIndexOf("_");
             if (cut != -1)
             {
                 string eftbonename = string.Empty;
                 Transform eftbone = null;
                 Transform eft = null;
-                eftbonename = temp.Substring(cut + 1);
+                eftbonename = childName.Substring(cut + 1);
                 foreach (Transform bone in allbones.bones)
                 {
                     if (bone.name == eftbonename)
@@ -314,7 +313,7 @@ public class Attachment : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        if (itemCode != 0)
+        if (itemCode != EquipNum.None)
         {
             AssetManager<GameObject>.instance.Unload(itemCode.ToString(), OnLoadFinish);
         }
@@ -329,7 +328,7 @@ public class Attachment : MonoBehaviour
     /// </summary>
     void Unload()
     {
-        if (unloadItemcode != 0 && unloadItemcode != itemCode)
+        if (unloadItemcode != EquipNum.None && unloadItemcode != itemCode)
         {
             AssetManager<GameObject>.instance.Unload(unloadItemcode.ToString(), OnLoadFinish);
         }

@@ -35,7 +35,7 @@ public class AvatarInformationManager : Singleton<AvatarInformationManager>
 		public int[] ChangeAvatar (int[] parts, bool normal)
 		{
 			foreach (KeyValuePair<int, int> change in changes) {
-				if (!normal || parts [change.Key] == 0) {
+				if (!normal || parts [change.Key] == EquipNum.None) {
 					parts [change.Key] = change.Value;
 				}
 			}

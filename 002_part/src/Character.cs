@@ -1,13 +1,12 @@
 using UnityEngine;
 using System.Collections;
 
-//##Character.cs AddComponentMenu
 [AddComponentMenu("Character/Character")]
 public class Character : MonoBehaviour
 {
     #region GAME_DATA
     //change high heel
-    private bool firstHighHeel = false;
+    private bool liftedForHighHeel = false;
     private bool first = true;
     #endregion
 
@@ -26,7 +25,6 @@ public class Character : MonoBehaviour
         SingletonBehaviour<AssetUpdate>.instance.StartCoroutine(WaitForCreate(playerField));
     }
 
-    //##Character.cs WaitForCreate
     public IEnumerator WaitForCreate(int[] attachmentPoints)
     {
         // Each Create call waits here until the previous one has been merged by Combine, which
@@ -160,30 +158,30 @@ public class Character : MonoBehaviour
 		if(first) {
             first = false;
             if(UserMgr.getInstance.IsHighHeel(param[4])) {
-                firstHighHeel = true;
+                liftedForHighHeel = true;
                 transform.position = new Vector3(transform.position.x , transform.position.y + 0.03f , transform.position.z);
             }
             else {
-                firstHighHeel = false;
+                liftedForHighHeel = false;
             }
         }
         else { 
-            if(firstHighHeel) {
+            if(liftedForHighHeel) {
                 if(UserMgr.getInstance.IsHighHeel(param[4])) {
-                    firstHighHeel = true;
+                    liftedForHighHeel = true;
                 }
                 else {
                     transform.position = new Vector3(transform.position.x , transform.position.y - 0.03f , transform.position.z);
-                    firstHighHeel = false;
+                    liftedForHighHeel = false;
                 }
             }
             else {
                 if(UserMgr.getInstance.IsHighHeel(param[4])) {
                     transform.position = new Vector3(transform.position.x , transform.position.y + 0.03f,transform.position.z);
-                    firstHighHeel = true;
+                    liftedForHighHeel = true;
                 }
                 else {
-                    firstHighHeel = false;
+                    liftedForHighHeel = false;
                 }
             }
         }
@@ -217,7 +215,6 @@ public class Character : MonoBehaviour
     }
     #endregion
  	
-	//##Character.cs Combine
 	public void Combine()
 	{
 		//Combine attachment

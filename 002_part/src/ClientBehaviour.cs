@@ -107,8 +107,8 @@ public class ClientBehaviour : MonoBehaviour
 		}
 
 		for (int i = Singleton<ClientSocket>.instance.requestList.Count; i != 0; i--) {
-			int major = Singleton<ClientSocket>.instance.requestList [i - 1];
-			int protocol = major + 1;
+			int request = Singleton<ClientSocket>.instance.requestList [i - 1];
+			int protocol = request + 1;
 
 			if (!this._postEventInfos.ContainsKey (protocol) && !this._preEventInfos.ContainsKey (protocol)) {
 				continue;

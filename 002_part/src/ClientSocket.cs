@@ -385,17 +385,17 @@ public class ClientSocket : Singleton<ClientSocket>
 			
 			if (!this.waitingClose && Singleton<GlobalManager>.instance.waitingOpen && message.major != 12000 && message.protocol != 714 && message.protocol != 1007 && message.protocol != 5548 && message.protocol != 782 && message.protocol != 1018 && message.protocol != 792
 				&& message.protocol != 3010 && message.protocol != 826 && message.protocol != 737 && message.protocol != 1012 && message.protocol != 14000 && message.protocol != 14002) {
-				bool flag = false;
+				bool ignored = false;
 				if (Singleton<GlobalManager>.instance.ignoreMessage != null && Singleton<GlobalManager>.instance.ignoreMessage.Count > 0) {
 					foreach (int num in Singleton<GlobalManager>.instance.ignoreMessage) {
 						if (message.protocol == num) {
-							flag = true;
+							ignored = true;
 							break;
 						}
 					}
 				}
 
-				if (!flag) {
+				if (!ignored) {
 					requestList.Add (message.protocol);
 				}
 			}

@@ -35,22 +35,22 @@ public class HttpSocket : Singleton<HttpSocket>
 				WebResponse response = request.GetResponse();
 				Stream stream = response.GetResponseStream();
 				int readLength;
-				List<byte> lsb = new List<byte>();
+				List<byte> received = new List<byte>();
 
 				do
 				{	
 					byte[] bytes = new byte[1024];
 					readLength = stream.Read(bytes, 0, bytes.Length);
-					lsb.AddRange(bytes);
+					received.AddRange(bytes);
 					if (readLength < 1024)
 					{
 						int unusedLength = 1024 - readLength;
-						lsb.RemoveRange(lsb.Count - unusedLength, unusedLength);
+						received.RemoveRange(received.Count - unusedLength, unusedLength);
 					}
 				} while(readLength >0);
 					
 				stream.Close();
-				onDownloadSuccess(Encoding.UTF8.GetString(lsb.ToArray()));
+				onDownloadSuccess(Encoding.UTF8.GetString(received.ToArray()));
 			}
 			catch (Exception e)
 			{

@@ -128,8 +128,7 @@ public class Msg : MonoBehaviour
 
 				int noticeDlgLayerIndex = NoticeDlg.instance.gameObject.layer;
 				if(PopupMask.instance != null && PopupMask.instance.gameObject.layer != noticeDlgLayerIndex ){
-					Transform[] temp = PopupMask.instance.GetComponentsInChildren<Transform>();
-					foreach( Transform child in temp){
+					foreach( Transform child in PopupMask.instance.GetComponentsInChildren<Transform>()){
 						child.gameObject.layer = noticeDlgLayerIndex;
 					}
 				}

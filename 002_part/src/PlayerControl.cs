@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-//##PlayerControl.cs AddComponentMenu
 [AddComponentMenu("Control/Player Control/Player Control")]
 public class PlayerControl : MonoBehaviour
 {
@@ -22,7 +21,7 @@ public class PlayerControl : MonoBehaviour
     private GameObject FootEffect;
     private GameObject HandEffectL;
     private GameObject HandEffectR;
-    private GameObject VipLetEffect;
+    private GameObject VipLegEffect;
     private bool isLoadMotion = true;
     private string vipMotion = string.Empty;
 
@@ -59,26 +58,25 @@ public class PlayerControl : MonoBehaviour
 
     public void Create(PlayerField playerField)
     {
-        if (VipLetEffect != null)
+        if (VipLegEffect != null)
         {
             // The VIP effect is rebuilt on every outfit change, and the old one must be gone first
             // so OnEffectLoadFinish, which only builds when none exists, makes a new one.
-            DestroyImmediate(VipLetEffect); // if don't destroy , it can't display normally when I change cloth
+            DestroyImmediate(VipLegEffect); // if don't destroy , it can't display normally when I change cloth
         }
         Create(playerField, "man_daiji", "woman_daiji");
     }
 
-    //##PlayerControl.cs Create
     public void Create(PlayerField playerField, string maleMotion, string femaleMotion)
     {
-        GameObject src = bySex == 1 ? malePrefab : femalePrefab;
+        GameObject src = bySex == (byte)Sex.MAN ? malePrefab : femalePrefab;
         if (!src)
         {
             return;
         }
 
         //when changecloth don't destroy , because it hava animation cross fade
-        if (!player || ((Object)player).name != playerField.PlayerName || sexChange)
+        if (!player || player.name != playerField.PlayerName || sexChange)
         {
             if (sexChange && player) // when change cloth , destroy before object
             {
@@ -91,7 +89,7 @@ public class PlayerControl : MonoBehaviour
                 player.transform.parent = transform;
             }
 
-            ((Object)player).name = playerField.PlayerName;
+            player.name = playerField.PlayerName;
 
             if (!player.GetComponent<SkinnedMeshRenderer>())
             {
@@ -103,7 +101,7 @@ public class PlayerControl : MonoBehaviour
         UpgradeItem(playerField, PlayerPart.Wing);
 
         // default motion.
-        string motion = bySex == 1 ? maleMotion : femaleMotion;
+        string motion = bySex == (byte)Sex.MAN ? maleMotion : femaleMotion;
         List<AvatarInformationManager.AvatarInformation> avatarInformations = new List<AvatarInformationManager.AvatarInformation>();
         foreach (int part in playerField.parts)
         {
@@ -148,7 +146,7 @@ public class PlayerControl : MonoBehaviour
         _motion = motion;
 
         // add footHalo
-        if (playerField.parts[17] != 0)
+        if (playerField.parts[17] != EquipNum.None)
         {
             foothalo = playerField.parts[17].ToString();
             InitFootHalo();
@@ -166,7 +164,7 @@ public class PlayerControl : MonoBehaviour
         }
 
         // add handBand
-        if (playerField.parts[16] != 0)
+        if (playerField.parts[16] != EquipNum.None)
         {
             handband = playerField.parts[16].ToString();
             InitHandBand();
@@ -184,12 +182,11 @@ public class PlayerControl : MonoBehaviour
         _playerField = playerField;
     }
 
-    //##PlayerControl.cs OnDestroy
     void OnDestroy()
     {
-        if (VipLetEffect != null)
+        if (VipLegEffect != null)
         {
-            DestroyImmediate(VipLetEffect);
+            DestroyImmediate(VipLegEffect);
         }
 
         Singleton<AssetManager<GameObject>>.instance.Unload(vipleg, OnEffectLoadFinish);
@@ -202,7 +199,6 @@ public class PlayerControl : MonoBehaviour
         shoesItemcode = itemcode; // set the new shoes , and the other player can get it
     }
 
-    //##PlayerControl.cs AnimationCrossFade
     public void AnimationCrossFade(int id)
     {
         // An id is padded to two digits, so motion "man_daiji" and id 3 give "man_daiji_03".
@@ -300,7 +296,7 @@ public class PlayerControl : MonoBehaviour
 
             // Any VIP_ request plays the sex's own VIP clip and hides the other children for its
             // length.
-            if (bySex == 0)
+            if (bySex == (byte)Sex.WOMAN)
             {
                 vipMotion = "VIP_woman";
 
@@ -374,7 +370,7 @@ public class PlayerControl : MonoBehaviour
 
         if (player != null && player.transform.parent != null)
         {
-            Transform[] ts = ((Component)player.transform.parent).GetComponentsInChildren<Transform>();
+            Transform[] ts = player.transform.parent.GetComponentsInChildren<Transform>();
             foreach (Transform child in ts)
             {
                 if (child.parent != player.transform.parent || child.gameObject == player)
@@ -412,22 +408,22 @@ public class PlayerControl : MonoBehaviour
                 if (player.GetComponent<Animation>().animation == null)
                 {
                     // LoadAsync's asset is read without waiting for it, so it can be null here.
-                    AnimationClip temp = www.assetBundle.LoadAsync(animation, typeof(AnimationClip)).asset as AnimationClip;
-                    player.animation.AddClip(temp, animation,
-                        0, Mathf.CeilToInt(temp.length) * 30);
+                    AnimationClip clip = www.assetBundle.LoadAsync(animation, typeof(AnimationClip)).asset as AnimationClip;
+                    player.animation.AddClip(clip, animation,
+                        0, Mathf.CeilToInt(clip.length) * 30);
                     player.animation.CrossFade(animation);
                     player.animation.clip = player.animation.GetClip(animation);
                     player.animation[animation].wrapMode = WrapMode.Once;
                 }
                 else
                 {
-                    AnimationClip temp = www.assetBundle.LoadAsync(animation, typeof(AnimationClip)).asset as AnimationClip;
+                    AnimationClip clip = www.assetBundle.LoadAsync(animation, typeof(AnimationClip)).asset as AnimationClip;
                     if (player.animation.clip != null)
                     {
                         player.animation.RemoveClip(player.animation.clip.name);
                     }
-                    player.animation.AddClip(temp, animation,
-                       0, Mathf.CeilToInt(temp.length) * 30);
+                    player.animation.AddClip(clip, animation,
+                       0, Mathf.CeilToInt(clip.length) * 30);
                     player.animation.CrossFade(animation);
                     player.animation.clip = player.animation.GetClip(animation);
                     player.animation[animation].wrapMode = WrapMode.Once;
@@ -554,10 +550,10 @@ public class PlayerControl : MonoBehaviour
         Vector3 scale = (Vector3)args[1];
         // args[0] 0 marks a VIP leg load; the tint texture goes onto the first material of the
         // first child, chosen by VIP level.
-        if ((int)args[0] == 0 && VipLetEffect == null)
+        if ((int)args[0] == 0 && VipLegEffect == null)
         {
-            VipLetEffect = (GameObject)Instantiate(asset);
-            Material[] materials = VipLetEffect.transform.GetChild(0).renderer.materials;
+            VipLegEffect = (GameObject)Instantiate(asset);
+            Material[] materials = VipLegEffect.transform.GetChild(0).renderer.materials;
             if (materials.Length > 0)
             {
                 Material mat = materials[0];
@@ -565,10 +561,10 @@ public class PlayerControl : MonoBehaviour
                 Singleton<AssetManager<Texture>>.instance.LoadAsset(this, "vip" + nVIPNew.ToString(), OnLoadFinish, mat);
             }
 
-            VipLetEffect.transform.localScale = scale;
+            VipLegEffect.transform.localScale = scale;
             // The effect's scale and rotation are set before ChangeEffectLayer2 parents it to the
             // player.
-            VipLetEffect.transform.localEulerAngles = new Vector3(0, 180, 0);
+            VipLegEffect.transform.localEulerAngles = new Vector3(0, 180, 0);
         }
 
         StartCoroutine(ChangeEffectLayer2());
@@ -604,14 +600,14 @@ public class PlayerControl : MonoBehaviour
 
     void ChangeEffectLayer(int layer)
     {
-        if (VipLetEffect != null)
+        if (VipLegEffect != null)
         {
-            Transform[] ts = VipLetEffect.GetComponentsInChildren<Transform>();
+            Transform[] ts = VipLegEffect.GetComponentsInChildren<Transform>();
             foreach (Transform child in ts)
             {
                 child.gameObject.layer = player.layer;
             }
-            VipLetEffect.transform.parent = player.transform;
+            VipLegEffect.transform.parent = player.transform;
         }
     }
 
@@ -620,18 +616,18 @@ public class PlayerControl : MonoBehaviour
     {
         // Quality is stored one higher than the index into the item's upgrade list; the backpack
         // entry is used first, then partsEft, so 0 gives index -1.
-        int index = playerfield.parts[(int)part];
+        int itemCode = playerfield.parts[(int)part];
         int quality = 0;
-        if (Singleton<BackpackManager>.instance[index] != null)
+        if (Singleton<BackpackManager>.instance[itemCode] != null)
         {
-            quality = Singleton<BackpackManager>.instance[index].quality - 1;
+            quality = Singleton<BackpackManager>.instance[itemCode].quality - 1;
         }
         else
         {
             quality = playerfield.partsEft[(int)part] - 1;
         }
 
-        ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance[index];
+        ItemInformationManager.ItemInformation item = Singleton<ItemInformationManager>.instance[itemCode];
         if (item != null)
         {
             int upgradeItemCode = item[quality];
@@ -653,12 +649,12 @@ public class PlayerControl : MonoBehaviour
                 {
                     if (child.name == "Bip01 Footsteps")
                     {
-                        if (VipLetEffect != null)
+                        if (VipLegEffect != null)
                         {
-                            VipLetEffect.transform.position = new Vector3(child.position.x, player.transform.position.y + 0.1f, child.position.z);
+                            VipLegEffect.transform.position = new Vector3(child.position.x, player.transform.position.y + 0.1f, child.position.z);
                             if (ModelLocator.getInstance.CurState == State.StateTalent)
                             {
-                                VipLetEffect.transform.localScale = Vector3.one;
+                                VipLegEffect.transform.localScale = Vector3.one;
                             }
 
                         }

@@ -629,8 +629,7 @@ public class PlayerInfoManger:StateManager<PlayerInfoManger>,ICollectionSingleto
                     {
                         // Example: if the stored province equals strProvince[8], the count is 22,
                         // the number of GUANGDONG keys in that row. For position 11 it is 3.
-                        int count = strCity[i].Length;
-                        return count;
+                        return strCity[i].Length;
                     }
                 }
             }

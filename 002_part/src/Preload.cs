@@ -73,20 +73,19 @@ public class Preload : MonoBehaviour
     {
         // Range with int bounds excludes the maximum, so this picks 1 to 4; the login state forces
         // 6.
-        int nIndex = UnityEngine.Random.Range(1, 5);
-        ModelLocator.getInstance._nPreload = nIndex;
+        ModelLocator.getInstance._nPreload = UnityEngine.Random.Range(1, 5);
         if (ModelLocator.getInstance.CurState == State.StateLogin)
         {
-            nIndex = ModelLocator.getInstance._nPreload = 6;
+            ModelLocator.getInstance._nPreload = 6;
         }
         // Upper bound excluded, so the key is 1 to Count-1; a missing key falls back to tip 1,
         // which must exist outside login.
-        int tipsI = UnityEngine.Random.Range(1, TaskMgr.getInstance._discreteTips.Count);
+        int tipKey = UnityEngine.Random.Range(1, TaskMgr.getInstance._discreteTips.Count);
         if (ModelLocator.getInstance.CurState != State.StateLogin)
         {
-            if (TaskMgr.getInstance._discreteTips.ContainsKey(tipsI))
+            if (TaskMgr.getInstance._discreteTips.ContainsKey(tipKey))
             {
-                tips.text = TaskMgr.getInstance._discreteTips[tipsI];
+                tips.text = TaskMgr.getInstance._discreteTips[tipKey];
             }
             else
             {
@@ -114,15 +113,15 @@ public class Preload : MonoBehaviour
             PanelNotice.SendMessage("SetFunctionName", "ExitGame");
             NoticeText.text = UserMgr.getInstance.languageReader[LanguageKey.LANGUUAGE_KEY_309];
         }
-        TimeSpan ut = DateTime.Now - lastTime;
+        TimeSpan elapsed = DateTime.Now - lastTime;
         // Replays the LOADING letter tweens about every 2.87 seconds to keep them looping.
-        if (ut.TotalSeconds > 2.866667)
+        if (elapsed.TotalSeconds > 2.866667)
         {
             LoadResetFinish();
             lastTime = DateTime.Now;
         }
-        TimeSpan utBubble = DateTime.Now - lastBubbleTime;
-        if (utBubble.TotalSeconds > 3.1)
+        TimeSpan bubbleElapsed = DateTime.Now - lastBubbleTime;
+        if (bubbleElapsed.TotalSeconds > 3.1)
         {
             LoadBubbleReset();
             lastBubbleTime = DateTime.Now;
@@ -136,19 +135,19 @@ public class Preload : MonoBehaviour
 
 	void OnGUI()
 	{
-		float progress1 = (www == null ? 0 : www.progress);
-		float progress2 = (async == null ? 0 : async.progress);
+		float downloadProgress = (www == null ? 0 : www.progress);
+		float levelProgress = (async == null ? 0 : async.progress);
         // With no bundle download (same state reused, or a failed download cleared www) only level
         // loading drives the bar.
         if (www == null && async != null)
         {
-            _Progress.sliderValue = progress2;
+            _Progress.sliderValue = levelProgress;
         }
         else
         {
             // Bundle download counts for 80% and level load for 20%; for example 0.5 and 0 give a
             // bar at 0.4.
-            _Progress.sliderValue = progress1 * 0.8f + progress2 * 0.2f;
+            _Progress.sliderValue = downloadProgress * 0.8f + levelProgress * 0.2f;
         }
 	}
 	
@@ -434,8 +433,7 @@ public class Preload : MonoBehaviour
         // streaming assets.
         bool isSavePath = System.IO.File.Exists(Singleton<Config>.instance.assetRoot + relativePath);
         string assetRoot = (isSavePath ? "file:///" + Singleton<Config>.instance.assetRoot : Singleton<Config>.instance.assetRootStreaming);
-        string url = assetRoot + relativePath;
-        return url;
+        return assetRoot + relativePath;
     }
 #endregion
 

@@ -122,12 +122,12 @@ public class PromptDlg
 		}
 		// Every child moves to the named layer, or to the parent's layer when no name is given, so
 		// the right camera draws it.
-		int logyerIndex = string.IsNullOrEmpty(layerName)? parent.layer:LayerMask.NameToLayer(layerName);
+		int layerIndex = string.IsNullOrEmpty(layerName)? parent.layer:LayerMask.NameToLayer(layerName);
 		
 		Transform[] allChildren = newGo.GetComponentsInChildren<Transform>();
 		
 		foreach (Transform child in allChildren) {
-			child.gameObject.layer = logyerIndex;
+			child.gameObject.layer = layerIndex;
 		}
 		gameObjects.Add (newGo);
 		SingletonBehaviour<AssetUpdate>.instance.StartCoroutine(UnloadWaitForDestory(newGo));

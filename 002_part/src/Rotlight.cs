@@ -57,11 +57,11 @@ public class Rotlight : MonoBehaviour {
         animCol = new Color(animCol.r, animCol.g, animCol.b, animCur.Evaluate(Time.time));
         foreach (Transform child in this.transform) {
             if (null == child.renderer || null == child.renderer.materials) continue;
-            foreach (Material r in child.renderer.materials) {
+            foreach (Material material in child.renderer.materials) {
                 // Renderer.materials returns per-renderer instances whose names gain a suffix, so
                 // the match is by name prefix plus shader.
-                if (r.name.StartsWith(animMat.name) && r.shader == animMat.shader) {
-                    r.SetColor("_TintColor", animCol);
+                if (material.name.StartsWith(animMat.name) && material.shader == animMat.shader) {
+                    material.SetColor("_TintColor", animCol);
                 }
             }
         }
