@@ -68,7 +68,7 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
 	/// </summary>
 	public String streamReader {
 		set {
-			Dictionary<Int32, AnnounceDetail> temp = new Dictionary<Int32, AnnounceDetail>();
+			Dictionary<Int32, AnnounceDetail> shown = new Dictionary<Int32, AnnounceDetail>();
 			// Line 0 is taken as a header and is skipped. Parsing stops at the first empty line,
 			// and each row is index,picName,gotoState,order,show.
 			string[] AnnounceArray = value.Split('\n');
@@ -101,12 +101,12 @@ public class AnnounceManager : StateManager<AnnounceManager>, ICollectionSinglet
 				if(item.Show == true) {
 					// Hidden rows use no slot, so visible entries get keys 0, 1, 2… with no gaps,
 					// and that is what the loader's index relies on.
-					temp[slot++] = item;
+					shown[slot++] = item;
 				}
 			}
 			
 
-				List<KeyValuePair<int, AnnounceDetail>> sortedData = new List<KeyValuePair<int, AnnounceDetail>>(temp);
+				List<KeyValuePair<int, AnnounceDetail>> sortedData = new List<KeyValuePair<int, AnnounceDetail>>(shown);
 				sortedData.Sort((KeyValuePair<int, AnnounceDetail> s1, KeyValuePair<int, AnnounceDetail> s2) => s1.Value.order.CompareTo(s2.Value.order));
 				// Dictionary insertion order then follows the random order; the keys stay the ones
 				// assigned during parsing.

@@ -33,8 +33,8 @@ public class PropsBorder : MonoBehaviour
 	bool isPermanent
 	{
 		get {
-			if(PropsBorderGameObject.Length > 0 && PropsBorderGameObject[0].GetComponent<UILabel>() != null)
-				return PropsBorderGameObject[0].GetComponent<UILabel>().text.Contains(UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NEW_INFO_TIP1]);
+			if(PropsBorderGameObject.Length > 0 && PropsBorderGameObject[(int)PropsBorderGameObjectFlag.ITEM_TIME].GetComponent<UILabel>() != null)
+				return PropsBorderGameObject[(int)PropsBorderGameObjectFlag.ITEM_TIME].GetComponent<UILabel>().text.Contains(UserMgr.getInstance.languageReader[LanguageKey.PANEL_VIP_NEW_INFO_TIP1]);
 			return true;
 		}
 	}

@@ -38,10 +38,10 @@ public static partial class Scenes
 		login.PanelLoginBtns = new GameObject[] { login.BtnLogin, login.BtnChange, login.BtnWeb };
 		BuildMusic ();
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
-		Bind (replies, 600, 1, login, "MSG_REGISTER_ACK");
-		Bind (replies, 600, 3, login, "MSG_LOGIN_ACK");
-		Bind (replies, 600, 14, login, "MSG_GW_TRY_PLAY_ACK");
-		Bind (replies, 600, 7, login, "MSG_GW_CHANNELSEL_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 1, login, "MSG_REGISTER_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 3, login, "MSG_LOGIN_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 14, login, "MSG_GW_TRY_PLAY_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, Protocol.GW_CHANNELSEL_REQ + 1, login, "MSG_GW_CHANNELSEL_ACK");
 	}
 
 	/// <summary>

@@ -48,9 +48,9 @@ public static partial class Scenes
 		BuildMusic ();
 		state.AddComponent<RandNameText> ();
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
-		Bind (replies, 600, 5, newPlayer, "MSG_CHAR_CREAT_ACK");
-		Bind (replies, 600, 28, newPlayer, "MSG_GW_GET_RAND_FRIEND_ACK");
-		Bind (replies, 600, 21, newPlayer, "MSG_GW_FRIENDADD_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 5, newPlayer, "MSG_CHAR_CREAT_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 28, newPlayer, "MSG_GW_GET_RAND_FRIEND_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 21, newPlayer, "MSG_GW_FRIENDADD_ACK");
 	}
 
 	/// <summary>
@@ -73,7 +73,7 @@ public static partial class Scenes
 		player.NickName = Child<UIInput> ("NickName", player.PanelNickName);
 		player.PanelNickName.SetActive (false);
 		ClientBehaviour replies = state.AddComponent<ClientBehaviour> ();
-		Bind (replies, 600, 5, player, "MSG_CHAR_CREAT_ACK");
+		Bind (replies, SocketHeadInfo.CliGameWorld_MessagePack, 5, player, "MSG_CHAR_CREAT_ACK");
 	}
 
 	static GameObject Choice (string name, GameObject group, GameObject receiver, string functionName)

@@ -12,7 +12,7 @@ public static partial class Scenes
 		Child<StateUpdate> ("StateUpdate", panel);
 		PanelAchieve achieve = Child<PanelAchieve> ("PanelAchieve", panel);
 		ClientBehaviour replies = achieve.gameObject.AddComponent<ClientBehaviour> ();
-		Bind (replies, 4300, 1, achieve, "ACHIEVEMENT_GET_INFO_ACK");
-		Bind (replies, 4300, 3, achieve, "ACHIEVEMENT_GET_REWARD_ACK");
+		Bind (replies, 4300, (int)ACHIEVEMENT_BASE.ACHIEVEMENT_GET_INFO_REQ + 1, achieve, "ACHIEVEMENT_GET_INFO_ACK");
+		Bind (replies, 4300, (int)ACHIEVEMENT_BASE.ACHIEVEMENT_GET_REWARD_REQ + 1, achieve, "ACHIEVEMENT_GET_REWARD_ACK");
 	}
 }

@@ -134,7 +134,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The levels with no screen of the fragment: the UI root with the notice (the one a lost
+	/// The levels with no screen of their own: the UI root with the notice (the one a lost
 	/// connection shows) and the prompt, and the level's state object; the hall and NewDancer take
 	/// the player's own record.
 	/// </summary>

@@ -294,9 +294,9 @@ public class VIPManager : StateManager<VIPManager>, ICollectionSingleton
 
             string[] strDataChild = value.Split('\n');
             int ndd = 0;
-            int nVip = 3;
+            int nChat = 3;
             int nGift = 4;
-            int nFont = 5;
+            int nExpression = 5;
             int nColor = 6;
             int nIsNeeDMoney = 7;
             int nHalo = 8;
@@ -331,12 +331,12 @@ public class VIPManager : StateManager<VIPManager>, ICollectionSingleton
                 nGifts[m - 1] = int.Parse(strDataChild[nGift]);
                 // Flag columns count as true only when the parsed value is exactly 1. Any other
                 // integer is false, and text that is not an integer throws FormatException.
-                isChat[m - 1] = int.Parse(strDataChild[nVip]) == 1 ? true : false;
+                isChat[m - 1] = int.Parse(strDataChild[nChat]) == 1 ? true : false;
 
-                isExpression[m - 1] = int.Parse(strDataChild[nFont]) == 1 ? true : false;
+                isExpression[m - 1] = int.Parse(strDataChild[nExpression]) == 1 ? true : false;
                 
                 nGifts[m - 1] = int.Parse(strDataChild[nGift]);
-                isExpression[m - 1] = int.Parse(strDataChild[nFont]) == 1 ? true : false;
+                isExpression[m - 1] = int.Parse(strDataChild[nExpression]) == 1 ? true : false;
                 strColor[m - 1] = strDataChild[nColor];
 
                 isPaid[m - 1] = int.Parse(strDataChild[nIsNeeDMoney]) == 1 ? true : false;

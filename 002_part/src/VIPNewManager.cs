@@ -103,16 +103,16 @@ public class VIPNewManager : StateManager<VIPNewManager>, ICollectionSingleton
             for (int i = 1; i < strData.Length; ++i)
             {
                 string oneData = strData[i];
-                string[] fre = oneData.Split(',');
+                string[] cells = oneData.Split(',');
 
                 VIPNewInfo info = new VIPNewInfo();
 
                 bool bCull = false;
                 int num = 0;
-                foreach (string str in fre)
+                foreach (string str in cells)
                 {
 
-                    FieldInfo[] FILDS = typeof(VIPNewInfo).GetFields();
+                    FieldInfo[] fields = typeof(VIPNewInfo).GetFields();
 
                     try
                     {
@@ -120,7 +120,7 @@ public class VIPNewManager : StateManager<VIPNewManager>, ICollectionSingleton
                         // so the CSV column order has to match the order in which the fields are
                         // declared. If a row has more columns than there are fields, the extra
                         // index throws inside the try, and the row is culled.
-                        FILDS[num].SetValue(info, Convert.ChangeType(str, FILDS[num].FieldType));
+                        fields[num].SetValue(info, Convert.ChangeType(str, fields[num].FieldType));
                     }
                     catch(Exception)
                     {
